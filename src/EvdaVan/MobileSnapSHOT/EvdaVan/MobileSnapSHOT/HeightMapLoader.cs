@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace EvdaVan.MobileSnapSHOT.EvdaVan.MobileSnapSHOT
+{
+    /// <summary>
+    /// No members are defined.
+    /// </summary>
+    public class HeightMapLoader : MonoBehaviour
+    {
+    }
+}
