@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using EvdaVan.MobileSnapSHOT;
-using EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
+using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 
 public class CourseDeviationDisplayer : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using EvdaVan.MobileMapEditor.SnapShotTool.Runtime.Scripts.EvdaVan;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.Rendering;

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace EvdaVan.MobileSnapSHOT
+{
+    public class CameraTransitionScript : MonoBehaviour
+    {
+    }
+}

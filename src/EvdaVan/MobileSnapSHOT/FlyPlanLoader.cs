@@ -1,0 +1,550 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace EvdaVan.MobileSnapSHOT
+{
+    /// <summary>
+    /// Holds the loaded flight plan: its strips, planned photos and taken photos, the run being
+    /// flown and the flight plan records. Sits on the scene object "Flyplan Loader"; Awake builds
+    /// the parents that the plan's objects are put under and the centre object the overview camera
+    /// turns around.
+    /// </summary>
+    public class FlyPlanLoader : MonoBehaviour
+    {
+        /// <summary>
+        /// The run being flown, as the server reports it.
+        /// </summary>
+        [Serializable]
+        public class SelectedRun
+        {
+            public FlyPlanStrip selectedStrip;
+            /// <summary>
+            /// Indices into photoPositions of the run's first and last photo, in flying order.
+            /// </summary>
+            public int approachingPhotoIndex;
+            public int exitingPhotoIndex;
+            public bool hasMslData;
+            /// <summary>
+            /// Per photo of the run, in flying order: position, planned altitude (MSL) and the
+            /// x/z offset from the run start.
+            /// </summary>
+            public List<Vector3> photo_positions = new List<Vector3>();
+            public List<float> photo_msl = new List<float>();
+            public List<Vector3> photo_x_z_distance_to_run_start = new List<Vector3>();
+        }
+
+        [Serializable]
+        public class MetaRecord
+        {
+            public bool trackup_alt_dev_outline_hide;
+            public bool trackup_course_dev_outline_hide;
+            public bool trackup_xtrack_dev_outline_hide;
+
+            public void init()
+            {
+                trackup_alt_dev_outline_hide = false;
+                trackup_course_dev_outline_hide = false;
+                trackup_xtrack_dev_outline_hide = false;
+            }
+        }
+
+        /// <summary>
+        /// Settings of the altitude deviation display: in distance mode the limit is ils_dots * 5
+        /// altitude units, otherwise ils_percent of the planned altitude.
+        /// </summary>
+        [Serializable]
+        public class ConfNavRecord
+        {
+            public int exaggeration_factor = 10;
+            public float power_factor = 1f;
+            public bool ils_use_distance = true;
+            public int ils_dots = 10;
+            public float ils_percent = 10f;
+            public bool use_photo_msl;
+        }
+
+        [Serializable]
+        public class ConfCamRecord
+        {
+            public int mininterval;
+        }
+
+        [Serializable]
+        public class TriggeringRecord
+        {
+            public int interval;
+        }
+
+        [Serializable]
+        public class BoolRecord
+        {
+            public bool StripSegmentPlan;
+            public bool chaining;
+            public bool established;
+            public bool photoTicksShow = true;
+            public bool show_flown_PSU;
+        }
+
+        [Serializable]
+        public class GlobBoolRecord
+        {
+            public bool is_PSU_job;
+        }
+
+        /// <summary>
+        /// The objects of one leg. parentStripsGameObject holds one parent per kind of object, in
+        /// the order of SubFlightPlanParent; child 1 holds the strips' end points.
+        /// </summary>
+        public class SubFlightPlan
+        {
+            public int legId;
+            public GameObject parentStripsGameObject;
+            public GameObject endPointTexture;
+            public bool isCommandSent;
+
+            public SubFlightPlan(int legId, Transform parent)
+            {
+                this.legId = legId;
+                parentStripsGameObject = new GameObject("Sub Flight Plan " + legId);
+                parentStripsGameObject.transform.SetParent(parent, false);
+                foreach (SubFlightPlanParent kind in Enum.GetValues(typeof(SubFlightPlanParent)))
+                {
+                    new GameObject(kind.ToString()).transform.SetParent(parentStripsGameObject.transform, false);
+                }
+            }
+
+            public Transform GetParent(SubFlightPlanParent kind)
+            {
+                return parentStripsGameObject.transform.GetChild((int)kind);
+            }
+
+            /// <summary>
+            /// A hidden strip keeps its ticks off.
+            /// </summary>
+            public void EnableStripPhotoTicks(bool enable)
+            {
+                foreach (FlyPlanStrip strip in ConfigurationFilesLoader.FlyPlanLoader_Instance.strips)
+                {
+                    if (strip.legId != legId)
+                    {
+                        continue;
+                    }
+                    for (int i = strip.firstPhotoIndex; i <= strip.lastPhotoIndex; i++)
+                    {
+                        ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[i].EnablePhotoTick(enable && strip.show);
+                    }
+                }
+            }
+
+            public void ChangeEndPoint(Vector3 newPosition, string selectionName, string startOrEndPoint)
+            {
+                throw new NotImplementedException(); // issue 8
+            }
+
+            public void SubFlightPlanExitDemoRun()
+            {
+                throw new NotImplementedException(); // issue 9
+            }
+        }
+
+        public enum SubFlightPlanParent
+        {
+            Strips,
+            StripsEndPoints,
+            StripsColliders,
+            StripsSeqNumbers,
+            StripsShadow,
+            StripsSingleShot,
+            StripsTrackupBackground,
+            PlannedPhotos,
+            UpdatedPhotos
+        }
+
+        public List<FlyPlanStrip> strips = new List<FlyPlanStrip>();
+        public List<FlightPlanPhotoPosition> photoPositions = new List<FlightPlanPhotoPosition>();
+        public List<FlightPlanPhotoPosition> photoUpdatePositions = new List<FlightPlanPhotoPosition>();
+        public SelectedRun selectedRun = new SelectedRun();
+
+        public MetaRecord metaRecord = new MetaRecord();
+        public ConfNavRecord confNavRecord = new ConfNavRecord();
+        public ConfCamRecord confCamRecord = new ConfCamRecord();
+        public TriggeringRecord triggeringRecord = new TriggeringRecord();
+        public static BoolRecord boolRecord = new BoolRecord();
+        public static GlobBoolRecord globBoolRecord = new GlobBoolRecord();
+
+        public SubFlightPlan SubFlightPlan1;
+        public SubFlightPlan SubFlightPlan2;
+        public SubFlightPlan SubFlightPlan3;
+
+        /// <summary>
+        /// The overview camera's pivot. It starts at FlightPlanCenterPos; panning and zooming move
+        /// it, the plan stays in place.
+        /// </summary>
+        public GameObject FlightPlanCenterObject;
+        public static GameObject _flightPlanCenterObjectStatic;
+        public Vector3 FlightPlanCenterPos;
+        public float DefaultCameraHeight = 10f;
+
+        public GameObject TempPhotoParent;
+        private GameObject updatedPhotosXsParent;
+        private GameObject takenPhotosParent;
+        private GameObject lidarLinesParent;
+
+        public GameObject ParentObjectPrefab;
+        public GameObject VectorLinePrefab;
+        public GameObject Preselect_SeqNumberPrefab;
+        public Material LineMaterial;
+        public Material RedMaterial;
+        public Material EndPointOnMaterial;
+        public Material EndPointBlueMaterial;
+        public Material EndPointOnRedMaterial;
+        public Material EndPointRedMaterial;
+        public Material EndPointOnBlackMaterial;
+        public Material EndPointBlackMaterial;
+
+        public Vector3 LegBottomOffset = new Vector3(0f, -0.2f, 0f);
+        public Vector3 LegMidOffset = new Vector3(0f, -0.1f, 0f);
+        public Vector3 LegTopOffset = Vector3.zero;
+        public float PhotoLineWidth = 0.1f;
+
+        public bool IsStartEndEnabled = true;
+        public bool IsResetTicks;
+        /// <summary>
+        /// Set when photoUpdatePositions has gained photos.
+        /// </summary>
+        public bool IsUpdatePhotos;
+        /// <summary>
+        /// The first index of photoUpdatePositions that belongs to this session's runs.
+        /// </summary>
+        public int UpdateIndexMin;
+        /// <summary>
+        /// Server ids (or 1-based indices) of the previous run's first and last photo.
+        /// </summary>
+        public int LastRunPhotoStartIndex;
+        public int LastRunPhotoEndIndex;
+
+        public bool serverSupportMissedTriggerRetrieval;
+        public bool verifiedServerSupportMissedTriggerRetrieval;
+
+        private void Awake()
+        {
+            SubFlightPlan1 = new SubFlightPlan(1, transform);
+            SubFlightPlan2 = new SubFlightPlan(2, transform);
+            SubFlightPlan3 = new SubFlightPlan(3, transform);
+            updatedPhotosXsParent = CreateChild("Updated Photos Xs");
+            takenPhotosParent = CreateChild("Taken Photos");
+            lidarLinesParent = CreateChild("Lidar Lines");
+            TempPhotoParent = CreateChild("Temp Photos");
+            // A scene root, so its local position is its world position.
+            FlightPlanCenterObject = new GameObject("Flight Plan Center");
+            FlightPlanCenterObject.transform.position = FlightPlanCenterPos;
+            _flightPlanCenterObjectStatic = FlightPlanCenterObject;
+        }
+
+        private GameObject CreateChild(string objectName)
+        {
+            GameObject child = new GameObject(objectName);
+            child.transform.SetParent(transform, false);
+            return child;
+        }
+
+        public void LoadFlyPlanFiles()
+        {
+            throw new NotImplementedException(); // issue 5
+        }
+
+        #region Sub flight plans
+        /// <summary>
+        /// Legs 2 and 3 have their own sub flight plan; every other leg id uses the first.
+        /// </summary>
+        private SubFlightPlan GetSubFlightPlan(long legId)
+        {
+            switch (legId)
+            {
+                case 2:
+                    return SubFlightPlan2;
+                case 3:
+                    return SubFlightPlan3;
+                default:
+                    return SubFlightPlan1;
+            }
+        }
+
+        public Transform GetSubFlightPlanStripsParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.Strips);
+        }
+
+        public Transform GetSubFlightPlanStripsEndPointsParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.StripsEndPoints);
+        }
+
+        public Transform GetSubFlightPlanStripsCollidersParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.StripsColliders);
+        }
+
+        public Transform GetSubFlightPlanStripsSeqNumbersParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.StripsSeqNumbers);
+        }
+
+        public Transform GetSubFlightPlanStripsShadowParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.StripsShadow);
+        }
+
+        public Transform GetSubFlightPlanStripsSingleShotParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.StripsSingleShot);
+        }
+
+        public Transform GetSubFlightPlanStripsTrackupBackgrounParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.StripsTrackupBackground);
+        }
+
+        public Transform GetSubFlightPlanPlannedPhotosParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.PlannedPhotos);
+        }
+
+        public Transform GetSubFlightPlanUpdatedPhotosParent(long legId)
+        {
+            return GetSubFlightPlan(legId).GetParent(SubFlightPlanParent.UpdatedPhotos);
+        }
+        #endregion
+
+        #region Flight plan object
+        public void SetFlightPlanObjectPosition(Vector3 position)
+        {
+            FlightPlanCenterObject.transform.position = position;
+        }
+
+        /// <summary>
+        /// Pans by a drag: the plan follows the finger, so the pivot moves the other way.
+        /// </summary>
+        public void SetFlightPlanObjectOffset(Vector3 offset)
+        {
+            FlightPlanCenterObject.transform.position -= offset;
+        }
+
+        public void ResetFlightPlanObject()
+        {
+            FlightPlanCenterObject.transform.position = FlightPlanCenterPos;
+        }
+        #endregion
+
+        #region Strips
+        public void EnableStrips(bool enable)
+        {
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.EnableStrip(enable);
+            }
+        }
+
+        public void EnableStarEndPoints(bool enable)
+        {
+            IsStartEndEnabled = enable;
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.EnableEndPoints(enable);
+            }
+        }
+
+        public void EnableStripNumbers(bool enable)
+        {
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.EnableStripNumbers(enable);
+            }
+        }
+
+        public void EnableStripSeqNumbers(bool enable)
+        {
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.EnableSeqNumber(enable);
+            }
+        }
+
+        public void EnableSelectedStrip(bool enable)
+        {
+            ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.EnableStrip(enable);
+        }
+
+        public void TurnOnSelectStrip()
+        {
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            strip.SetLineOverviewColor();
+            strip.EnableStrip(true);
+        }
+
+        public void SetStripsColor(Color color)
+        {
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.SetLineColor(color);
+            }
+        }
+
+        public void SetStripsDefaultColor()
+        {
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.SetLineOverviewColor();
+            }
+        }
+
+        public void HideTrackupBackgrounds()
+        {
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.HideTrackupBackground();
+            }
+        }
+
+        public void DelayTrackupBackgroundUpdate(float delay)
+        {
+            throw new NotImplementedException(); // issue 7
+        }
+
+        public void UpdateTrackupviewFlightPlan()
+        {
+            throw new NotImplementedException(); // issue 7
+        }
+
+        public void EnableBackgroundLines(bool enable)
+        {
+            foreach (BackgroundLoader.BackgroundLine line in ConfigurationFilesLoader.BackgroundLoader_Instance.lines)
+            {
+                line.line.active = enable;
+            }
+        }
+
+        public void EnableLidarLines(bool enable)
+        {
+            lidarLinesParent.SetActive(enable);
+        }
+        #endregion
+
+        #region Planned photos
+        public void EnablePlannedPhotoTicks(bool enable)
+        {
+            foreach (FlightPlanPhotoPosition photo in photoPositions)
+            {
+                photo.EnablePhotoTick(enable);
+            }
+        }
+
+        public void TurnOnSelectedPhotoTicks()
+        {
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            for (int i = strip.displayedFirstPhotoIndex; i <= strip.displayedLastPhotoIndex; i++)
+            {
+                photoPositions[i].EnablePhotoTick(true);
+            }
+        }
+
+        public void TurnOnFirstLastPhotos()
+        {
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            strip.GetFirstPhoto().EnablePhotoTick(true);
+            strip.GetLastPhoto().EnablePhotoTick(true);
+        }
+
+        public void SetAllPlannedPhotoNormalView()
+        {
+            foreach (FlightPlanPhotoPosition photo in photoPositions)
+            {
+                photo.SetNormalView(PhotoLineWidth);
+            }
+        }
+
+        public IEnumerator DrawOverviewRunPhotos()
+        {
+            throw new NotImplementedException(); // issue 5
+        }
+
+        public void EnablePlannedPhotoColliders(bool enable)
+        {
+            throw new NotImplementedException(); // issue 9
+        }
+
+        public void EnableDemoPhotoColliders(bool enable)
+        {
+            throw new NotImplementedException(); // issue 9
+        }
+
+        public void DisableDemoPlannedPhotos()
+        {
+            throw new NotImplementedException(); // issue 9
+        }
+        #endregion
+
+        #region Taken photos
+        public void EnableTakenPhotoBoxes(bool enable)
+        {
+            takenPhotosParent.SetActive(enable);
+        }
+
+        public void EnableUpdatedPhotoBoxes(bool enable)
+        {
+            SubFlightPlan1.GetParent(SubFlightPlanParent.UpdatedPhotos).gameObject.SetActive(enable);
+            SubFlightPlan2.GetParent(SubFlightPlanParent.UpdatedPhotos).gameObject.SetActive(enable);
+            SubFlightPlan3.GetParent(SubFlightPlanParent.UpdatedPhotos).gameObject.SetActive(enable);
+        }
+
+        /// <summary>
+        /// The track-up Xs of taken photos live under "Updated Photos Xs", as do the track-up
+        /// photos switched by EnableTrackupPhotos.
+        /// </summary>
+        public void EnableUpdatedPhotoXs(bool enable)
+        {
+            updatedPhotosXsParent.SetActive(enable);
+        }
+
+        public void EnableTrackupPhotos(bool enable)
+        {
+            updatedPhotosXsParent.SetActive(enable);
+        }
+
+        public void EnableTempPhotos()
+        {
+            SetTempPhotosActive(true);
+        }
+
+        public void DisableTempPhotos()
+        {
+            SetTempPhotosActive(false);
+        }
+
+        private void SetTempPhotosActive(bool active)
+        {
+            for (int i = 0; i < TempPhotoParent.transform.childCount; i++)
+            {
+                TempPhotoParent.transform.GetChild(i).gameObject.SetActive(active);
+            }
+        }
+
+        public void CheckTempPhotosIDs()
+        {
+            throw new NotImplementedException(); // issue 6
+        }
+
+        public void CheckUpdatePhotoXs()
+        {
+            throw new NotImplementedException(); // issue 7
+        }
+
+        public void RemoveTrackupPhotosXs()
+        {
+            throw new NotImplementedException(); // issue 7
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvdaVan.MobileSnapSHOT
+{
+    public static class GlobalVariables
+    {
+        public static bool runInProgress;
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvdaVan.MobileSnapSHOT
+{
+    public struct MessageBoxInfo
+    {
+        public string Title;
+        public string Message;
+    }
+}

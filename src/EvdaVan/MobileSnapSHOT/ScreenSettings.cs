@@ -1,0 +1,9 @@
+namespace EvdaVan.MobileSnapSHOT
+{
+    public enum ScreenSettings
+    {
+        SMALL,
+        MEDIUM,
+        LARGE
+    }
+}

@@ -1,0 +1,210 @@
+// Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; colliders, Physics.Raycast against boxes/spheres/meshes and trigger enter/stay/exit by overlapping bounds (no dynamics).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public abstract Bounds bounds { get; }
+        // Nearest hit of the world ray in front of its origin (an origin inside the shape does not hit).
+        internal abstract bool Hit(Ray ray, out float t, out Vector3 normal);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            if (!Hit(ray, out float t, out Vector3 n) || t > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = this };
+            return true;
+        }
+        protected string Head() => GetType().Name + " enabled=" + (enabled ? "true" : "false") + " isTrigger=" + (isTrigger ? "true" : "false");
+        internal Bounds? MeshBounds()
+        {
+            var mf = go.GetComponent<MeshFilter>();
+            return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : (Bounds?)null;
+        }
+    }
+
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override void OnAdded() { if (MeshBounds() is Bounds b) { center = b.center; size = b.size; } }
+        public override Bounds bounds => Renderer.WorldBounds(transform, new Bounds(center, size));
+
+        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        {
+            t = 0; normal = Vector3.zero;
+            Matrix4x4 w2l = transform.worldToLocalMatrix;
+            Vector3 o = w2l.MultiplyPoint3x4(ray.origin), d = w2l.MultiplyVector(ray.direction);
+            Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            int axis = -1; float sign = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-12f) { if (o[i] < lo[i] || o[i] > hi[i]) return false; continue; }
+                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                float s = -1f;
+                if (t1 > t2) { (t1, t2) = (t2, t1); s = 1f; }
+                if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
+                if (t2 < tmax) tmax = t2;
+            }
+            if (axis < 0 || tmin > tmax || tmin < 0) return false;
+            t = tmin;
+            var n = Vector3.zero; n[axis] = sign;
+            normal = (transform.rotation * n).normalized;
+            return true;
+        }
+        internal override string DumpDetail() => Head() + " center=" + Engine.V(center) + " size=" + Engine.V(size);
+    }
+
+    public sealed class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        internal override void OnAdded()
+        {
+            if (MeshBounds() is Bounds b) { center = b.center; radius = Mathf.Max(b.extents.x, b.extents.y, b.extents.z); }
+        }
+        float WorldRadius()
+        {
+            Vector3 s = transform.lossyScale;
+            return radius * Mathf.Max(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
+        }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius()));
+
+        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        {
+            t = 0; normal = Vector3.zero;
+            Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
+            float r = WorldRadius(), b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
+            if (disc < 0) return false;
+            t = -b - (float)Math.Sqrt(disc);
+            if (t < 0) return false;
+            normal = (ray.GetPoint(t) - c).normalized;
+            return true;
+        }
+        internal override string DumpDetail() => Head() + " center=" + Engine.V(center) + " radius=" + Engine.F(radius);
+    }
+
+    public sealed class MeshCollider : Collider
+    {
+        public Mesh sharedMesh { get; set; }
+        public bool convex { get; set; }
+        internal override void OnAdded() => sharedMesh = go.GetComponent<MeshFilter>()?.sharedMesh;
+        public override Bounds bounds => sharedMesh == null ? new Bounds(transform.position, Vector3.zero) : Renderer.WorldBounds(transform, sharedMesh.bounds);
+
+        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        {
+            t = float.PositiveInfinity; normal = Vector3.zero;
+            if (sharedMesh == null) return false;
+            Matrix4x4 m = transform.localToWorldMatrix;
+            Vector3[] v = sharedMesh.vertices; int[] tri = sharedMesh.triangles;
+            for (int i = 0; i + 2 < tri.Length; i += 3)
+            {
+                Vector3 a = m.MultiplyPoint3x4(v[tri[i]]), e1 = m.MultiplyPoint3x4(v[tri[i + 1]]) - a, e2 = m.MultiplyPoint3x4(v[tri[i + 2]]) - a;
+                Vector3 p = Vector3.Cross(ray.direction, e2);
+                float det = Vector3.Dot(e1, p);
+                if (Math.Abs(det) < 1e-12f) continue;
+                Vector3 s = ray.origin - a;
+                float u = Vector3.Dot(s, p) / det;
+                if (u < 0 || u > 1) continue;
+                Vector3 q = Vector3.Cross(s, e1);
+                float w = Vector3.Dot(ray.direction, q) / det;
+                if (w < 0 || u + w > 1) continue;
+                float d = Vector3.Dot(e2, q) / det;
+                if (d < 0 || d >= t) continue;
+                t = d;
+                normal = Vector3.Cross(e1, e2).normalized;
+                if (Vector3.Dot(normal, ray.direction) > 0) normal = -normal;
+            }
+            return !float.IsPositiveInfinity(t);
+        }
+        internal override string DumpDetail() =>
+            Head() + " convex=" + (convex ? "true" : "false") + " size=" + Engine.V(sharedMesh == null ? Vector3.zero : sharedMesh.bounds.size);
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+
+        static List<Collider> Live()
+        {
+            var list = new List<Collider>();
+            foreach (var g in Engine.objects.ToArray())
+                if (!g.destroyed && g.Live)
+                    foreach (var c in g.comps) if (c is Collider col && col.enabled) list.Add(col);
+            return list;
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (var c in Live())
+                if (((1 << c.go.layer) & layerMask) != 0 && c.Raycast(ray, out var h, maxDistance)) hits.Add(h);
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = RaycastAll(ray, maxDistance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : default;
+            return hits.Length > 0;
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
+
+        // ---- triggers: pairs of live colliders, at least one a trigger, whose world bounds overlap ----
+        static Dictionary<(int, int), (Collider a, Collider b)> contacts = new Dictionary<(int, int), (Collider, Collider)>();
+        internal static void Reset() => contacts.Clear();
+
+        internal static void CheckTriggers()
+        {
+            var cols = Live();
+            var bounds = new Bounds[cols.Count];
+            for (int i = 0; i < cols.Count; i++) bounds[i] = cols[i].bounds;
+            var now = new Dictionary<(int, int), (Collider, Collider)>();
+            var order = new int[cols.Count];
+            for (int i = 0; i < order.Length; i++) order[i] = i;
+            Array.Sort(order, (x, y) => bounds[x].min.x.CompareTo(bounds[y].min.x));
+            for (int oi = 0; oi < order.Length; oi++)
+                for (int oj = oi + 1; oj < order.Length && bounds[order[oj]].min.x <= bounds[order[oi]].max.x; oj++)
+                {
+                    Collider a = cols[order[oi]], b = cols[order[oj]];
+                    if ((a.isTrigger || b.isTrigger) && !ReferenceEquals(a.go, b.go) && bounds[order[oi]].Intersects(bounds[order[oj]]))
+                        now[a.id < b.id ? (a.id, b.id) : (b.id, a.id)] = a.id < b.id ? (a, b) : (b, a);
+                }
+            var before = contacts;
+            contacts = now;
+            foreach (var kv in before) if (!now.ContainsKey(kv.Key)) Send(kv.Value.a, kv.Value.b, "OnTriggerExit");
+            foreach (var kv in now) Send(kv.Value.Item1, kv.Value.Item2, before.ContainsKey(kv.Key) ? "OnTriggerStay" : "OnTriggerEnter");
+        }
+
+        static void Send(Collider a, Collider b, string message)
+        {
+            void To(Collider self, Collider other)
+            {
+                if (self.destroyed || !self.go.Live) return;
+                foreach (var c in self.go.comps.ToArray())
+                    if (c is MonoBehaviour mb && !mb.destroyed && mb.awoken) Engine.Call(mb, message, other, true);
+            }
+            To(a, b); To(b, a);
+        }
+    }
+}

@@ -1,0 +1,174 @@
+// Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; Input (scripted by the host), Screen, Application, SystemInfo, Debug and the script attributes.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        RightControl = 305, LeftControl = 306,
+    }
+
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static readonly bool[] mouse = new bool[3], mousePrev = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+        static Touch[] touchList = new Touch[0];
+        static bool touchSupport;
+
+        public static Vector3 mousePosition { get; private set; }
+        public static bool touchSupported => touchSupport;
+        public static int touchCount => touchList.Length;
+        public static Touch[] touches => (Touch[])touchList.Clone();
+        public static Touch GetTouch(int index) => touchList[index];
+        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
+        public static bool GetMouseButton(int button) => mouse[button];
+        public static bool GetMouseButtonDown(int button) => mouseDown[button];
+        public static bool GetMouseButtonUp(int button) => mouseUp[button];
+
+        // ---- host API ----
+        public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
+        public static void SetMouseButton(int button, bool down) => mouse[button] = down;
+        public static void SetMousePosition(Vector3 position) => mousePosition = position;
+        public static void SetTouches(params Touch[] touches) => touchList = (Touch[])(touches ?? new Touch[0]).Clone();
+        public static void SetTouchSupported(bool supported) => touchSupport = supported;
+
+        // Down/Up hold for the one frame after the state changed.
+        internal static void FrameUpdate()
+        {
+            keysDown.Clear(); keysUp.Clear();
+            foreach (var k in keys) if (!keysPrev.Contains(k)) keysDown.Add(k);
+            foreach (var k in keysPrev) if (!keys.Contains(k)) keysUp.Add(k);
+            keysPrev.Clear(); keysPrev.UnionWith(keys);
+            for (int i = 0; i < 3; i++) { mouseDown[i] = mouse[i] && !mousePrev[i]; mouseUp[i] = !mouse[i] && mousePrev[i]; mousePrev[i] = mouse[i]; }
+        }
+        internal static void Reset()
+        {
+            keys.Clear(); keysPrev.Clear(); keysDown.Clear(); keysUp.Clear();
+            for (int i = 0; i < 3; i++) mouse[i] = mousePrev[i] = mouseDown[i] = mouseUp[i] = false;
+            touchList = new Touch[0]; touchSupport = false; mousePosition = Vector3.zero;
+        }
+    }
+
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        public static float dpi { get; private set; } = 160f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static int sleepTimeout { get; set; } = -2;
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+        internal static void Reset() { width = 1080; height = 1920; dpi = 160f; orientation = ScreenOrientation.Portrait; sleepTimeout = -2; }
+    }
+
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum StackTraceLogType { None = 0, ScriptOnly = 1, Full = 2 }
+
+    public static class Application
+    {
+        static string dataDir;
+        static readonly Dictionary<LogType, StackTraceLogType> traceTypes = new Dictionary<LogType, StackTraceLogType>();
+        public static bool isEditor => false;
+        public static bool runInBackground { get; set; }
+        public static string persistentDataPath
+        {
+            get { dataDir ??= Path.Combine(Directory.GetCurrentDirectory(), "persistent"); Directory.CreateDirectory(dataDir); return dataDir; }
+        }
+        public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) => traceTypes[logType] = stackTraceType;
+        // ---- host API ----
+        public static void SetPersistentDataPath(string path) => dataDir = path;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceName => Environment.MachineName;
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                using var sha = SHA1.Create();
+                var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+                return BitConverter.ToString(hash).Replace("-", "").ToLowerInvariant();
+            }
+        }
+    }
+
+    public static class Debug
+    {
+        /// <summary>Host hook: every message with its kind.</summary>
+        public static event Action<LogType, string> Logged;
+        /// <summary>Host switch: write messages to Console.Out (default true).</summary>
+        public static bool Echo { get; set; } = true;
+
+        static string Text(object m) => m == null ? "Null" : m is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : m.ToString();
+        static void Write(LogType type, string text)
+        {
+            if (Echo) Console.Out.WriteLine((type == LogType.Log ? "" : type == LogType.Warning ? "Warning: " : "Error: ") + text);
+            Logged?.Invoke(type, text);
+        }
+
+        public static void Log(object message) => Write(LogType.Log, Text(message));
+        public static void Log(object message, Object context) => Write(LogType.Log, Text(message));
+        public static void LogWarning(object message) => Write(LogType.Warning, Text(message));
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, Text(message));
+        public static void LogError(object message) => Write(LogType.Error, Text(message));
+        public static void LogError(object message, Object context) => Write(LogType.Error, Text(message));
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(CultureInfo.InvariantCulture, format, args));
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(CultureInfo.InvariantCulture, format, args));
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(CultureInfo.InvariantCulture, format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + "\n" + exception.StackTrace);
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
+        public static void Break() { }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    // Only the namespace is imported by the app; nothing of it is called.
+    public static class SceneManager { }
+}
+
+namespace UnityEngine.UI
+{
+    // Only the namespace is imported by the app; no UI type is used.
+    public abstract class Graphic : MonoBehaviour { }
+}
