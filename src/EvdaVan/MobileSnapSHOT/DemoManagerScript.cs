@@ -25,6 +25,14 @@ namespace EvdaVan.MobileSnapSHOT
         public Transform WaypointParent;
         public GameObject WaypointPrefab;
 
+        /// <summary>
+        /// Where the flight plan files received in a live session are kept for demo mode.
+        /// </summary>
+        public static string DemoFolder
+        {
+            get { return System.IO.Path.Combine(Application.persistentDataPath, "Demo"); }
+        }
+
         public void InitDemoMode()
         {
             throw new System.NotImplementedException(); // issue 9

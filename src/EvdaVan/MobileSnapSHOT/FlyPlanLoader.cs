@@ -167,6 +167,11 @@ namespace EvdaVan.MobileSnapSHOT
         public List<FlightPlanPhotoPosition> photoUpdatePositions = new List<FlightPlanPhotoPosition>();
         public SelectedRun selectedRun = new SelectedRun();
 
+        /// <summary>
+        /// The files LoadFlyPlanFiles reads; the demo mode keeps copies of them.
+        /// </summary>
+        public static readonly string[] FlightPlanFileNames = { }; // issue 5
+
         public MetaRecord metaRecord = new MetaRecord();
         public ConfNavRecord confNavRecord = new ConfNavRecord();
         public ConfCamRecord confCamRecord = new ConfCamRecord();

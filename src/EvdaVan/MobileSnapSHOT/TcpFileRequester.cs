@@ -21,6 +21,14 @@ namespace EvdaVan.MobileSnapSHOT
             throw new System.NotImplementedException(); // issue 4
         }
 
+        /// <summary>
+        /// The stream of a fetched file, or null when the server sent no file of that name.
+        /// </summary>
+        public System.IO.MemoryStream GetMemoryStream(string fileName)
+        {
+            throw new System.NotImplementedException(); // issue 4
+        }
+
         public void disposeMemoryStreams()
         {
             throw new System.NotImplementedException(); // issue 4
