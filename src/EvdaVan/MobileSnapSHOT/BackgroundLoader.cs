@@ -19,13 +19,37 @@ namespace EvdaVan.MobileSnapSHOT
             public bool showInTrackup;
         }
 
+        public const string FileName = "background.txt";
+
         public List<BackgroundLine> lines = new List<BackgroundLine>();
 
         /// <summary>
-        /// Nothing in the app reads background files, so no lines are loaded.
+        /// Below the flight plan's layers, which reach down to 0.4 under FlyPlanStrip.Height.
+        /// </summary>
+        public float Height = -1f;
+
+        /// <summary>
+        /// Each line of the background file, when the server sent one, is a map line: whether it
+        /// also shows in track-up (true/false), then its points as normalized east north pairs.
         /// </summary>
         public void LoadBackgrounds()
         {
+            foreach (string[] fields in FlyPlanLoader.ReadFields(FileName) ?? new string[0][])
+            {
+                if (fields.Length == 0)
+                {
+                    continue;
+                }
+                Vector3[] points = new Vector3[(fields.Length - 1) / 2];
+                for (int i = 0; i < points.Length; i++)
+                {
+                    points[i] = Position.NormlizedToVector3(fields[2 * i + 1], fields[2 * i + 2]) + Vector3.up * Height;
+                }
+                VectorLine line = new VectorLine("Background Line " + lines.Count, points, Color.gray, null, 1f, LineType.Continuous, Joins.Weld);
+                line.vectorObject.transform.SetParent(transform, false);
+                line.Draw3D();
+                lines.Add(new BackgroundLine { line = line, showInTrackup = bool.Parse(fields[0]) });
+            }
         }
 
         /// <summary>

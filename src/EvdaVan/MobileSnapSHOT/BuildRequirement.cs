@@ -7,6 +7,12 @@ namespace EvdaVan.MobileSnapSHOT
     /// </summary>
     public class BuildRequirement : MonoBehaviour
     {
+        /// <summary>
+        /// The oldest server build this client works with. Servers before 1.4.2 work, without the
+        /// retrieval of missed photo triggers.
+        /// </summary>
+        public const string MinimumServerBuild = "1.4.0";
+
         public string ServerAddress;
         public int ServerPort;
         public BuildVersion serverBuildVersion;
@@ -16,7 +22,18 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public bool isBuildCompatibleWithServer(out string message)
         {
-            throw new System.NotImplementedException(); // issue 4
+            using (ServerConnection connection = new ServerConnection(ServerAddress, ServerPort))
+            {
+                serverBuildVersion = BuildVersion.parseVersionString(connection.Request("getBuildVersion"));
+            }
+            Debug.Log("BuildRequirement: server build " + serverBuildVersion.versionString);
+            if (serverBuildVersion.combined >= BuildVersion.parseVersionString(MinimumServerBuild).combined)
+            {
+                message = string.Empty;
+                return true;
+            }
+            message = "The server build " + serverBuildVersion.versionString + " is older than " + MinimumServerBuild + ", the oldest this app works with. Please update the server.";
+            return false;
         }
     }
 }

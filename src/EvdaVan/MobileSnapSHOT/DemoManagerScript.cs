@@ -38,9 +38,26 @@ namespace EvdaVan.MobileSnapSHOT
             throw new System.NotImplementedException(); // issue 9
         }
 
+        /// <summary>
+        /// Keeps the flight plan files received from the server in DemoFolder; nothing is received
+        /// in demo mode, so nothing is saved then.
+        /// </summary>
         public static void SaveDemoFlightPlanFiles()
         {
-            throw new System.NotImplementedException(); // issue 4
+            TcpFileRequester requester = ConfigurationFilesLoader.TcpFileRequester_Instance;
+            if (ConfigurationFilesLoader.IsDemoMode || requester == null || requester.ReceivedFiles.Count == 0)
+            {
+                return;
+            }
+            System.IO.Directory.CreateDirectory(DemoFolder);
+            foreach (string fileName in FlyPlanLoader.FlightPlanFileNames)
+            {
+                byte[] bytes;
+                if (requester.ReceivedFiles.TryGetValue(fileName, out bytes))
+                {
+                    System.IO.File.WriteAllBytes(System.IO.Path.Combine(DemoFolder, fileName), bytes);
+                }
+            }
         }
     }
 }

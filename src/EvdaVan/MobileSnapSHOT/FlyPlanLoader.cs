@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 namespace EvdaVan.MobileSnapSHOT
@@ -170,7 +173,14 @@ namespace EvdaVan.MobileSnapSHOT
         /// <summary>
         /// The files LoadFlyPlanFiles reads; the demo mode keeps copies of them.
         /// </summary>
-        public static readonly string[] FlightPlanFileNames = { }; // issue 5
+        public static readonly string[] FlightPlanFileNames = { "flightplan.txt" };
+
+        /// <summary>
+        /// The legs shown in the overview, from the bottom layer to the top (the flight plan file
+        /// may give them): a strip's legOrder is its leg's place here (1 = bottom), and a leg not
+        /// listed is not shown.
+        /// </summary>
+        public int[] LegOrderPriority = { 1, 2, 3 };
 
         public MetaRecord metaRecord = new MetaRecord();
         public ConfNavRecord confNavRecord = new ConfNavRecord();
@@ -255,9 +265,180 @@ namespace EvdaVan.MobileSnapSHOT
             return child;
         }
 
+        /// <summary>
+        /// Reads the flight plan file (README, "Flight plan files"): a line that cannot be read is
+        /// logged and skipped. Then sets the strips up, centres the overview camera on the plan and
+        /// starts the overview displayers.
+        /// </summary>
         public void LoadFlyPlanFiles()
         {
-            throw new NotImplementedException(); // issue 5
+            boolRecord = new BoolRecord();
+            globBoolRecord = new GlobBoolRecord();
+            string fileName = FlightPlanFileNames[0];
+            string[][] lines = ReadFields(fileName);
+            if (lines == null)
+            {
+                Debug.LogError("FlyPlanLoader: no " + fileName);
+                lines = new string[0][];
+            }
+            for (int i = 0; i < lines.Length; i++)
+            {
+                try
+                {
+                    ReadPlanLine(lines[i]);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(fileName + " line " + (i + 1) + " skipped: " + e.Message);
+                }
+            }
+            foreach (FlyPlanStrip strip in strips.FindAll(s => s.firstPhotoIndex < 0 || s.lastPhotoIndex < s.firstPhotoIndex || s.lastPhotoIndex >= photoPositions.Count))
+            {
+                Debug.LogError(fileName + ": " + strip.ToString_short() + " skipped: photos " + strip.firstPhotoIndex + ".." + strip.lastPhotoIndex + " are not in the plan");
+                strips.Remove(strip);
+            }
+            setFPStrips();
+            SetOverviewCamera();
+            ConfigurationFilesLoader.OverviewStripDisplayer_Instance.createLegGos();
+            ConfigurationFilesLoader.OverviewStripEndpointDisplayer_Instance.CreateTriangleGos();
+            ConfigurationFilesLoader.OverviewPhotoTickDisplayer_Instance.createTickGos();
+            ConfigurationFilesLoader.OverviewSingleShotPhotoDisplayer_Instance.createSingleShotGos();
+            Debug.Log("FlyPlanLoader: " + strips.Count + " strips, " + photoPositions.Count + " photos");
+        }
+
+        /// <summary>
+        /// The fields of each line of a configuration file (none for a blank or comment line): in a
+        /// live session of the file the server sent, in demo mode of the copy kept in the demo
+        /// folder. Null when there is no such file.
+        /// </summary>
+        public static string[][] ReadFields(string fileName)
+        {
+            byte[] bytes = null;
+            if (ConfigurationFilesLoader.IsDemoMode)
+            {
+                string path = Path.Combine(DemoManagerScript.DemoFolder, fileName);
+                bytes = File.Exists(path) ? File.ReadAllBytes(path) : null;
+            }
+            else
+            {
+                MemoryStream stream = ConfigurationFilesLoader.TcpFileRequester_Instance.GetMemoryStream(fileName);
+                bytes = stream == null ? null : stream.ToArray();
+            }
+            if (bytes == null)
+            {
+                return null;
+            }
+            string[] lines = System.Text.Encoding.UTF8.GetString(bytes).Split('\n');
+            string[][] fields = new string[lines.Length][];
+            for (int i = 0; i < lines.Length; i++)
+            {
+                fields[i] = lines[i].Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            }
+            return fields;
+        }
+
+        private void ReadPlanLine(string[] fields)
+        {
+            if (fields.Length == 0 || fields[0] == "center")
+            {
+                return; // the centre is MidMeridianPosition.initializeCenter's
+            }
+            CultureInfo invariant = CultureInfo.InvariantCulture;
+            if (fields[0] == "photo")
+            {
+                Vector3 position = Position.NormlizedToVector3(fields[1], fields[2]);
+                position.y = FlyPlanStrip.Height;
+                photoPositions.Add(new FlightPlanPhotoPosition { id = photoPositions.Count, position = position, type = FlightPlanPhotoPosition.Type.Planned });
+            }
+            else if (fields[0] == "legOrderPriority")
+            {
+                LegOrderPriority = Array.ConvertAll(fields[1..], leg => int.Parse(leg, invariant));
+            }
+            else if (fields[0] == "strip")
+            {
+                FlyPlanStrip strip = new FlyPlanStrip
+                {
+                    id = long.Parse(fields[1], invariant),
+                    sectionId = long.Parse(fields[2], invariant),
+                    legId = long.Parse(fields[3], invariant),
+                    userId = long.Parse(fields[4], invariant),
+                    altitude = float.Parse(fields[5], invariant),
+                    required = bool.Parse(fields[6]),
+                    legRequired = bool.Parse(fields[7]),
+                    isSinglePhotoStrip = bool.Parse(fields[8]),
+                    firstPhotoIndex = int.Parse(fields[9], invariant),
+                    lastPhotoIndex = int.Parse(fields[10], invariant),
+                    specification = new RunSpecification { stripWidth = float.Parse(fields[11], invariant) },
+                    sequenceNumber = int.Parse(fields[12], invariant),
+                    displayString = fields[1]
+                };
+                strip.displayedFirstPhotoIndex = strip.firstPhotoIndex;
+                strip.displayedLastPhotoIndex = strip.lastPhotoIndex;
+                strip.setPhotoOnIndex(int.Parse(fields[13], invariant));
+                strips.Add(strip);
+            }
+            else
+            {
+                // "record.field value", e.g. "confNavRecord.ils_dots 5".
+                string[] name = fields[0].Split('.');
+                FieldInfo recordField = name.Length == 2 && name[0].EndsWith("Record") ? GetType().GetField(name[0]) : null;
+                object record = recordField == null ? null : recordField.GetValue(this);
+                FieldInfo field = record == null ? null : record.GetType().GetField(name[1]);
+                if (field == null)
+                {
+                    throw new FormatException("unknown line \"" + fields[0] + "\"");
+                }
+                field.SetValue(record, Convert.ChangeType(fields[1], field.FieldType, invariant));
+            }
+        }
+
+        /// <summary>
+        /// Sets each strip as its readers expect, from its photos: ends, middle, length, heading
+        /// (direction.y, degrees clockwise from north), corners, leg order and colours, then its
+        /// line, end points and numbers.
+        /// </summary>
+        private void setFPStrips()
+        {
+            FlyPlanStrip.CreateSharedLegMaterials();
+            foreach (FlyPlanStrip strip in strips)
+            {
+                strip.startPosition = photoPositions[strip.firstPhotoIndex].position;
+                strip.endPosition = photoPositions[strip.lastPhotoIndex].position;
+                strip.midPosition = (strip.startPosition + strip.endPosition) * 0.5f;
+                strip.length = Vector3.Distance(strip.startPosition, strip.endPosition);
+                Vector3 line = strip.GetFlatDirection();
+                strip.direction = new Vector3(0f, Mathf.Repeat(Mathf.Atan2(line.x, line.z) * Mathf.Rad2Deg, 360f), 0f);
+                strip.stripCorners = strip.getFourCornersOfStrip();
+                strip.legOrder = Array.IndexOf(LegOrderPriority, (int)strip.legId) + 1;
+                strip.legShown = strip.legOrder > 0;
+                strip.setOverviewColorFormat();
+                strip.InitStrip();
+                strip.displayedPhotoMidPoint = strip.midPosition;
+                strip.displayedPhotoDistance = strip.length;
+                strip.InitStartEndPoints();
+                strip.InitStripNumbers(0f);
+            }
+        }
+
+        /// <summary>
+        /// Centres the overview on the plan's photos. DefaultCameraHeight is the distance at which
+        /// the overview camera (orthographic size = distance * OrthographicSizeScaler) shows the
+        /// whole plan across the narrower side of the screen, with OverviewFlightPlanScaler to
+        /// spare.
+        /// </summary>
+        private void SetOverviewCamera()
+        {
+            BBox box = new BBox();
+            foreach (FlightPlanPhotoPosition photo in photoPositions)
+            {
+                box.CheckMinMax(photo.position);
+            }
+            FlightPlanCenterPos = photoPositions.Count == 0 ? Vector3.zero : (box.min + box.max) * 0.5f;
+            CameraControllerScript cameras = ConfigurationFilesLoader.CameraController_Instance;
+            OverviewScript overview = ConfigurationFilesLoader.Overview_Instance;
+            float shown = box.GetWidthDepthSize() * (1f + overview.OverviewFlightPlanScaler) / Mathf.Min(1f, cameras.OverviewCamera.aspect);
+            DefaultCameraHeight = Mathf.Clamp(shown / (2f * cameras.OrthographicSizeScaler), overview.OverviewFlightPlanDistMin, overview.OverviewFlightPlanDistMax);
+            ResetFlightPlanObject();
         }
 
         #region Sub flight plans
@@ -470,9 +651,18 @@ namespace EvdaVan.MobileSnapSHOT
             }
         }
 
+        /// <summary>
+        /// Draws the selected run's planned photos in the overview style, once the run overview's
+        /// camera has been placed (the next frame).
+        /// </summary>
         public IEnumerator DrawOverviewRunPhotos()
         {
-            throw new NotImplementedException(); // issue 5
+            yield return null;
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            for (int i = strip.displayedFirstPhotoIndex; i <= strip.displayedLastPhotoIndex; i++)
+            {
+                photoPositions[i].SetNormalView(PhotoLineWidth);
+            }
         }
 
         public void EnablePlannedPhotoColliders(bool enable)

@@ -355,8 +355,8 @@ namespace EvdaVan.MobileSnapSHOT{
             if (specification == null) { //solve this problem first
                 return new Vector3[4];
             }
-            var x = Math.Abs(endPosition.x-startPosition.x);
-	        var z = Math.Abs(endPosition.z-startPosition.z);
+            var x = endPosition.x-startPosition.x;
+	        var z = endPosition.z-startPosition.z;
 	        var widthSpacing = (float)Math.Sqrt(x*x+z*z);
 	        var corners = new Vector3[4];
 

@@ -22,11 +22,21 @@ namespace EvdaVan.MobileSnapSHOT
         public double north;
 
         /// <summary>
-        /// Sets the centre before anything is placed relative to it.
+        /// Sets the centre before anything is placed relative to it: from the flight plan file's
+        /// "center east north" line (metres), or 0, 0 when it has none.
         /// </summary>
         public static void initializeCenter()
         {
-            throw new NotImplementedException(); // issue 5
+            centerEast = 0;
+            centerNorth = 0;
+            foreach (string[] fields in FlyPlanLoader.ReadFields(FlyPlanLoader.FlightPlanFileNames[0]) ?? new string[0][])
+            {
+                if (fields.Length > 0 && fields[0] == "center")
+                {
+                    centerEast = double.Parse(fields[1], CultureInfo.InvariantCulture);
+                    centerNorth = double.Parse(fields[2], CultureInfo.InvariantCulture);
+                }
+            }
         }
 
         /// <summary>

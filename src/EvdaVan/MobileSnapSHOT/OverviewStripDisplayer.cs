@@ -943,10 +943,11 @@ namespace EvdaVan.MobileSnapSHOT
             legSelectedTickTwoGo.transform.position = temp2;
         }
 
-        // to be called when user selects a different Run in a MRDM run.
+        // to be called when user selects a different Run in a MRDM run: the next Update redraws
+        // the highlight on the new run's strip.
         public void UpdateBasedOnRunSelected ()
         {
-            stripSelected = true;
+            legSelectedGo.SetActive (false);
         }
 
         public void UpdateBasedOnSafeZone ()

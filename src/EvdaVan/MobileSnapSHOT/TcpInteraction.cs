@@ -1,18 +1,22 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace EvdaVan.MobileSnapSHOT
 {
     /// <summary>
-    /// The command connection to the flight server.
+    /// The command connection to the flight server; each command waits for the server's answer.
     /// </summary>
     public class TcpInteraction : MonoBehaviour
     {
         public string ServerAddress;
         public int ServerPort;
 
+        private ServerConnection connection;
+
         public void connectToTcpServer()
         {
-            throw new System.NotImplementedException(); // issue 4
+            connection = new ServerConnection(ServerAddress, ServerPort);
+            Debug.Log("TcpInteraction: connected to " + ServerAddress + ":" + ServerPort);
         }
 
         /// <summary>
@@ -21,27 +25,38 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public void openLoadedFlightPlanCommand()
         {
-            throw new System.NotImplementedException(); // issue 4
+            Send("openLoadedFlightPlan");
+            ConfigurationFilesLoader.Instance.LoadConfigurationFiles();
         }
 
         public void requestAllPanelDataCommand()
         {
-            throw new System.NotImplementedException(); // issue 4
+            Send("requestAllPanelData");
         }
 
         public void MoveAirplane(Vector3 position)
         {
-            throw new System.NotImplementedException(); // issue 4
+            Send(string.Format(CultureInfo.InvariantCulture, "MoveAirplane {0} {1} {2}", position.x, position.y, position.z));
         }
 
         public void AdjustALineCommandByIndex(int stripId, int sectionId, int legId, int oldPhotoIndex, int newPhotoIndex)
         {
-            throw new System.NotImplementedException(); // issue 4
+            Send("AdjustALineByIndex " + stripId + " " + sectionId + " " + legId + " " + oldPhotoIndex + " " + newPhotoIndex);
         }
 
         public void ManualSequenceRunsCommand()
         {
-            throw new System.NotImplementedException(); // issue 4
+            Send("ManualSequenceRuns");
+        }
+
+        private void Send(string command)
+        {
+            connection.Request(command);
+        }
+
+        private void OnDestroy()
+        {
+            connection?.Dispose();
         }
     }
 }

@@ -1,18 +1,80 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using UnityEngine;
 
 namespace EvdaVan.MobileSnapSHOT
 {
     /// <summary>
-    /// Receives the flight server's UDP packets and hands each to its handler.
+    /// Receives the flight server's UDP packets ("header|data") on a background thread and hands
+    /// each to its handler on the main thread, in Update.
     /// </summary>
     public class UdpPacketProcessor : MonoBehaviour
     {
         public string ServerAddress;
         public int ServerPort;
+        /// <summary>
+        /// The local port the packets arrive on; 0 takes any free port.
+        /// </summary>
+        public int ListenPort;
 
+        private UdpClient socket;
+        private readonly ConcurrentQueue<string> packets = new ConcurrentQueue<string>();
+
+        /// <summary>
+        /// Binds the socket and sends "hello" to the server, which then sends its packets to the
+        /// address that hello came from.
+        /// </summary>
         public void ConnectToServer()
         {
-            throw new System.NotImplementedException(); // issue 4
+            socket = new UdpClient(ListenPort);
+            IPAddress server = Dns.GetHostAddresses(ServerAddress).First(a => a.AddressFamily == AddressFamily.InterNetwork);
+            byte[] hello = Encoding.UTF8.GetBytes("hello");
+            socket.Send(hello, hello.Length, new IPEndPoint(server, ServerPort));
+            Debug.Log("UdpPacketProcessor: listening on port " + ((IPEndPoint)socket.Client.LocalEndPoint).Port);
+            new Thread(Receive) { IsBackground = true }.Start();
+        }
+
+        private void Receive()
+        {
+            try
+            {
+                IPEndPoint from = null;
+                while (true)
+                {
+                    packets.Enqueue(Encoding.UTF8.GetString(socket.Receive(ref from)));
+                }
+            }
+            catch (System.Exception)
+            {
+                // The socket was closed.
+            }
+        }
+
+        private void Update()
+        {
+            string packet;
+            while (packets.TryDequeue(out packet))
+            {
+                int bar = packet.IndexOf('|');
+                string header = bar < 0 ? packet : packet.Substring(0, bar);
+                string data = bar < 0 ? string.Empty : packet.Substring(bar + 1);
+                switch (header)
+                {
+                    case "plane":
+                        ConfigurationFilesLoader.AirplaneController_Instance.processAnUpdPacket(header, data);
+                        break;
+                    // Issues 6 and 7 add the drift, photo-trigger, run and panel-data packets here.
+                }
+            }
+        }
+
+        private void OnDestroy()
+        {
+            socket?.Close();
         }
     }
 }
