@@ -11,12 +11,13 @@ namespace Host
     public static class Program
     {
         const string Usage = "usage: Host [--frames 100] [--screen 1080x1920] [--mode PILOT|SIM|MASTER] [--demo]"
-            + " [--server localhost] [--port 5000] [--udp-port 5001] [--listen-port 0] [--prefs FILE] [--data DIR]";
+            + " [--server localhost] [--port 5000] [--udp-port 5001] [--listen-port 0] [--prefs FILE] [--data DIR] [--input FILE]";
 
         public static int Main(string[] args)
         {
             var options = new SceneOptions();
             int frames = 100;
+            InputScript input = new InputScript(new string[0]);
             // Unity keeps these per app; here beside the program unless --prefs/--data say otherwise.
             PlayerPrefs.SetFilePath(System.IO.Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt"));
             Application.SetPersistentDataPath(System.IO.Path.Combine(AppContext.BaseDirectory, "persistent"));
@@ -38,12 +39,12 @@ namespace Host
                     case "--listen-port": options.ListenPort = int.Parse(Value()); break;
                     case "--prefs": PlayerPrefs.SetFilePath(Value()); break;
                     case "--data": Application.SetPersistentDataPath(Value()); break;
+                    case "--input": input = InputScript.Read(Value()); break;
                     default: Console.Error.WriteLine(Usage); return 2;
                 }
             }
             Scene.Build(options);
-            // The gestures' input (--input FILE, issue 8) is delivered around the frames here.
-            Engine.Run(frames);
+            input.Run(frames);
             Console.Write(Engine.DumpScene());
             return 0;
         }

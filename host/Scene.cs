@@ -45,7 +45,7 @@ namespace Host
             Cameras();
             Panels();
             Ferry();
-            // The object with the gesture scripts (TapScript, DragScript, PinchToZoom, SwipeScript) comes with issue 8.
+            Gestures();
             if (options.Demo)
             {
                 Demo();
@@ -129,7 +129,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The airplane and the objects it moves; the live airplane's handling is issue 6.
+        /// The airplane and the objects it moves: its turn-radius circles and labels, and the drift
+        /// arrows' displayer.
         /// </summary>
         static void Airplane()
         {
@@ -140,6 +141,8 @@ namespace Host
             GameObject received = Root("Received Position Object");
             GameObject airplaneTo = Root("Airplane To Position Object");
             GameObject controllerGo = Root("Airplane Controller");
+            // The third-person camera looks at it from behind the airplane.
+            focus.transform.SetParent(controllerGo.transform, false);
             GameObject model = Child(controllerGo, "Airplane Model");
             GameObject topDown = Child(model, "Top Down Airplane");
             topDown.AddComponent<SpriteRenderer>();
@@ -162,12 +165,16 @@ namespace Host
             controller.HeadingMaterial = Mat("Heading", Color.yellow);
             controller.AirplaneCollider = controllerGo.AddComponent<BoxCollider>();
             controller.AirspaceCollider = Child(controllerGo, "Airspace Collider").AddComponent<BoxCollider>();
+            // The marker is 2% of the camera distance across, centred on the received position.
+            controller.Scaler = 0.02f;
+            controller.PosOffsetZScaler = 0f;
 
             TurnRadiusScript turn = controllerGo.AddComponent<TurnRadiusScript>();
             turn.TurnRadiusParent = Root("Turn Radius Parent");
             turn.radiusLabel1 = RadiusLabel(turn.TurnRadiusParent, "Radius Label 1");
             turn.radiusLabel2 = RadiusLabel(turn.TurnRadiusParent, "Radius Label 2");
-            turn.TurnRadiusCirclesParent = Root("Turn Radius Circles Parent");
+            // Under the parent that follows the airplane, so the circles sit one radius to its sides.
+            turn.TurnRadiusCirclesParent = Child(turn.TurnRadiusParent, "Turn Radius Circles Parent");
 
             Root("Drift Angle Displayer").AddComponent<DriftAngleDisplayer>();
             Root("Selected Run's Off Track Limit Displayer").AddComponent<OffTrackLimitDisplayer>();
@@ -200,6 +207,17 @@ namespace Host
             OverviewScript overview = controllerGo.AddComponent<OverviewScript>();
             overview.TrackupOverviewMarker = Child(controllerGo, "Trackup Overview Marker", false);
             TrackUpViewScript trackup = controllerGo.AddComponent<TrackUpViewScript>();
+            // Line widths in scene units (km), as the stand-in's vector lines take them.
+            trackup.SelectedLineWidth = 0.02f;
+            trackup.SafeZoneLineWidth = 0.02f;
+            trackup.TPSafeZoneLineWidth = 0.05f;
+            trackup.TrackupBoxLineWidth = 0.02f;
+            trackup.TPLineWidthScale = 0.05f;
+            trackup.PhotoLineWidthScale = 0.02f;
+            trackup.TakenLineWidthScale = 0.01f;
+            trackup.TPPhotoLineWidthMin = 0.02f;
+            trackup.TPPhotoLineWidthMax = 0.1f;
+            trackup.ThirdDistanceScaler = 1f;
             trackup.ThirdPersonPanel = Root("Trackup Third Person Panel");
             trackup.ThirdRunDistanceLabel = Label(trackup.ThirdPersonPanel, "Run Distance Label");
             trackup.ThirdTimeLabel = Label(trackup.ThirdPersonPanel, "Time Label");
@@ -232,6 +250,10 @@ namespace Host
             buttons.StopRunButton = Child(buttonsGo, "Stop Run Button");
             buttons.PhotoFlagButton = Child(buttonsGo, "Photo Flag Button");
             buttons.TriggerCameraButton = Child(buttonsGo, "Trigger Camera Button");
+            ButtonMessage trackupButton = Child(buttonsGo, "Trackup Button").AddComponent<ButtonMessage>();
+            trackupButton.target = buttonsGo;
+            trackupButton.functionName = "OnTrackupButton";
+            Child(buttonsGo, "Third Person Button").AddComponent<ThirdPersonButtonScript>();
 
             GameObject statusGo = Root("Status Panel");
             StatusPanelScript status = statusGo.AddComponent<StatusPanelScript>();
@@ -277,19 +299,37 @@ namespace Host
         }
 
         /// <summary>
-        /// The parents and prefabs of the ferry plans (issue 10).
+        /// The parents and prefabs of the ferry plans: a list entry (label over a background and a
+        /// line) and a pin lying flat (base, number, and a name label south of it, with its trigger
+        /// box and a background scaled to the name).
         /// </summary>
         static void Ferry()
         {
             GameObject ferryGo = Root("Ferry Plan Loader");
             FerryPlanLoader ferry = ferryGo.AddComponent<FerryPlanLoader>();
             ferry.Ferry2DLabelPrefab = Engine.CreatePrefab("Ferry 2D Label");
-            ferry.Ferry2DLabelPrefab.AddComponent<UILabel>();
-            ferry.Ferry3DPinPrefab = Engine.CreatePrefab("Ferry 3D Pin");
-            ferry.Ferry3DPinPrefab.AddComponent<TextMesh>();
+            ferry.Ferry2DLabelPrefab.AddComponent<UILabel>().height = 40;
+            ferry.Ferry2DLabelPrefab.AddComponent<FerryLabelScript>();
+            Child(ferry.Ferry2DLabelPrefab, "Background").AddComponent<UISprite>();
+            Child(ferry.Ferry2DLabelPrefab, "Line").AddComponent<UISprite>().height = 2;
+            GameObject pin = ferry.Ferry3DPinPrefab = Engine.CreatePrefab("Ferry 3D Pin");
+            pin.AddComponent<TweenScale>().enabled = false;
+            Child(pin, "Ferry Pin Base").AddComponent<MeshRenderer>();
+            Child(pin, "Ferry Pin Number").AddComponent<TextMesh>();
+            GameObject label = Child(pin, "Ferry 3D Label");
+            label.transform.localPosition = new Vector3(0f, 0.02f, -0.6f);
+            label.AddComponent<TextMesh>();
+            label.AddComponent<FerryLabel3DScript>();
+            BoxCollider box = label.AddComponent<BoxCollider>();
+            box.size = new Vector3(4f, 0.1f, 0.5f);
+            box.isTrigger = true;
+            GameObject background = Child(label, "Background");
+            background.transform.localScale = new Vector3(0.3f, 1f, 0.5f);
+            background.AddComponent<MeshRenderer>();
             ferry.FerryLoadPanel = Child(ferryGo, "Ferry Load Panel", false);
             ferry.parentFerryList = Child(ferryGo, "Ferry List");
             ferry.parent2DLabels = Child(ferry.parentFerryList, "Ferry 2D Labels");
+            ferry.parent2DLabels.AddComponent<UIPanel>().width = 300f;
             ferry.parent3DPins = Child(ferryGo, "Ferry 3D Pins");
             ferry.parentBorders = Child(ferryGo, "Ferry Borders");
             ferry.parentCocentricCircles = Child(ferryGo, "Ferry Circles");
@@ -297,11 +337,68 @@ namespace Host
         }
 
         /// <summary>
-        /// Demo mode (issue 9): the "Demo Manager" that ConfigurationFilesLoader.Init looks up.
+        /// The object FingerGestures sends the map's gestures to, with their handlers; the UI
+        /// camera that swipes step along its row of targets, each over a panel that a tap punches
+        /// (off the map, east); the run planning buttons.
+        /// </summary>
+        static void Gestures()
+        {
+            GameObject go = Root(InputScript.GestureObject);
+            go.AddComponent<TapScript>();
+            go.AddComponent<DragScript>();
+            go.AddComponent<PinchToZoom>();
+            SwipeScript swipe = go.AddComponent<SwipeScript>();
+            swipe.UICamera = Root("UI Camera 3D").AddComponent<UICamera3D>();
+            swipe.UICamera.Targets = new Transform[3];
+            GameObject row = Root("UI Camera Targets");
+            for (int i = 0; i < 3; i++)
+            {
+                Transform target = swipe.UICamera.Targets[i] = Child(row, "Target " + (i + 1)).transform;
+                target.position = new Vector3(1000f + (20f * i), 10f, 0f);
+                target.rotation = Quaternion.Euler(90f, 0f, 0f);
+                GameObject panel = Child(row, "Swipe Panel " + (i + 1));
+                panel.transform.position = new Vector3(1000f + (20f * i), 0f, 0f);
+                panel.AddComponent<BoxCollider>().size = new Vector3(16f, 0.1f, 16f);
+            }
+            swipe.UICamera.transform.position = swipe.UICamera.Targets[0].position;
+            swipe.UICamera.transform.rotation = swipe.UICamera.Targets[0].rotation;
+            GameObject buttons = Root("Run Planning Buttons");
+            Child(buttons, "Adjust Line Button").AddComponent<AdjustLineButtonScript>();
+            GameObject sequence = Child(buttons, "Sequence Button");
+            sequence.AddComponent<SequenceButtonScript>();
+            ButtonMessage reset = Child(buttons, "Reset Sequence Button").AddComponent<ButtonMessage>();
+            reset.target = sequence;
+            reset.functionName = "ResetSequence";
+        }
+
+        /// <summary>
+        /// Demo mode (issue 9), as a demo scene has it: the network objects off, the "Demo
+        /// Manager" with the demo flight's settings, the waypoints' parent and prefab, and the
+        /// airplane's waypoint flyer, path flyer and "Cesna" model. Distances in scene units (km).
         /// </summary>
         static void Demo()
         {
-            Root("Demo Manager").AddComponent<DemoManagerScript>();
+            roots.Remove(roots.Find(r => r.name == "Network"));
+            GameObject go = Root("Demo Manager");
+            DemoManagerScript demo = go.AddComponent<DemoManagerScript>();
+            demo.WaypointParent = Child(go, "Waypoints").transform;
+            demo.WaypointPrefab = Engine.CreatePrefab("Waypoint");
+            demo.WaypointPrefab.AddComponent<MeshCollider>();
+            demo.DemoWPDistance = 5f;
+            demo.DemoRunStartOffset = 0.25f;
+            demo.DemoPhotoDelay = 0.5f;
+            demo.DemoSZWidth = 0.6f;
+            demo.DemoTPLineWidthMin = 0.02f;
+            demo.DemoTPLineWidthMax = 0.1f;
+            demo.DemoTPLineWidthScale = 0.05f;
+            demo.DemoTurnRadius = 0.8f;
+            demo.DemoTurnRadiusOffset = 0.1f;
+            demo.DemoTurnOffsetMin = -0.5f;
+            demo.DemoTurnOffsetMax = 0.5f;
+            GameObject airplane = roots.Find(r => r.name == "Airplane Controller");
+            airplane.AddComponent<WaypointsScript>().Waypoints = new List<GameObject>();
+            airplane.AddComponent<AirPlaneFlyer>().enabled = false;
+            Child(airplane, "Cesna").AddComponent<MeshRenderer>();
         }
 
         /// <summary>

@@ -86,10 +86,10 @@ public class CrossTrackDeviationDisplayer : MonoBehaviour
     public void getColorSettings()
     {
         // This fallback string is used only when the key was never saved or was deleted.
-        string defaultLeftColor = PlayerPrefs.GetString(leftColorKey, "0 255 0 0");
+        string defaultLeftColor = PlayerPrefs.GetString(leftColorKey, "0 255 0 255");
         leftColor = ColorParser.ParseColor32Strings(defaultLeftColor,' ');
 
-        string defaultRightColor = PlayerPrefs.GetString(rightColorKey, "0 255 255 0");
+        string defaultRightColor = PlayerPrefs.GetString(rightColorKey, "0 255 255 255");
         rightColor = ColorParser.ParseColor32Strings(defaultRightColor, ' ');
     }
 
@@ -146,8 +146,7 @@ public class CrossTrackDeviationDisplayer : MonoBehaviour
 
         borderColor = Color.black;
 
-        leftColor = Color.green;
-        rightColor = Color.cyan;
+        getColorSettings();
 
         airplaneGo = GameObject.Find("Airplane Controller/Airplane Model/Top Down Airplane");
         trackupCamera = ConfigurationFilesLoader.CameraController_Instance.TrackupCamera;

@@ -143,8 +143,8 @@ public class DriftAngleDisplayer : MonoBehaviour {
 		
 		shift = ConfigurationFilesLoader.AirplaneController_Instance.HeadingLineOffset.y;
 		
-		// The offsets are added every time this runs, so angleStartPosition.y keeps growing by
-		// shift + 0.01 (or shift - 0.02) each frame unless something else resets it.
+		// Both arrows start at the airplane, just above (or below) its heading line.
+		angleStartPosition = ConfigurationFilesLoader.AirplaneController_Instance.AirplaneModelTransform.position;
 		wcaStartPosition = angleStartPosition;
 		
 		if (aboveHeading)

@@ -33,9 +33,16 @@ namespace EvdaVan.MobileSnapSHOT
             get { return System.IO.Path.Combine(Application.persistentDataPath, "Demo"); }
         }
 
+        /// <summary>
+        /// Demo mode has no server: the flight plan a live session kept in DemoFolder is loaded
+        /// (FlyPlanLoader reads it from there in demo mode) where a live start loads the received
+        /// one.
+        /// </summary>
         public void InitDemoMode()
         {
-            throw new System.NotImplementedException(); // issue 9
+            IsDemoColliderSet = false;
+            MidMeridianPosition.initializeCenter();
+            ConfigurationFilesLoader.FlyPlanLoader_Instance.LoadFlyPlanFiles();
         }
 
         /// <summary>

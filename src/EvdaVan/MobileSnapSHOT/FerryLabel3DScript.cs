@@ -86,9 +86,9 @@ namespace EvdaVan.MobileSnapSHOT
 		{
 			float cameraDistance = ConfigurationFilesLoader.CameraController_Instance.GetCameraDistance();
 
-			// While overlapping another label, each frame pushes one of the pair by
-			// Label3DOffset.z times Labels3DScale. The label whose plan centre has the larger or
-			// equal z pushes the other down; the other moves itself up.
+			// While overlapping another label, each frame each label of the pair pushes the other
+			// by Label3DOffset.z times Labels3DScale. The label whose plan centre has the larger or
+			// equal z pushes the other down; the other pushes it up.
 			if( _wasStay )
 			{
 				FerryLabel3DScript otherLabelScript = _other.GetComponent < FerryLabel3DScript >();
@@ -98,7 +98,7 @@ namespace EvdaVan.MobileSnapSHOT
 				}
 				else
 				{
-					transform.position += new Vector3( 0, 0, _ferryLoader.Label3DOffset.z * _ferryLoader.Labels3DScale );
+					_other.position += new Vector3( 0, 0, _ferryLoader.Label3DOffset.z * _ferryLoader.Labels3DScale );
 				}
 			}
 

@@ -111,9 +111,8 @@ namespace EvdaVan.MobileSnapSHOT
 		private void initializeCrosshair()
 		{
 			Vector3 pointOffset = new Vector3( center.x, center.y + _ferryPlanLoader.CrosshairOffset, center.z );
-			// Both lines are built along the forward axis here; UpdateFerryPlan later rebuilds
-			// line 1 along the right axis.
-			crossLine1 = new VectorLine( string.Empty, new Vector3[] { ( pointOffset + Vector3.forward * _ferryPlanLoader.CrosshairScale ), ( pointOffset - Vector3.forward * _ferryPlanLoader.CrosshairScale ) }, Color.cyan, null, 1.0f, LineType.Continuous, Joins.None );
+			// Line 1 runs along the right axis and line 2 along the forward axis, as in UpdateFerryPlan.
+			crossLine1 = new VectorLine( string.Empty, new Vector3[] { ( pointOffset + Vector3.right * _ferryPlanLoader.CrosshairScale ), ( pointOffset - Vector3.right * _ferryPlanLoader.CrosshairScale ) }, Color.cyan, null, 1.0f, LineType.Continuous, Joins.None );
 			crossLine2 = new VectorLine( string.Empty, new Vector3[] { ( pointOffset + Vector3.forward * _ferryPlanLoader.CrosshairScale ), ( pointOffset - Vector3.forward * _ferryPlanLoader.CrosshairScale ) }, Color.cyan, null, 1.0f, LineType.Continuous, Joins.None );
 			crossLine1.name = "Cross Line 1 for fp: " + fpName;
 			crossLine2.name = "Cross Line 2 for fp: " + fpName;
@@ -127,9 +126,6 @@ namespace EvdaVan.MobileSnapSHOT
 
 		private void initalizeConcentricCircles()
 		{
-			// The circle parent is placed at the loader's current plan centre, which only lines up
-			// with this plan when this plan is current.
-			_ferryPlanLoader.parentCocentricCircles.SetPosition( _ferryPlanLoader.CurrentPlan.center );
 			concentricCircles = new List < VectorLine >();
 			Vector3 pointOffset = new Vector3( center.x, center.y + _ferryPlanLoader.CrosshairOffset, center.z );
 
@@ -338,8 +334,7 @@ namespace EvdaVan.MobileSnapSHOT
 				initializeCrosshair();
 				initalizeConcentricCircles();
 			}
-			// Nothing here fills the box from the positions, so the size reflects whatever state
-			// BBox starts in.
+			initBoundingBox();
 			PlanSize = boundingBox.GetWidthDepthSize();
 		}
 	}

@@ -47,7 +47,15 @@ namespace EvdaVan.MobileSnapSHOT
         /// The tick line of a planned photo, made when the photo is first styled for track-up.
         /// </summary>
         public VectorLine photoLine;
+        /// <summary>
+        /// The X of a taken photo in the track-up view, under "Updated Photos Xs".
+        /// </summary>
+        public VectorLine trackupXLine;
         public GameObject overviewTickGo;
+        /// <summary>
+        /// The demo run's trigger at a planned photo (FlyPlanLoader.EnableDemoPhotoColliders).
+        /// </summary>
+        public GameObject tickColliderGo;
 
         /// <summary>
         /// The square of a taken photo in the overview, made by OverviewPhotoTriggerDisplayer while
@@ -76,47 +84,120 @@ namespace EvdaVan.MobileSnapSHOT
 
         public void EnablePhotoTickCollider(bool enable)
         {
-            throw new NotImplementedException(); // issue 9
+            if (tickColliderGo != null)
+            {
+                tickColliderGo.SetActive(enable);
+            }
         }
 
+        /// <summary>
+        /// The overview look: the overview ticks are OverviewPhotoTickDisplayer's, so the track-up
+        /// tick is put away.
+        /// </summary>
         public void SetNormalView(float lineWidth)
         {
-            throw new NotImplementedException(); // issue 7
+            if (photoLine != null)
+            {
+                photoLine.lineWidth = lineWidth;
+                photoLine.active = false;
+            }
         }
 
+        /// <summary>
+        /// The track-up look of a planned photo, while the track-up view shows: a tick in color
+        /// across the selected run, scale to either side of the photo.
+        /// </summary>
         public void SetTrackUpView(float scale, float lineWidth, Color color)
         {
-            throw new NotImplementedException(); // issue 7
+            if (!ConfigurationFilesLoader.CameraController_Instance.IsTrackupMode)
+            {
+                return;
+            }
+            if (photoLine == null)
+            {
+                FlyPlanLoader plan = ConfigurationFilesLoader.FlyPlanLoader_Instance;
+                photoLine = new VectorLine("Trackup Photo " + id, new Vector3[2], plan.LineMaterial, lineWidth, LineType.Continuous, Joins.Weld);
+                photoLine.vectorObject.transform.SetParent(plan.GetSubFlightPlanPlannedPhotosParent(ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.legId), false);
+            }
+            photoLine.color = color;
+            photoLine.active = true;
+            ScalePhotoPosition(scale, lineWidth);
         }
 
         public void ScalePhotoPosition(float scale, float lineWidthScale)
         {
-            throw new NotImplementedException(); // issue 7
+            if (photoLine != null)
+            {
+                Vector3 across = Quaternion.Euler(0f, 90f, 0f) * AlongRun() * scale;
+                photoLine.points3 = new[] { GetFlatPosition() - across, GetFlatPosition() + across };
+                photoLine.lineWidth = lineWidthScale;
+                photoLine.Draw3D();
+            }
         }
 
+        /// <summary>
+        /// The X of a taken photo: its arms reach scale along and across the run from the photo.
+        /// </summary>
         public void ScaleTrackupPhotoPosition(float scale, float lineWidthScale)
         {
-            throw new NotImplementedException(); // issue 7
+            if (trackupXLine != null)
+            {
+                Vector3 along = AlongRun() * scale;
+                Vector3 across = Quaternion.Euler(0f, 90f, 0f) * along;
+                Vector3 p = GetFlatPosition();
+                // One line through both diagonals, back over the centre in between.
+                trackupXLine.points3 = new[] { p - along - across, p + along + across, p, p + along - across, p - along + across };
+                trackupXLine.lineWidth = lineWidthScale;
+                trackupXLine.Draw3D();
+            }
         }
 
+        /// <summary>
+        /// Shows the X of a taken photo in the track-up view, red when flagged, at the view's
+        /// taken-photo size.
+        /// </summary>
         public void DisplayTrackupXPhotoPosition()
         {
-            throw new NotImplementedException(); // issue 7
+            if (trackupXLine == null)
+            {
+                trackupXLine = new VectorLine("Trackup Photo X " + idServerAssigned, new Vector3[5], ConfigurationFilesLoader.FlyPlanLoader_Instance.LineMaterial, 1f, LineType.Continuous, Joins.Weld);
+                trackupXLine.vectorObject.transform.SetParent(ConfigurationFilesLoader.FlyPlanLoader_Instance.UpdatedPhotosXsParent, false);
+            }
+            trackupXLine.color = (flagged ? custom_colors.RED_4 : custom_colors.GREEN_4).GetColor32();
+            trackupXLine.active = true;
+            ScaleTrackupPhotoPosition(ConfigurationFilesLoader.TrackupView_Instance.TakenPhotoScale, ConfigurationFilesLoader.TrackupView_Instance.TakenLineWidthScale);
         }
 
         public void HideTrackupXPhotoPosition()
         {
-            throw new NotImplementedException(); // issue 7
+            if (trackupXLine != null)
+            {
+                trackupXLine.active = false;
+            }
         }
 
+        /// <summary>
+        /// Redraws the X, whose photo may have been flagged since.
+        /// </summary>
         public void UpdateTrackupPhotoXLine()
         {
-            throw new NotImplementedException(); // issue 7
+            DisplayTrackupXPhotoPosition();
         }
 
+        /// <summary>
+        /// Hides the taken photo's own line; its overview square is OverviewPhotoTriggerDisplayer's.
+        /// </summary>
         public void HideUpdatedPhoto()
         {
-            throw new NotImplementedException(); // issue 7
+            EnablePhotoTick(false);
+        }
+
+        /// <summary>
+        /// The flat unit direction of the selected run's strip.
+        /// </summary>
+        private static Vector3 AlongRun()
+        {
+            return ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.GetFlatDirection().normalized;
         }
     }
 }

@@ -146,9 +146,23 @@ namespace EvdaVan.MobileSnapSHOT
                 throw new NotImplementedException(); // issue 8
             }
 
+            /// <summary>
+            /// Removes the demo run's photo triggers from this leg's strips.
+            /// </summary>
             public void SubFlightPlanExitDemoRun()
             {
-                throw new NotImplementedException(); // issue 9
+                foreach (FlyPlanStrip strip in ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.FindAll(s => s.legId == legId))
+                {
+                    for (int i = strip.firstPhotoIndex; i <= strip.lastPhotoIndex; i++)
+                    {
+                        FlightPlanPhotoPosition photo = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[i];
+                        if (photo.tickColliderGo != null)
+                        {
+                            Destroy(photo.tickColliderGo);
+                            photo.tickColliderGo = null;
+                        }
+                    }
+                }
             }
         }
 
@@ -169,6 +183,30 @@ namespace EvdaVan.MobileSnapSHOT
         public List<FlightPlanPhotoPosition> photoPositions = new List<FlightPlanPhotoPosition>();
         public List<FlightPlanPhotoPosition> photoUpdatePositions = new List<FlightPlanPhotoPosition>();
         public SelectedRun selectedRun = new SelectedRun();
+
+        /// <summary>
+        /// Makes the strip's photos approachingPhotoIndex to exitingPhotoIndex the run being
+        /// flown, with msl as their planned altitudes when it gives one per photo, and tells the
+        /// displayers.
+        /// </summary>
+        public void SelectRun(FlyPlanStrip strip, int approachingPhotoIndex, int exitingPhotoIndex, List<float> msl)
+        {
+            SelectedRun run = new SelectedRun { selectedStrip = strip, approachingPhotoIndex = approachingPhotoIndex, exitingPhotoIndex = exitingPhotoIndex, photo_msl = msl };
+            int step = exitingPhotoIndex < approachingPhotoIndex ? -1 : 1;
+            for (int i = approachingPhotoIndex; i != exitingPhotoIndex + step; i += step)
+            {
+                Vector3 offset = photoPositions[i].position - photoPositions[approachingPhotoIndex].position;
+                run.photo_positions.Add(photoPositions[i].position);
+                run.photo_x_z_distance_to_run_start.Add(new Vector3(offset.x, 0f, offset.z));
+            }
+            run.hasMslData = msl.Count == run.photo_positions.Count;
+            selectedRun = run;
+            ConfigurationFilesLoader.TrackupPhotoTickDisplayer_Instance.updateBasedOnRunSelected();
+            ConfigurationFilesLoader.AltitudeDeviationDisplayer_Instance.updateBasedOnRunSelected();
+            ConfigurationFilesLoader.CrossTrackDeviationDisplayer_Instance.UpdateBasedOnRunSelected();
+            ConfigurationFilesLoader.CourseDeviationDisplayer_Instance.updateBasedOnRunSelected();
+            ConfigurationFilesLoader.OverviewStripDisplayer_Instance.UpdateBasedOnRunSelected();
+        }
 
         /// <summary>
         /// The files LoadFlyPlanFiles reads; the demo mode keeps copies of them.
@@ -594,14 +632,29 @@ namespace EvdaVan.MobileSnapSHOT
             }
         }
 
+        /// <summary>
+        /// Shows the selected strip's track-up background once the track-up view has settled.
+        /// </summary>
         public void DelayTrackupBackgroundUpdate(float delay)
         {
-            throw new NotImplementedException(); // issue 7
+            StartCoroutine(UpdateTrackupBackground(delay));
         }
 
+        private IEnumerator UpdateTrackupBackground(float delay)
+        {
+            yield return new WaitForSeconds(delay);
+            ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.DisplayTrackupBackground(ConfigurationFilesLoader.TrackupView_Instance.SelectedLineWidth);
+        }
+
+        /// <summary>
+        /// Draws the selected strip in its track-up style and brings the taken photos' Xs up to
+        /// date.
+        /// </summary>
         public void UpdateTrackupviewFlightPlan()
         {
-            throw new NotImplementedException(); // issue 7
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            strip.SetTrackupView(strip.lineColorInTrackup, ConfigurationFilesLoader.TrackupView_Instance.SelectedLineWidth);
+            CheckUpdatePhotoXs();
         }
 
         public void EnableBackgroundLines(bool enable)
@@ -667,17 +720,61 @@ namespace EvdaVan.MobileSnapSHOT
 
         public void EnablePlannedPhotoColliders(bool enable)
         {
-            throw new NotImplementedException(); // issue 9
+            foreach (FlightPlanPhotoPosition photo in photoPositions)
+            {
+                photo.EnablePhotoTickCollider(enable);
+            }
         }
 
+        /// <summary>
+        /// The demo run's photos get their trigger, made afresh once per run
+        /// (DemoManagerScript.IsDemoColliderSet): across the strip's width and one photo line width
+        /// along it, named as PhotoScript reads it, which records the photo when the airplane
+        /// passes.
+        /// </summary>
         public void EnableDemoPhotoColliders(bool enable)
         {
-            throw new NotImplementedException(); // issue 9
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            List<FlightPlanPhotoPosition> photos = ConfigurationFilesLoader.SnapShotInteraction_Instance.GetSelectedPhotos();
+            if (!DemoManagerScript.IsDemoColliderSet)
+            {
+                foreach (FlightPlanPhotoPosition photo in photos)
+                {
+                    if (photo.tickColliderGo != null)
+                    {
+                        Destroy(photo.tickColliderGo);
+                    }
+                    photo.tickColliderGo = new GameObject("Photo id:" + photo.id + ",legId:" + strip.legId + ",stripId:" + strip.id);
+                    photo.tickColliderGo.transform.SetParent(GetSubFlightPlanPlannedPhotosParent(strip.legId), false);
+                    photo.tickColliderGo.transform.position = photo.GetFlatPosition();
+                    photo.tickColliderGo.transform.eulerAngles = strip.direction;
+                    BoxCollider box = photo.tickColliderGo.AddComponent<BoxCollider>();
+                    box.isTrigger = true;
+                    box.size = new Vector3(strip.specification.stripWidth, 1f, PhotoLineWidth);
+                    photo.tickColliderGo.AddComponent<PhotoScript>().Position = photo.GetFlatPosition();
+                }
+                DemoManagerScript.IsDemoColliderSet = true;
+            }
+            foreach (FlightPlanPhotoPosition photo in photos)
+            {
+                photo.EnablePhotoTickCollider(enable);
+            }
         }
 
+        /// <summary>
+        /// Only the run's photos are taken in a demo run: the other planned photos' triggers are
+        /// off.
+        /// </summary>
         public void DisableDemoPlannedPhotos()
         {
-            throw new NotImplementedException(); // issue 9
+            FlyPlanStrip strip = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip;
+            foreach (FlightPlanPhotoPosition photo in photoPositions)
+            {
+                if (photo.id < strip.displayedFirstPhotoIndex || photo.id > strip.displayedLastPhotoIndex)
+                {
+                    photo.EnablePhotoTickCollider(false);
+                }
+            }
         }
         #endregion
 
@@ -726,19 +823,97 @@ namespace EvdaVan.MobileSnapSHOT
             }
         }
 
+        /// <summary>
+        /// Photos the app records itself (demo mode) have no server id; the trigger displayer
+        /// keys them by their place in the list. New ones are handed to it.
+        /// </summary>
         public void CheckTempPhotosIDs()
         {
-            throw new NotImplementedException(); // issue 6
+            if (IsUpdatePhotos)
+            {
+                IsUpdatePhotos = false;
+                ConfigurationFilesLoader.OverviewPhotoTriggerDisplayer_Instance.newPhotoTriggerGosAdded = true;
+            }
         }
 
+        /// <summary>
+        /// The server's photo packets: "photo|id,x,y,flag" a photo triggered (flag value 0 regular,
+        /// -1 marked, -3 steady track, other flagged), "photoDeleted|id" a photo it deleted,
+        /// "lastRun|firstId,lastId" the previous run's photos.
+        /// </summary>
+        public void processPhotoPacket(string header, string data)
+        {
+            string[] fields = data.Split(',');
+            int id = int.Parse(fields[0], CultureInfo.InvariantCulture);
+            OverviewPhotoTriggerDisplayer triggers = ConfigurationFilesLoader.OverviewPhotoTriggerDisplayer_Instance;
+            switch (header)
+            {
+                case "photo":
+                    FlightPlanPhotoPosition photo = new FlightPlanPhotoPosition
+                    {
+                        idServerAssigned = id,
+                        type = FlightPlanPhotoPosition.Type.Update,
+                        flagValue = int.Parse(fields[3], CultureInfo.InvariantCulture),
+                        takeRunIndex = ConfigurationFilesLoader.Instance.TotalRuns,
+                        position = Position.NormlizedToVector3(fields[1], fields[2]) + Vector3.up * FlyPlanStrip.Height
+                    };
+                    photo.flagged = photo.flagValue != 0;
+                    photoUpdatePositions.Add(photo);
+                    IsUpdatePhotos = true;
+                    triggers.newPhotoTriggerGosAdded = true;
+                    break;
+                case "photoDeleted":
+                    FlightPlanPhotoPosition deleted = photoUpdatePositions.Find(p => p.idServerAssigned == id);
+                    // Not yet drawn when the deletion comes in the same frame as the photo.
+                    if (deleted?.triggerGo != null)
+                    {
+                        triggers.removePhotoTriggerGo(deleted);
+                    }
+                    photoUpdatePositions.Remove(deleted);
+                    break;
+                case "lastRun":
+                    LastRunPhotoStartIndex = id;
+                    LastRunPhotoEndIndex = int.Parse(fields[1], CultureInfo.InvariantCulture);
+                    triggers.lastRunIndicesChanged = true;
+                    break;
+            }
+        }
+
+        public Transform UpdatedPhotosXsParent
+        {
+            get { return updatedPhotosXsParent.transform; }
+        }
+
+        /// <summary>
+        /// In the track-up view the photos taken in this session's current run show their X; the
+        /// others show none.
+        /// </summary>
         public void CheckUpdatePhotoXs()
         {
-            throw new NotImplementedException(); // issue 7
+            for (int i = 0; i < photoUpdatePositions.Count; i++)
+            {
+                FlightPlanPhotoPosition photo = photoUpdatePositions[i];
+                if (i >= UpdateIndexMin && photo.takeRunIndex == ConfigurationFilesLoader.Instance.TotalRuns && ConfigurationFilesLoader.TrackupView_Instance.TrackUpMode)
+                {
+                    photo.UpdateTrackupPhotoXLine();
+                }
+                else
+                {
+                    photo.HideTrackupXPhotoPosition();
+                }
+            }
         }
 
         public void RemoveTrackupPhotosXs()
         {
-            throw new NotImplementedException(); // issue 7
+            foreach (FlightPlanPhotoPosition photo in photoUpdatePositions)
+            {
+                if (photo.trackupXLine != null)
+                {
+                    Destroy(photo.trackupXLine.vectorObject);
+                    photo.trackupXLine = null;
+                }
+            }
         }
         #endregion
     }

@@ -495,7 +495,7 @@ namespace EvdaVan.MobileSnapSHOT
             //don't show ticks when in trackup, perspective view or ferry mode
             if (ConfigurationFilesLoader.SnapShotButtonPanel_Instance.TrackupButton.IsTrackup ||
                 currentCamera.orthographic == false ||
-                    ConfigurationFilesLoader.FerryPlanLoader_Instance.IsFerryMode )
+                    (!ConfigurationFilesLoader.IsDemoMode && ConfigurationFilesLoader.FerryPlanLoader_Instance.IsFerryMode) )
             {
                 // Hiding is done before any size or selection work, so nothing is computed for
                 // views without ticks.

@@ -1023,7 +1023,7 @@ namespace EvdaVan.MobileSnapSHOT
             currentCamera = ConfigurationFilesLoader.CameraController_Instance.GetCurrentViewingCamera ();
             if (ConfigurationFilesLoader.SnapShotButtonPanel_Instance.TrackupButton.IsTrackup ||
                 currentCamera.orthographic == false ||
-                ConfigurationFilesLoader.FerryPlanLoader_Instance.IsFerryMode == true) {
+                (!ConfigurationFilesLoader.IsDemoMode && ConfigurationFilesLoader.FerryPlanLoader_Instance.IsFerryMode == true)) {
                 hideSequenceNumbers ();
                 hideLegStrips ();
                 if (legSelectedGo.activeSelf == true)

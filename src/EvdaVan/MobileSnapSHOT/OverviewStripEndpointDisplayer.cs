@@ -1119,6 +1119,7 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         {
             selectedEndPointIndicatorGo.SetActive(false);
             selectedEndPointTrailingGo.SetActive(false);
+            this.selectedEndPointGo = null;
             return;
         }
 
@@ -1214,7 +1215,7 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         // Track-up, perspective, ferry views and the is_PSU_job flag hide every marker.
         if (ConfigurationFilesLoader.SnapShotButtonPanel_Instance.TrackupButton.IsTrackup ||
             !currentCamera.orthographic || FlyPlanLoader.globBoolRecord.is_PSU_job || 
-            ConfigurationFilesLoader.FerryPlanLoader_Instance.IsFerryMode)
+            (!ConfigurationFilesLoader.IsDemoMode && ConfigurationFilesLoader.FerryPlanLoader_Instance.IsFerryMode))
         {
             hideTriangles();
             return;

@@ -17,6 +17,7 @@ namespace EvdaVan.MobileSnapSHOT
 
         private void Start()
         {
+            StartCoroutine(delayAirplaneCollider());
         }
 
         // Update is called once per frame

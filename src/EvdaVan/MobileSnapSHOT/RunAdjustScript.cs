@@ -351,8 +351,8 @@ namespace EvdaVan.MobileSnapSHOT
                 }
             }
             else {
-                posOnSelectedStrip.x = pos.x;
-                posOnSelectedStrip.z = (line.z / line.x) * (pos.x - startPosition.x) + startPosition.z;
+                posOnSelectedStrip.z = pos.z;
+                posOnSelectedStrip.x = (line.x / line.z) * (pos.z - startPosition.z) + startPosition.x;
                 if (startPosition.z < endPosition.z) {
                     if (posOnSelectedStrip.z < startPosition.z) {
                         posOnSelectedStrip.x = startPosition.x;
@@ -415,9 +415,8 @@ namespace EvdaVan.MobileSnapSHOT
                 Touch[] myTouches = Input.touches;
                 if (Input.touchCount > 0)
                 {
-                    // The stopwatch starts on the first frame with a touch and is reset only when
-                    // Update leaves adjust mode, so the 500 ms delay applies only to the first
-                    // touch after entering that mode.
+                    // The stopwatch starts on the first frame of a touch and is reset when the
+                    // touch is gone, so every touch is held 500 ms before it selects.
                     if (stopWatch.ElapsedMilliseconds == 0)
                     {
                         stopWatch.Start();
@@ -431,7 +430,8 @@ namespace EvdaVan.MobileSnapSHOT
                         mousePositionTmp.z = overviewCamera.transform.position.y - FlyPlanStrip.Height;
                         cursorWorldPos = overviewCamera.ScreenToWorldPoint(mousePositionTmp);
 
-                        touchBegan = (myTouches[0].phase == TouchPhase.Began);
+                        // The touch began during the hold: it selects once the hold is over.
+                        touchBegan = selectedStrip == null && myTouches[0].phase != TouchPhase.Ended && myTouches[0].phase != TouchPhase.Canceled;
                         mouseButton = (myTouches[0].phase == TouchPhase.Moved
                                    || myTouches[0].phase == TouchPhase.Stationary);
                         mouseButtonUp = (myTouches[0].phase == TouchPhase.Ended
@@ -441,7 +441,7 @@ namespace EvdaVan.MobileSnapSHOT
                 }
                 else
                 {
-
+                    stopWatch.Reset();
                 }
 
             }

@@ -430,8 +430,7 @@ namespace EvdaVan.MobileSnapSHOT
         }
 
         /// <summary>
-        /// Same drawing as showClosestStrip for the first strip of the sequence, but this does not
-        /// activate the indicator object.
+        /// Same drawing as showClosestStrip for the first strip of the sequence.
         /// </summary>
         public void showLeadingStrip()
         {
@@ -472,6 +471,8 @@ namespace EvdaVan.MobileSnapSHOT
                 GameObjectExtensions.setColor(leadingLineGo, leadingLineColor, false);
                 _leadingLineColor = leadingLineColor;
             }
+            if (!leadingLineGo.activeSelf)
+                leadingLineGo.SetActive(true);
         }
 
 
@@ -513,6 +514,10 @@ namespace EvdaVan.MobileSnapSHOT
                         stopSelecting = touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled;
                         isTouchEnd = touches[0].phase == TouchPhase.Canceled;
                     }
+                }
+                else
+                {
+                    stopWatch.Reset();
                 }
             }
             else

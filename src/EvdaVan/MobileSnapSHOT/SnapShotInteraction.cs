@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Vectrosity;
 
@@ -43,11 +45,63 @@ namespace EvdaVan.MobileSnapSHOT
         }
 
         /// <summary>
+        /// Screen pixels from the touch within which a tap selects a line.
+        /// </summary>
+        public float TapPickPixels = 30f;
+
+        private bool isTouchNew;
+
+        /// <summary>
         /// Records the last touch: a screen point for taps, a world point for drags.
         /// </summary>
         public void SetTouchCursor(Vector3 position)
         {
             TouchCursor = position;
+            isTouchNew = true;
+        }
+
+        /// <summary>
+        /// A tap selects the shown line nearest its point, within TapPickPixels, in the overview
+        /// outside a run and the planning modes. It runs after TapScript, which drops the old
+        /// selection first; a drag's touch selects nothing.
+        /// </summary>
+        private void Update()
+        {
+            if (!isTouchNew)
+            {
+                return;
+            }
+            isTouchNew = false;
+            CameraControllerScript cameras = ConfigurationFilesLoader.CameraController_Instance;
+            if (DragScript.IsDrag || IsRunStarted || IsAdjustLine || IsPickSequence || RunSelectButtonScript.Instance.IsRunSelection || !cameras.CanDrag())
+            {
+                return;
+            }
+            Camera camera = cameras.OverviewCamera;
+            Vector3 point = camera.ScreenToWorldPoint(new Vector3(TouchCursor.x, TouchCursor.y, camera.transform.position.y - FlyPlanStrip.Height));
+            float closest = TapPickPixels / Screen.width * camera.orthographicSize * 2 * camera.aspect;
+            List<FlightPlanPhotoPosition> photos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions;
+            FlyPlanStrip nearest = null;
+            foreach (FlyPlanStrip strip in ConfigurationFilesLoader.FlyPlanLoader_Instance.strips)
+            {
+                Vector3 start = photos[strip.displayedFirstPhotoIndex].position;
+                Vector3 end = photos[strip.displayedLastPhotoIndex].position;
+                Vector3 onLine = Math3d.ProjectPointOnLineSegment(start, end, new Vector3(point.x, start.y, point.z));
+                float distance = Mathf.Sqrt(onLine.squaredDistanceToInXandZ(point));
+                // On overlapping legs the one drawn on top wins.
+                if (strip.show && (distance < closest || (distance == closest && nearest != null && strip.legOrder > nearest.legOrder)))
+                {
+                    closest = distance;
+                    nearest = strip;
+                    SelectLineHitPoint = onLine;
+                    IsStartPointSelected = onLine.squaredDistanceToInXandZ(start) <= onLine.squaredDistanceToInXandZ(end);
+                }
+            }
+            if (nearest != null)
+            {
+                SelectedStrip = nearest;
+                Debug.Log("SnapShotInteraction: line " + SelectedStrip.id + "-" + SelectedStrip.sectionId + "-" + SelectedStrip.legId + " selected");
+            }
         }
 
         public void MoveCursor(Vector3 point)
@@ -65,10 +119,11 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public void DeselectLine()
         {
-            if (IsRunStarted)
+            if (IsRunStarted || SelectedStrip == null)
             {
                 return;
             }
+            Debug.Log("SnapShotInteraction: line " + SelectedStrip.id + "-" + SelectedStrip.sectionId + "-" + SelectedStrip.legId + " deselected");
             SelectedStrip = null;
         }
 
@@ -83,8 +138,119 @@ namespace EvdaVan.MobileSnapSHOT
                 return;
             }
             IsRunStarted = false;
-            ConfigurationFilesLoader.CameraController_Instance.SetAutoOverviewViewMode();
-            ConfigurationFilesLoader.TrackupView_Instance.ExitTrackUpView();
+            GlobalVariables.runInProgress = false;
+            ConfigurationFilesLoader.SnapShotButtonPanel_Instance.SetTrackup(false);
+            if (ConfigurationFilesLoader.IsDemoMode)
+            {
+                ConfigurationFilesLoader.AirplaneController_Instance.ExitDemoRun();
+            }
+        }
+
+        /// <summary>
+        /// Starts the run over the selected line's current photos, from its start when
+        /// IsStartPointSelected, else from its end.
+        /// </summary>
+        public void StartRun()
+        {
+            int first = SelectedStrip.displayedFirstPhotoIndex;
+            int last = SelectedStrip.displayedLastPhotoIndex;
+            StartRun(SelectedStrip, IsStartPointSelected ? first : last, IsStartPointSelected ? last : first, new List<float>());
+        }
+
+        /// <summary>
+        /// Starts the run over the strip's photos approachingPhotoIndex to exitingPhotoIndex (indices
+        /// of FlyPlanLoader.photoPositions, in flying order), with the planned altitude of each
+        /// photo in msl when known: the strip is selected, the run is in progress, the track-up
+        /// button can be pressed and the track-up view is entered.
+        /// </summary>
+        public void StartRun(FlyPlanStrip strip, int approachingPhotoIndex, int exitingPhotoIndex, List<float> msl)
+        {
+            SelectedStrip = strip;
+            IsStartPointSelected = approachingPhotoIndex <= exitingPhotoIndex;
+            SelectLineHitPoint = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[approachingPhotoIndex].position;
+            ConfigurationFilesLoader.FlyPlanLoader_Instance.SelectRun(strip, approachingPhotoIndex, exitingPhotoIndex, msl);
+            IsRunStarted = true;
+            GlobalVariables.runInProgress = true;
+            ConfigurationFilesLoader.SnapShotButtonPanel_Instance.TrackupButton.ToolbarButton.enabled = true;
+            ConfigurationFilesLoader.SnapShotButtonPanel_Instance.SetTrackup(true);
+            // The demo airplane flies the run itself, from its start, with the track-up camera.
+            if (ConfigurationFilesLoader.IsDemoMode)
+            {
+                ConfigurationFilesLoader.TrackupView_Instance.SetTrackupSelectedPhotos();
+                ConfigurationFilesLoader.AirplaneController_Instance.EnterDemoRun();
+            }
+        }
+
+        /// <summary>
+        /// Sets the safe zone of the run (corners 1 and 4 across its start, 2 and 3 across its end)
+        /// and tells the displayers.
+        /// </summary>
+        public void SetSafeZone(Vector3 corner1, Vector3 corner2, Vector3 corner3, Vector3 corner4)
+        {
+            TrackUpViewScript.SafeZoneCorner1 = corner1;
+            TrackUpViewScript.SafeZoneCorner2 = corner2;
+            TrackUpViewScript.SafeZoneCorner3 = corner3;
+            TrackUpViewScript.SafeZoneCorner4 = corner4;
+            ConfigurationFilesLoader.TrackupPhotoTickDisplayer_Instance.UpdateBasedOnSafeZone();
+            ConfigurationFilesLoader.AltitudeDeviationDisplayer_Instance.UpdateBasedOnSafeZone();
+            ConfigurationFilesLoader.CrossTrackDeviationDisplayer_Instance.UpdateBasedOnSafeZone();
+            ConfigurationFilesLoader.CourseDeviationDisplayer_Instance.UpdateBasedOnSafeZone();
+            ConfigurationFilesLoader.OverviewStripDisplayer_Instance.UpdateBasedOnSafeZone();
+        }
+
+        /// <summary>
+        /// The server's run packets (README, "Flight server protocol"): the run started and ended,
+        /// its safe zone, the camera footprint, the run markers, the track-up view mode, whether
+        /// the airplane is established on the run, the track-up labels (distance and time) and the
+        /// deviation gauges' colours.
+        /// </summary>
+        public void ProcessRunPacket(string header, string data)
+        {
+            string[] f = data.Split(',');
+            Vector3 Point(int i) => Position.NormlizedToVector3(f[2 * i], f[2 * i + 1]) + Vector3.up * FlyPlanStrip.Height;
+            switch (header)
+            {
+                case "run":
+                    FlyPlanStrip strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Find(s => s.id == long.Parse(f[0]) && s.legId == long.Parse(f[1]));
+                    StartRun(strip, int.Parse(f[2]), int.Parse(f[3]), f.Skip(4).Select(m => float.Parse(m, CultureInfo.InvariantCulture)).ToList());
+                    break;
+                case "runEnd":
+                    GlobalVariables.runInProgress = false;
+                    break;
+                case "safeZone":
+                    SetSafeZone(Point(0), Point(1), Point(2), Point(3));
+                    break;
+                case "footprint":
+                    for (int i = 0; i < 4; i++)
+                    {
+                        TrackUpViewScript.TrackupRectPoints[i] = Point(i);
+                    }
+                    break;
+                case "markers":
+                    TrackUpViewScript.Marker1Pos = Point(0);
+                    TrackUpViewScript.Marker2Pos = Point(1);
+                    TrackUpViewScript.Marker3Pos = Point(2);
+                    ConfigurationFilesLoader.TrackupView_Instance.newMarkerPos = true;
+                    break;
+                case "viewMode":
+                    TrackUpViewScript.TrackupViewMode = int.Parse(f[0]);
+                    break;
+                case "established":
+                    FlyPlanLoader.boolRecord.established = bool.Parse(f[0]);
+                    break;
+                case "trackupLabels":
+                    ConfigurationFilesLoader.StatusPanel_Instance.TrackupLabel1.text = f[0];
+                    ConfigurationFilesLoader.StatusPanel_Instance.TrackupLabel2.text = f[1];
+                    break;
+                case "deviationColors":
+                    AltitudeDeviationDisplayer altitude = ConfigurationFilesLoader.AltitudeDeviationDisplayer_Instance;
+                    altitude.insideColor = ColorParser.ParseColor32Strings(f[0], ' ');
+                    altitude.outsideColor = ColorParser.ParseColor32Strings(f[1], ' ');
+                    ConfigurationFilesLoader.CrossTrackDeviationDisplayer_Instance.leftColor = ColorParser.ParseColor32Strings(f[2], ' ');
+                    ConfigurationFilesLoader.CrossTrackDeviationDisplayer_Instance.rightColor = ColorParser.ParseColor32Strings(f[3], ' ');
+                    ConfigurationFilesLoader.CourseDeviationDisplayer_Instance.displayColor = ColorParser.ParseColor32Strings(f[4], ' ');
+                    break;
+            }
         }
 
         /// <summary>

@@ -9,5 +9,26 @@ namespace EvdaVan.MobileSnapSHOT
     public class ThirdPersonButtonScript : MonoBehaviour
     {
         public static bool IsThirdPerson;
+
+        /// <summary>
+        /// In the track-up view, switches between the view from above and from behind the
+        /// airplane.
+        /// </summary>
+        private void OnClick()
+        {
+            if (!ConfigurationFilesLoader.TrackupView_Instance.TrackUpMode)
+            {
+                return;
+            }
+            IsThirdPerson = !IsThirdPerson;
+            if (IsThirdPerson)
+            {
+                ConfigurationFilesLoader.TrackupView_Instance.EnterThirdPerson();
+            }
+            else
+            {
+                ConfigurationFilesLoader.TrackupView_Instance.SetTrackupCamera(ConfigurationFilesLoader.AirplaneController_Instance.GetLineToAirplaneDistance());
+            }
+        }
     }
 }

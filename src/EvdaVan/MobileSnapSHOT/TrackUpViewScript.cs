@@ -1204,7 +1204,7 @@ namespace EvdaVan.MobileSnapSHOT
                 // activation, this matches the strip's current photo count.
                 if (isDrawnCount == selectedStrip.GetCurrentPhotoCount())
                 {
-                    isRefreshSelectedPhotos = true;
+                    isRefreshSelectedPhotos = false;
                 }
             }
 
@@ -2056,7 +2056,7 @@ namespace EvdaVan.MobileSnapSHOT
                 theStrip.SetNormalView(ConfigurationFilesLoader.FlyPlanLoader_Instance.PhotoLineWidth);
             }
 
-            for (int i = ConfigurationFilesLoader.FlyPlanLoader_Instance.UpdateIndexMin; i < ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions.Count; i++)
+            for (int i = 0; i < ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions.Count; i++)
             {
                 var thePhotoScript = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[i];
 

@@ -353,10 +353,9 @@ namespace EvdaVan.MobileSnapSHOT
 			if (!ConfigurationFilesLoader.IsDemoMode)
 			{
 				RadiusOffset -= RadiusAmount;
-				// The lower bound outside demo is RadiusMin, not RadiusOffsetMin.
-				if (RadiusOffset < RadiusMin)
+				if (RadiusOffset < RadiusOffsetMin)
 				{
-					RadiusOffset = RadiusMin;
+					RadiusOffset = RadiusOffsetMin;
 				}
 			}
 			else

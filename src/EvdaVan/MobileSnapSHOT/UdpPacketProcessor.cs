@@ -67,7 +67,31 @@ namespace EvdaVan.MobileSnapSHOT
                     case "plane":
                         ConfigurationFilesLoader.AirplaneController_Instance.processAnUpdPacket(header, data);
                         break;
-                    // Issues 6 and 7 add the drift, photo-trigger, run and panel-data packets here.
+                    case "drift":
+                        ConfigurationFilesLoader.DriftAngleDisplayer_Instance.processUpdatePacket(header, data);
+                        break;
+                    case "photo":
+                    case "photoDeleted":
+                    case "lastRun":
+                        ConfigurationFilesLoader.FlyPlanLoader_Instance.processPhotoPacket(header, data);
+                        break;
+                    case "heading":
+                    case "tas":
+                    case "bank":
+                    case "gps":
+                        DisplayStatusEntryUpdater.processUpdatePacket(header, data);
+                        break;
+                    case "run":
+                    case "runEnd":
+                    case "safeZone":
+                    case "footprint":
+                    case "markers":
+                    case "viewMode":
+                    case "established":
+                    case "trackupLabels":
+                    case "deviationColors":
+                        ConfigurationFilesLoader.SnapShotInteraction_Instance.ProcessRunPacket(header, data);
+                        break;
                 }
             }
         }
