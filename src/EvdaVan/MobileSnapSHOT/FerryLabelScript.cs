@@ -8,11 +8,10 @@ namespace EvdaVan.MobileSnapSHOT
     public class FerryLabelScript : MonoBehaviour
     {
         public Color CurrentColor = Color.red;
-        public Color LabelColor = Color.white;
 
         public void SetCurrentColor()
         {
-            LabelColor = CurrentColor;
+            this.gameObject.GetUILabelComponent().color = CurrentColor;
         }
     }
 }

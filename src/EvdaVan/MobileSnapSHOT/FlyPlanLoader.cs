@@ -141,9 +141,33 @@ namespace EvdaVan.MobileSnapSHOT
                 }
             }
 
+            /// <summary>
+            /// Moves the dragged end point (named startOrEndPoint) to its strip's photo nearest
+            /// newPosition and asks the server, once until isCommandSent is cleared, to move the
+            /// strip's end to that photo.
+            /// </summary>
             public void ChangeEndPoint(Vector3 newPosition, string selectionName, string startOrEndPoint)
             {
-                throw new NotImplementedException(); // issue 8
+                List<FlightPlanPhotoPosition> photos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions;
+                FlyPlanStrip strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Find(s => s.legId == legId && s.StartEndPoints.StartPoint != null
+                    && (s.StartEndPoints.StartPoint.name == startOrEndPoint || s.StartEndPoints.EndPoint.name == startOrEndPoint));
+                bool isStart = strip.StartEndPoints.StartPoint.name == startOrEndPoint;
+                int nearest = strip.firstPhotoIndex;
+                for (int i = strip.firstPhotoIndex; i <= strip.lastPhotoIndex; i++)
+                {
+                    if (photos[i].position.squaredDistanceToInXandZ(newPosition) < photos[nearest].position.squaredDistanceToInXandZ(newPosition))
+                    {
+                        nearest = i;
+                    }
+                }
+                GameObject endPoint = isStart ? strip.StartEndPoints.StartPoint : strip.StartEndPoints.EndPoint;
+                endPoint.SetPosition(new Vector3(photos[nearest].position.x, endPoint.transform.position.y, photos[nearest].position.z));
+                int oldIndex = isStart ? strip.displayedFirstPhotoIndex : strip.displayedLastPhotoIndex;
+                if (!isCommandSent && nearest != oldIndex)
+                {
+                    ConfigurationFilesLoader.TcpInteraction_Instance.AdjustALineCommandByIndex((int)strip.id, (int)strip.sectionId, (int)strip.legId, oldIndex, nearest);
+                    isCommandSent = true;
+                }
             }
 
             /// <summary>

@@ -35,11 +35,23 @@ namespace EvdaVan.MobileSnapSHOT
         }
 
         /// <summary>
-        /// Adds the tapped strip to the sequence; point is where it was tapped.
+        /// Adds the tapped strip (stripIndex is the id its collider names) to the sequence with the
+        /// next sequence number, entered from the end nearer the tapped point. A strip already in
+        /// the sequence keeps its number.
         /// </summary>
         public static void AddLineToSequence(int stripIndex, Vector3 point, int photoIndex)
         {
-            throw new System.NotImplementedException(); // issue 8
+            RunSequenceScript sequence = ConfigurationFilesLoader.RunSequenceScript_Instance;
+            FlyPlanStrip strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Find(s => s.id == stripIndex);
+            if (strip.sequenceNumber > 0)
+            {
+                return;
+            }
+            strip.sequenceNumber = sequence.sequenceNumber++;
+            bool nearerFirst = point.squaredDistanceToInXandZ(strip.displayedFirstPhotoPosition) <= point.squaredDistanceToInXandZ(strip.displayedLastPhotoPosition);
+            strip.photoOnIndex = nearerFirst ? strip.displayedFirstPhotoIndex : strip.displayedLastPhotoIndex;
+            ConfigurationFilesLoader.OverviewStripEndpointDisplayer_Instance.stripsUpdated = true;
+            ConfigurationFilesLoader.OverviewStripDisplayer_Instance.stripsUpdated = true;
         }
     }
 }

@@ -170,6 +170,7 @@ namespace EvdaVan.MobileSnapSHOT
             SelectLineHitPoint = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[approachingPhotoIndex].position;
             ConfigurationFilesLoader.FlyPlanLoader_Instance.SelectRun(strip, approachingPhotoIndex, exitingPhotoIndex, msl);
             IsRunStarted = true;
+            ConfigurationFilesLoader.Instance.IncrementTotalsRuns();
             GlobalVariables.runInProgress = true;
             ConfigurationFilesLoader.SnapShotButtonPanel_Instance.TrackupButton.ToolbarButton.enabled = true;
             ConfigurationFilesLoader.SnapShotButtonPanel_Instance.SetTrackup(true);

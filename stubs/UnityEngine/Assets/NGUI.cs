@@ -6,6 +6,7 @@ public class UIWidget : MonoBehaviour
 {
     public int width = 100;
     public int height = 100;
+    public Color color = Color.white;
 
     public void SetDimensions(int w, int h)
     {
@@ -13,7 +14,7 @@ public class UIWidget : MonoBehaviour
         height = h;
     }
 
-    internal override string DumpDetail() => GetType().Name + " size=" + width + "x" + height;
+    internal override string DumpDetail() => GetType().Name + " size=" + width + "x" + height + " color=" + color;
 }
 
 public class UILabel : UIWidget
@@ -21,7 +22,7 @@ public class UILabel : UIWidget
     public string text = "";
 
     internal override string DumpDetail() =>
-        "UILabel text=\"" + (text ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\" size=" + width + "x" + height;
+        "UILabel text=\"" + (text ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\" size=" + width + "x" + height + " color=" + color;
 }
 
 public class UISprite : UIWidget
