@@ -1,8 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -14,25 +12,18 @@ namespace MobileSnapSHOT.Tests
     /// J8: a normal start against the flight server stand-in keeps the flight plan; a demo start
     /// on a fresh engine flies it by itself.
     /// </summary>
-    public class DemoTests : TestScene, IDisposable
+    public class DemoTests : TestScene
     {
         // Strip 1 east along z = 0, strip 2 south along x = 3.2; photos 0.8 apart.
         const string Plan = "photo 0 0\nphoto 0.8 0\nphoto 1.6 0\nphoto 2.4 0\nphoto 3.2 -0.8\nphoto 3.2 -1.6\nphoto 3.2 -2.4\nphoto 3.2 -3.2\n"
             + "strip 1 1 1 7 1000 true true false 0 3 0.5 0 0\nstrip 2 1 1 7 1000 true true false 4 7 0.5 0 0\n";
 
-        readonly string dir = Directory.CreateTempSubdirectory("demo").FullName;
-
         public DemoTests()
         {
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            File.WriteAllText(Path.Combine(dir, "flightplan.txt"), Plan);
-            var server = new FlightServer { Folder = dir, Output = TextWriter.Null };
-            server.Start();
-            Scene.Build(new SceneOptions { ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            Engine.Step();
-            server.Stop();
-            Engine.Reset();
+            Serve(("flightplan.txt", Plan));
+            StartApp(1);
+            Server.Stop();
+            Restart();
             Scene.Build(new SceneOptions { Demo = true });
             // Half-second frames and a faster airplane keep the flight short: 0.1 a frame on a run,
             // which starts half a strip before its first photo, past the 1.5 s start countdown.
@@ -40,14 +31,6 @@ namespace MobileSnapSHOT.Tests
             AirplaneController_Instance.DemoRunSpeed = 0.2f;
             DemoManager_Instance.DemoRunStartOffset = 0.5f;
             Engine.Run(4);
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            IsDemoMode = false;
-            GlobalVariables.runInProgress = false;
-            Directory.Delete(dir, true);
         }
 
         /// <summary>

@@ -1,9 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
-using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -14,7 +11,7 @@ namespace MobileSnapSHOT.Tests
     /// J9: the ferry plans the server sends, shown at the start on the host's scene. J10: the MSL
     /// triangles of a run the server starts with a planned altitude per photo.
     /// </summary>
-    public class FerryMslTests : TestScene, IDisposable
+    public class FerryMslTests : TestScene
     {
         const string Plan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n"
             + "confNavRecord.use_photo_msl true\n";
@@ -24,25 +21,9 @@ namespace MobileSnapSHOT.Tests
         const string Ferry = "ferry 12 Coast 1 Harbour true\npoint -3 -4.5\npoint 3 -4.5\npoint 3 1.5\npoint -3 1.5\n"
             + "ferry 12 Coast 2 Ridge false\npoint 1.5 -3\npoint 5.5 -3\npoint 5.5 0.4\npoint 1.5 0.4\n";
 
-        readonly string dir = Directory.CreateTempSubdirectory("ferry").FullName;
-        readonly StringWriter serverLog = new StringWriter();
-        readonly FlightServer server;
-
         public FerryMslTests()
         {
-            File.WriteAllText(Path.Combine(dir, "flightplan.txt"), Plan);
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            server = new FlightServer { Folder = dir, PacketFile = Path.Combine(dir, "data", "packets.txt"), Output = serverLog };
-            server.Start();
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            GlobalVariables.runInProgress = false;
-            server.Stop();
-            Directory.Delete(dir, true);
+            Serve(("flightplan.txt", Plan));
         }
 
         /// <summary>
@@ -53,26 +34,14 @@ namespace MobileSnapSHOT.Tests
         {
             if (ferry != null)
             {
-                File.WriteAllText(Path.Combine(dir, FerryPlanLoader.FerryPlanFileName), ferry);
+                Serve((FerryPlanLoader.FerryPlanFileName, ferry));
             }
-            Directory.CreateDirectory(Path.Combine(dir, "data"));
-            File.WriteAllLines(server.PacketFile, packets);
-            Scene.Build(new SceneOptions { ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            for (int i = 0; i < 100 && !serverLog.ToString().Contains("packets sent"); i++)
-            {
-                Engine.Step();
-            }
-            Engine.Run(3);
+            StartWithPackets(3, packets);
         }
 
         static Transform[] Children(GameObject parent)
         {
             return Enumerable.Range(0, parent.transform.childCount).Select(parent.transform.GetChild).ToArray();
-        }
-
-        static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True(expected == actual, expected.toStringExt() + " != " + actual.toStringExt());
         }
 
         [Fact]
@@ -143,7 +112,7 @@ namespace MobileSnapSHOT.Tests
         {
             if (!flightPlan)
             {
-                File.Delete(Path.Combine(dir, "flightplan.txt"));
+                File.Delete(Path.Combine(Server.Folder, "flightplan.txt"));
             }
             Start(file);
 

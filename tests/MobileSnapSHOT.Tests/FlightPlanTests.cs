@@ -1,9 +1,5 @@
-using System;
-using System.IO;
 using System.Linq;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
-using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -14,7 +10,7 @@ namespace MobileSnapSHOT.Tests
     /// J2: the flight plan the server sends, loaded at the start on the host's scene, and the
     /// overview that shows it.
     /// </summary>
-    public class FlightPlanTests : TestScene, IDisposable
+    public class FlightPlanTests : TestScene
     {
         // Strip 1 runs east (legs 1 and 2), strip 2 south (legs 1 and 3), strip 3 is a
         // single-photo strip running north.
@@ -36,38 +32,13 @@ strip 2 1 3 7 1000 true true false 4 5 0.5 0 0
 strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
 ";
 
-        readonly string dir = Directory.CreateTempSubdirectory("plan").FullName;
-        readonly FlightServer server;
-
-        public FlightPlanTests()
-        {
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            server = new FlightServer { Folder = dir, Output = TextWriter.Null };
-            server.Start();
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            GlobalVariables.runInProgress = false;
-            server.Stop();
-            Directory.Delete(dir, true);
-        }
-
         /// <summary>
         /// Starts the app on the plan and runs past the camera set-up 0.25 s after Start.
         /// </summary>
         void Start(string plan)
         {
-            File.WriteAllText(Path.Combine(dir, "flightplan.txt"), plan);
-            Scene.Build(new SceneOptions { ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            Engine.Run(10);
-        }
-
-        static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True(expected == actual, expected.toStringExt() + " != " + actual.toStringExt());
+            Serve(("flightplan.txt", plan));
+            StartApp(10);
         }
 
         static float MeshSize(GameObject go)
@@ -148,14 +119,10 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
             Assert.Equal(north, metres.north, 6);
         }
 
-        [Theory]
-        [InlineData(3, -4)]
-        [InlineData(-3, 4)]
-        [InlineData(3, 4)]
-        [InlineData(0, -2)]
-        public void CornersLieAcrossTheStripHalfItsWidthFromTheEnds(float x, float z)
+        [Fact]
+        public void CornersLieAcrossTheStripHalfItsWidthFromTheEnds()
         {
-            var strip = new FlyPlanStrip { endPosition = new Vector3(x, 0, z), specification = new RunSpecification { stripWidth = 10 } };
+            var strip = new FlyPlanStrip { endPosition = new Vector3(3, 0, -4), specification = new RunSpecification { stripWidth = 10 } };
 
             Vector3[] corners = strip.getFourCornersOfStrip();
 

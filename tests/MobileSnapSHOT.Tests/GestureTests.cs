@@ -1,9 +1,6 @@
-using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -15,7 +12,7 @@ namespace MobileSnapSHOT.Tests
     /// J6 and J7: the map's gestures and the run planning, delivered as the host's input script
     /// does, to the app started on the host's scene against the flight server stand-in.
     /// </summary>
-    public class GestureTests : TestScene, IDisposable
+    public class GestureTests : TestScene
     {
         // Strip 1 east along z = 0 (leg 1 photos 0-3, leg 2 on top over photos 0-2); strip 2 steep,
         // south-east from photo 4 to photo 7 in steps of (0.75, -1).
@@ -23,28 +20,10 @@ namespace MobileSnapSHOT.Tests
             + "strip 1 1 1 7 1000 true true false 0 3 0.5 1 1\nstrip 1 1 2 7 1000 true true false 0 2 0.5 0 0\n"
             + "strip 2 1 1 7 1000 true true false 4 7 0.5 2 2\n";
 
-        readonly string dir = Directory.CreateTempSubdirectory("gestures").FullName;
-        readonly FlightServer server;
-
         public GestureTests()
         {
-            File.WriteAllText(Path.Combine(dir, "flightplan.txt"), Plan);
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            server = new FlightServer { Folder = dir, Output = TextWriter.Null };
-            server.Start();
-            Scene.Build(new SceneOptions { ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            Engine.Run(10);
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            PinchToZoom.IsPinch = false;
-            AdjustLineButtonScript.isAdjustLineExec = false;
-            SequenceButtonScript.isRunSequence = false;
-            server.Stop();
-            Directory.Delete(dir, true);
+            Serve(("flightplan.txt", Plan));
+            StartApp(10);
         }
 
         static FlyPlanStrip Strip(int index) => FlyPlanLoader_Instance.strips[index];
@@ -60,11 +39,6 @@ namespace MobileSnapSHOT.Tests
         static void Play(params string[] lines)
         {
             new InputScript(lines).Run(lines.Max(l => int.Parse(l.Split(' ')[0])) + 1);
-        }
-
-        static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected.toStringExt() + " != " + actual.toStringExt());
         }
 
         static GameObject StartTriangle(int strip) => Strip(strip).startTriangleGo;
@@ -84,7 +58,7 @@ namespace MobileSnapSHOT.Tests
             Assert.Null(interaction.SelectedStrip);
 
             Play("1 key LeftControl down", "2 tap " + At(1f, -1f), "3 key LeftControl up");
-            float[] moved = server.Commands.Single(c => c.StartsWith("MoveAirplane ")).Split(' ').Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            float[] moved = Server.Commands.Single(c => c.StartsWith("MoveAirplane ")).Split(' ').Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             Assert.Equal(1f, moved[0], 3);
             Assert.Equal(-1f, moved[2], 3);
             Assert.Null(interaction.SelectedStrip);
@@ -119,13 +93,13 @@ namespace MobileSnapSHOT.Tests
         public void AStripEndDraggedToAPhotoAResetAndTwoPicksReachTheServerAndTheMap()
         {
             Play("1 click Adjust Line Button", "2 mouse " + At(-1f, -0.5f), "3 button 1 down", "4 mouse " + At(0.2f, -2f), "5 mouse " + At(0.5f, -2.5f), "6 button 1 up");
-            Assert.Contains("AdjustALineByIndex 2 1 1 4 6", server.Commands);
+            Assert.Contains("AdjustALineByIndex 2 1 1 4 6", Server.Commands);
             // The moved end stays hidden under its indicator until the strips are redrawn.
             Assert.False(StartTriangle(2).activeSelf);
             Assert.Equal(Strip(2).startTriangleGo.transform.position, GameObject.Find("Selected Leg Indicator Go").transform.position);
 
             Play("1 click Reset Sequence Button");
-            Assert.Equal("ManualSequenceRuns", server.Commands.Last());
+            Assert.Equal("ManualSequenceRuns", Server.Commands.Last());
             Assert.True(StartTriangle(2).activeSelf && !GameObject.Find("Selected Leg Indicator Go"));
             Assert.All(FlyPlanLoader_Instance.strips, s => Assert.True(s.sequenceNumber == -1 && s.photoOnIndex == -1));
 
@@ -154,7 +128,7 @@ namespace MobileSnapSHOT.Tests
             Vector3 end = (start ? Strip(strip).startTriangleGo : Strip(strip).endTriangleGo).transform.position;
             Play("1 click Adjust Line Button", "2 mouse " + At(end.x, end.z), "3 button 1 down", "4 mouse " + At(east, north), "5 button 1 up");
 
-            Assert.Equal(command, server.Commands.SingleOrDefault(c => c.StartsWith("AdjustALineByIndex")));
+            Assert.Equal(command, Server.Commands.SingleOrDefault(c => c.StartsWith("AdjustALineByIndex")));
         }
 
         /// <summary>
@@ -185,7 +159,7 @@ namespace MobileSnapSHOT.Tests
         {
             Play("1 touchsupported true", "1 click Adjust Line Button", "2 touch began " + At(-1f, -0.5f), "3 wait 600",
                 "3 touch stationary " + At(-1f, -0.5f), "4 touch moved " + At(0.5f, -2.5f), "5 touch ended " + At(0.5f, -2.5f), "6 touch none");
-            Assert.Contains("AdjustALineByIndex 2 1 1 4 6", server.Commands);
+            Assert.Contains("AdjustALineByIndex 2 1 1 4 6", Server.Commands);
 
             string[] quick = { "1 touch began " + At(1f, -3.2f), "2 touch ended " + At(1f, -3.2f), "3 touch none" };
             Play(new[] { "1 click Reset Sequence Button", "1 click Sequence Button" }.Concat(quick).ToArray());

@@ -1,12 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
-using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -17,68 +11,16 @@ namespace MobileSnapSHOT.Tests
     /// J3 and J4: the live airplane and the photos taken, from the UDP packets of the flight
     /// server stand-in to the app started on the host's scene.
     /// </summary>
-    public class LiveTests : TestScene, IDisposable
+    public class LiveTests : TestScene
     {
         // One strip east along z = 1.
         const string Plan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n";
         static readonly string[] Panel = { "gps|true", "tas|140", "bank|21", "heading|90" };
         const string Trigger = "Overview Photo Trigger Displayer - new/Photo Trigger Parent - This session/Photo Trigger: ";
 
-        readonly string dir = Directory.CreateTempSubdirectory("live").FullName;
-        readonly StringWriter serverLog = new StringWriter();
-        readonly FlightServer server;
-
         public LiveTests()
         {
-            Directory.CreateDirectory(Path.Combine(dir, "plan"));
-            File.WriteAllText(Path.Combine(dir, "plan", "flightplan.txt"), Plan);
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            server = new FlightServer { Folder = Path.Combine(dir, "plan"), PacketFile = Path.Combine(dir, "packets.txt"), Output = serverLog };
-            server.Start();
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            server.Stop();
-            Directory.Delete(dir, true);
-        }
-
-        /// <summary>
-        /// Starts the app with the server sending these packets and runs until they are handled.
-        /// </summary>
-        void Start(params string[] packets)
-        {
-            File.WriteAllLines(Path.Combine(dir, "packets.txt"), packets);
-            serverLog.GetStringBuilder().Clear();
-            Scene.Build(new SceneOptions { ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            for (int i = 0; i < 100 && !serverLog.ToString().Contains("packets sent"); i++)
-            {
-                Engine.Step();
-            }
-            Engine.Run(3);
-        }
-
-        /// <summary>
-        /// Sends packets as the server does, to the port the app listens on, and runs a few frames.
-        /// </summary>
-        void Send(params string[] packets)
-        {
-            int port = int.Parse(Log.Last(l => l.StartsWith("Log: UdpPacketProcessor: listening on port ")).Split(' ').Last());
-            using (var udp = new UdpClient())
-            {
-                foreach (byte[] packet in packets.Select(Encoding.UTF8.GetBytes))
-                {
-                    udp.Send(packet, packet.Length, new IPEndPoint(IPAddress.Loopback, port));
-                }
-            }
-            Engine.Run(3);
-        }
-
-        static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected.toStringExt() + " != " + actual.toStringExt());
+            Serve(("flightplan.txt", Plan));
         }
 
         static Transform Find(string path)
@@ -99,7 +41,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void PlanePacketsShowTheAirplaneItsHeadingLineTurnRadiusAndDriftArrows()
         {
-            Start(Panel.Concat(new[] { "plane|-3,1,90,800,1200,true,60,0", "plane|-2.5,1,90,800,1200,true,60,0", "plane|-2,1,90,800,1200,true,60,0", "drift|95,85,0" }).ToArray());
+            StartWithPackets(3, Panel.Concat(new[] { "plane|-3,1,90,800,1200,true,60,0", "plane|-2.5,1,90,800,1200,true,60,0", "plane|-2,1,90,800,1200,true,60,0", "drift|95,85,0" }).ToArray());
 
             AirplaneControllerScript airplane = AirplaneController_Instance;
             Near(new Vector3(-2, 0, 1), airplane.transform.position);
@@ -133,7 +75,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void TriggeredPhotosShowAsSquaresNamedByRunAndFlagUntilDeletedAndNotInTrackup()
         {
-            Start("photo|1,-2,1,0", "photo|2,-1,1,0", "lastRun|1,2", "photo|3,0,1,0", "photo|4,1,1,1");
+            StartWithPackets(3, "photo|1,-2,1,0", "photo|2,-1,1,0", "lastRun|1,2", "photo|3,0,1,0", "photo|4,1,1,1");
             Transform parent = Find("Overview Photo Trigger Displayer - new/Photo Trigger Parent - This session");
 
             Assert.True(parent.gameObject.activeSelf);
@@ -157,7 +99,7 @@ namespace MobileSnapSHOT.Tests
         [InlineData(7, "Flagged")]
         public void TakenPhotosAreClassedByTheLastRunsIdsAndTheirFlagValue(int flag, string flagName)
         {
-            Start();
+            StartWithPackets(3);
             Send(Enumerable.Range(1, 3).Select(id => "photo|" + id + "," + id + ",0," + flag).ToArray());
             Send("lastRun|2,2", "photo|4,4,0," + flag);
 
@@ -171,7 +113,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void PhotoRecordedByTheAppItselfIsKeyedByItsPlaceInTheList()
         {
-            Start();
+            StartWithPackets(3);
             // As PhotoScript records a demo photo and the track-up view checks each frame of a run.
             FlyPlanLoader_Instance.photoUpdatePositions.Add(new FlightPlanPhotoPosition { position = new Vector3(1, 0, 1), flagValue = -1 });
             FlyPlanLoader_Instance.IsUpdatePhotos = true;
@@ -184,7 +126,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void ShortPlanePacketKeepsTheFieldsItLeavesOut()
         {
-            Start(Panel);
+            StartWithPackets(3, Panel);
             Send("plane|1,2,45,800,1200,true,60,0.5,3,4", "plane|1.5,2.5");
 
             AirplaneControllerScript airplane = AirplaneController_Instance;
@@ -208,7 +150,7 @@ namespace MobileSnapSHOT.Tests
         [InlineData(false, true)]
         public void GpsStatusShowsTheAirplaneAndThePacketShowsItsTurnRadius(bool gps, bool showTurnRadius)
         {
-            Start("gps|" + gps, "plane|1,1,0,800,1200," + showTurnRadius + ",60,0");
+            StartWithPackets(3, "gps|" + gps, "plane|1,1,0,800,1200," + showTurnRadius + ",60,0");
 
             Assert.Equal(gps, AirplaneController_Instance.AirplaneModel.activeSelf);
             Assert.Equal(gps, GameObject.Find("new Heading Line Go") != null);
@@ -219,7 +161,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void WindCorrectionArrowEndsWhereTheDriftPacketSays()
         {
-            Start(Panel.Append("plane|0,0,90,800,1200,true,60,0").ToArray());
+            StartWithPackets(3, Panel.Append("plane|0,0,90,800,1200,true,60,0").ToArray());
             Send("drift|95,85,1,1,3");
 
             Assert.True(DriftAngleDisplayer_Instance.wcaHeadingPositionGivenByServer);
@@ -231,7 +173,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void WithALineSelectedTheTrackupObjectFollowsTheAirplaneOnIt()
         {
-            Start(Panel);
+            StartWithPackets(3, Panel);
             SnapShotInteraction_Instance.SelectedStrip = FlyPlanLoader_Instance.strips[0];
             SnapShotInteraction_Instance.IsStartPointSelected = true;
             AirplaneController_Instance.SetTrackupObject();
@@ -246,15 +188,14 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void ShowDriftSettingIsKeptInPlayerPrefs()
         {
-            Start(Panel);
+            StartWithPackets(3, Panel);
             DriftAngleDisplayer_Instance.showDriftAngle = false;
             Engine.Step();
 
             Assert.Equal("False", PlayerPrefs.GetString("DriftAngleDisplayerShow"));
             Assert.False(AirplaneController_Instance.transform.Find("Drift Angle (blue)").gameObject.activeSelf);
-            Engine.Reset();
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Start(Panel);
+            Restart();
+            StartWithPackets(3, Panel);
             Assert.False(DriftAngleDisplayer_Instance.showDriftAngle);
         }
 

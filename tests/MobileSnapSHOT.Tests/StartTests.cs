@@ -1,11 +1,8 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
-using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -15,38 +12,12 @@ namespace MobileSnapSHOT.Tests
     /// <summary>
     /// J1: the start on the host's scene against the flight server stand-in on loopback.
     /// </summary>
-    public class StartTests : TestScene, IDisposable
+    public class StartTests : TestScene
     {
-        readonly string dir = Directory.CreateTempSubdirectory("start").FullName;
-        readonly FlightServer server;
-
         public StartTests()
         {
-            Directory.CreateDirectory(Path.Combine(dir, "plan"));
-            File.WriteAllText(Path.Combine(dir, "plan", "plan.txt"), "a plan");
-            foreach (string name in FlyPlanLoader.FlightPlanFileNames)
-            {
-                File.WriteAllText(Path.Combine(dir, "plan", name), "");
-            }
-            File.WriteAllText(Path.Combine(dir, "packets.txt"), "plane|0.25,0.75\n");
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            server = new FlightServer { Folder = Path.Combine(dir, "plan"), PacketFile = Path.Combine(dir, "packets.txt"), Output = TextWriter.Null };
-            server.Start();
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            server.Stop();
-            Directory.Delete(dir, true);
-        }
-
-        ConfigurationFilesLoader StartApp(mobile_display_modes mode = mobile_display_modes.PILOT)
-        {
-            ConfigurationFilesLoader loader = Scene.Build(new SceneOptions { Mode = mode, ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            Engine.Step();
-            return loader;
+            Serve(FlyPlanLoader.FlightPlanFileNames.Select(name => (name, "")).Append(("plan.txt", "a plan")).ToArray());
+            File.WriteAllText(Server.PacketFile, "plane|0.25,0.75\n");
         }
 
         [Fact]
@@ -57,7 +28,7 @@ namespace MobileSnapSHOT.Tests
                 .Where(f => f.Name.EndsWith("_Instance") && f.Name != "DemoManager_Instance").ToList();
             statics.ForEach(f => f.SetValue(null, null));
 
-            ConfigurationFilesLoader loader = StartApp(mobile_display_modes.PILOT_SIM_CTRLS);
+            ConfigurationFilesLoader loader = StartApp(1, mobile_display_modes.PILOT_SIM_CTRLS);
             Engine.Run(10);
             for (int i = 0; i < 50 && AirplaneController_Instance.receivedPosition == Vector3.zero; i++)
             {
@@ -65,9 +36,9 @@ namespace MobileSnapSHOT.Tests
             }
 
             Assert.All(statics, f => Assert.NotNull(f.GetValue(null)));
-            Assert.Contains("Log: TcpInteraction: connected to localhost:" + server.TcpPort, Log);
+            Assert.Contains("Log: TcpInteraction: connected to localhost:" + Server.TcpPort, Log);
             Assert.True(loader.buildCompatable);
-            Assert.Equal(new[] { "getBuildVersion", "openLoadedFlightPlan", "getConfigurationFiles", "requestAllPanelData" }, server.Commands);
+            Assert.Equal(new[] { "getBuildVersion", "openLoadedFlightPlan", "getConfigurationFiles", "requestAllPanelData" }, Server.Commands);
             Assert.Equal("a plan", Encoding.UTF8.GetString(TcpFileRequester_Instance.ReceivedFiles["plan.txt"]));
             Assert.Contains("Log: Load configuration files........Done. ", Log);
             Assert.True(SnapShotButtonPanel_Instance.SimulationButton.activeSelf);
@@ -84,9 +55,9 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void StartWithoutServerLogsTheFailureAndStillLaysOutThePanels()
         {
-            server.Stop();
+            Server.Stop();
 
-            ConfigurationFilesLoader loader = StartApp();
+            ConfigurationFilesLoader loader = StartApp(1);
 
             Assert.Contains(Log, line => line.StartsWith("Error: System.Net.Sockets.SocketException"));
             Assert.False(loader.buildCompatable);
@@ -100,9 +71,9 @@ namespace MobileSnapSHOT.Tests
         [InlineData("1.3.9", false, false)]
         public void ServerBuildDecidesCompatibilityAndMissedTriggerSupport(string build, bool compatible, bool missedTriggers)
         {
-            server.BuildVersion = build;
+            Server.BuildVersion = build;
 
-            ConfigurationFilesLoader loader = StartApp();
+            ConfigurationFilesLoader loader = StartApp(1);
 
             Assert.Equal(compatible, loader.buildCompatable);
             Assert.Equal(compatible, loader.buildMessage == string.Empty);
@@ -116,7 +87,7 @@ namespace MobileSnapSHOT.Tests
         [InlineData(mobile_display_modes.PILOT_MASTER_CTRLS, true, true)]
         public void DisplayModePicksItsSettingsResource(mobile_display_modes mode, bool simulation, bool masterControls)
         {
-            StartApp(mode);
+            StartApp(1, mode);
 
             Assert.Equal(simulation, SnapShotButtonPanel_Instance.SimulationButton.activeSelf);
             Assert.Equal(masterControls, SnapShotButtonPanel_Instance.GPSButton.activeSelf);
@@ -133,7 +104,7 @@ namespace MobileSnapSHOT.Tests
         {
             Screen.SetResolution(width, height, true);
 
-            ConfigurationFilesLoader loader = StartApp();
+            ConfigurationFilesLoader loader = StartApp(1);
 
             Assert.Equal(expected, loader.CurrentScreenSetting);
             Assert.Equal(loader.CurrentPanelSetting.PanelInfoContainer.DefaultConfigList[0].Scale, GagePanel_Instance.HeadingPanel.transform.localScale.x);
@@ -143,16 +114,15 @@ namespace MobileSnapSHOT.Tests
         public void ResetPanelsSavesTheLayoutThatTheNextStartReadsBack()
         {
             Screen.SetResolution(480, 800, true);
-            ConfigurationFilesLoader loader = StartApp();
+            ConfigurationFilesLoader loader = StartApp(1);
             GagePanel_Instance.HeadingPanel.transform.localPosition = new Vector3(5, 5, 0);
 
             loader.ResetPanels();
 
             Vector3 small = new Vector3(-200, 150, 0);
             Assert.Equal(small, GagePanel_Instance.HeadingPanel.transform.localPosition);
-            Engine.Reset();
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs.txt"));
-            StartApp();
+            Restart();
+            StartApp(1);
             Assert.Equal(ScreenSettings.LARGE, Instance.CurrentScreenSetting);
             Assert.Equal(small, GagePanel_Instance.HeadingPanel.transform.localPosition);
             Assert.Equal(0.5f, GagePanel_Instance.HeadingPanelSize);
@@ -162,7 +132,7 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void MessageBoxRequestIsShownOnTheNextUpdate()
         {
-            ConfigurationFilesLoader loader = StartApp();
+            ConfigurationFilesLoader loader = StartApp(1);
 
             loader.ResetMessageBox("Run 7", "End of run");
 

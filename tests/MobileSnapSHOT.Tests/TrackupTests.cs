@@ -1,13 +1,6 @@
-using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using EvdaVan.MobileSnapSHOT;
-using FlightServerStandIn;
-using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -18,33 +11,16 @@ namespace MobileSnapSHOT.Tests
     /// J5: a run the server starts, flown in the track-up view with its safe zone, footprint,
     /// start and end lines, photo ticks and deviation gauges, on the host's scene.
     /// </summary>
-    public class TrackupTests : TestScene, IDisposable
+    public class TrackupTests : TestScene
     {
         // One strip east along z = 1 at 1200 m; the altitude outline's limit is 5 dots (25 m).
         const string Plan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n"
             + "confNavRecord.ils_dots 5\nconfNavRecord.use_photo_msl true\n";
 
-        readonly string dir = Directory.CreateTempSubdirectory("trackup").FullName;
-        readonly StringWriter serverLog = new StringWriter();
-        readonly FlightServer server;
-
         public TrackupTests()
         {
-            File.WriteAllText(Path.Combine(dir, "flightplan.txt"), Plan);
-            PlayerPrefs.SetFilePath(Path.Combine(dir, "prefs", "prefs.txt"));
-            Application.SetPersistentDataPath(Path.Combine(dir, "data"));
-            server = new FlightServer { Folder = dir, PacketFile = Path.Combine(dir, "data", "packets.txt"), Output = serverLog };
-            server.Start();
-        }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            server.Stop();
-            ThirdPersonButtonScript.IsThirdPerson = false;
-            GlobalVariables.runInProgress = false;
-            TrackUpViewScript.TrackupViewMode = 0;
-            Directory.Delete(dir, true);
+            Serve(("flightplan.txt", Plan));
+            FramesAfterSend = 4;
         }
 
         /// <summary>
@@ -54,15 +30,7 @@ namespace MobileSnapSHOT.Tests
         /// </summary>
         void StartRun(string run = "run|1,1,0,4", float width = 0.6f, int viewMode = 5, string plane = "plane|-3,1,90,0.8,1200,false,60,0")
         {
-            Directory.CreateDirectory(Path.Combine(dir, "data"));
-            File.WriteAllLines(server.PacketFile, new[] { "gps|true", "heading|90", plane });
-            serverLog.GetStringBuilder().Clear();
-            Scene.Build(new SceneOptions { ServerPort = server.TcpPort, ServerUdpPort = server.UdpPort });
-            for (int i = 0; i < 100 && !serverLog.ToString().Contains("packets sent"); i++)
-            {
-                Engine.Step();
-            }
-            Engine.Run(2);
+            StartWithPackets(2, "gps|true", "heading|90", plane);
             if (run == null)
             {
                 return;
@@ -70,22 +38,6 @@ namespace MobileSnapSHOT.Tests
             string left = (1 + width / 2).ToString(CultureInfo.InvariantCulture), right = (1 - width / 2).ToString(CultureInfo.InvariantCulture);
             Send(run, "safeZone|-2," + left + ",2," + left + ",2," + right + ",-2," + right, "footprint|-2.2,1.3,-1.8,1.3,-1.8,0.7,-2.2,0.7",
                 "markers|-2.5,1,-3,1,-3.5,1", "viewMode|" + viewMode, "established|true", plane);
-        }
-
-        /// <summary>
-        /// Sends packets as the server does, to the port the app listens on, and runs a few frames.
-        /// </summary>
-        void Send(params string[] packets)
-        {
-            int port = int.Parse(Log.Last(l => l.StartsWith("Log: UdpPacketProcessor: listening on port ")).Split(' ').Last());
-            using (var udp = new UdpClient())
-            {
-                foreach (byte[] packet in packets.Select(Encoding.UTF8.GetBytes))
-                {
-                    udp.Send(packet, packet.Length, new IPEndPoint(IPAddress.Loopback, port));
-                }
-            }
-            Engine.Run(4);
         }
 
         static void Click(string button)
@@ -284,7 +236,7 @@ namespace MobileSnapSHOT.Tests
         {
             StartRun();
             Send("deviationColors|10 20 30 255,40 50 60 255,70 80 90 255,100 110 120 255,130 140 150 255");
-            Engine.Reset();
+            Restart();
             StartRun(plane: "plane|-3,1.05,90,0.8,1200,false,60,0");
 
             Assert.Equal(new Color32(10, 20, 30, 255), AltitudeDeviationDisplayer_Instance.insideColor);
