@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace EvdaVan.MobileSnapSHOT
@@ -33,6 +32,10 @@ namespace EvdaVan.MobileSnapSHOT
         private readonly List<GameObject> triangleGos = new List<GameObject>();
         private readonly List<GameObject> textGos = new List<GameObject>();
         private Vector3[] runPhotos = new Vector3[0];
+        /// <summary>
+        /// The run whose triangles show, null while none do; SelectRun makes a new run each time.
+        /// </summary>
+        private FlyPlanLoader.SelectedRun shownRun;
         private Mesh triangleMesh;
         private Material upMaterial;
         private Material downMaterial;
@@ -52,10 +55,10 @@ namespace EvdaVan.MobileSnapSHOT
             FlyPlanLoader loader = ConfigurationFilesLoader.FlyPlanLoader_Instance;
             FlyPlanLoader.SelectedRun run = loader.selectedRun;
             bool show = GlobalVariables.runInProgress && run.hasMslData && loader.confNavRecord.use_photo_msl;
-            List<Vector3> photos = show ? run.photo_positions : new List<Vector3>();
-            if (!photos.SequenceEqual(runPhotos))
+            if ((show ? run : null) != shownRun)
             {
-                SetRun(run, photos);
+                shownRun = show ? run : null;
+                SetRun(run, show ? run.photo_positions : new List<Vector3>());
             }
             if (triangles.Count == 0)
             {

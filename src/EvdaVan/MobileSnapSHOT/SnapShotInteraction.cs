@@ -80,12 +80,11 @@ namespace EvdaVan.MobileSnapSHOT
             Camera camera = cameras.OverviewCamera;
             Vector3 point = camera.ScreenToWorldPoint(new Vector3(TouchCursor.x, TouchCursor.y, camera.transform.position.y - FlyPlanStrip.Height));
             float closest = TapPickPixels / Screen.width * camera.orthographicSize * 2 * camera.aspect;
-            List<FlightPlanPhotoPosition> photos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions;
             FlyPlanStrip nearest = null;
             foreach (FlyPlanStrip strip in ConfigurationFilesLoader.FlyPlanLoader_Instance.strips)
             {
-                Vector3 start = photos[strip.displayedFirstPhotoIndex].position;
-                Vector3 end = photos[strip.displayedLastPhotoIndex].position;
+                Vector3 start = strip.displayedFirstPhotoPosition;
+                Vector3 end = strip.displayedLastPhotoPosition;
                 Vector3 onLine = Math3d.ProjectPointOnLineSegment(start, end, new Vector3(point.x, start.y, point.z));
                 float distance = Mathf.Sqrt(onLine.squaredDistanceToInXandZ(point));
                 // On overlapping legs the one drawn on top wins.
