@@ -22,7 +22,7 @@ public class UILabel : UIWidget
     public string text = "";
 
     internal override string DumpDetail() =>
-        "UILabel text=\"" + (text ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\" size=" + width + "x" + height + " color=" + color;
+        "UILabel text=" + Engine.Q(text) + " size=" + width + "x" + height + " color=" + color;
 }
 
 public class UISprite : UIWidget

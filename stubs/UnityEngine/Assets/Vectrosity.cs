@@ -105,7 +105,6 @@ namespace Vectrosity
             mesh.Clear();
             mesh.vertices = vertices.ToArray();
             mesh.triangles = triangles.ToArray();
-            mesh.RecalculateBounds();
         }
 
         // One quad per segment, lying flat in the x/z plane (upright if the segment is vertical).

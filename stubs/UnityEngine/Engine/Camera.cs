@@ -5,19 +5,14 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        float aspectValue;
-        bool aspectSet;
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 
-        public float aspect { get => aspectSet ? aspectValue : (float)pixelWidth / Math.Max(1, pixelHeight); set { aspectValue = value; aspectSet = true; } }
-        public void ResetAspect() => aspectSet = false;
+        public float aspect => (float)pixelWidth / Math.Max(1, pixelHeight);
         public int pixelWidth => (int)(Screen.width * rect.width);
         public int pixelHeight => (int)(Screen.height * rect.height);
 
@@ -25,8 +20,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var g in Engine.objects.ToArray())
-                    if (!g.destroyed && g.tag == "MainCamera" && g.Live)
+                foreach (var g in GameObject.SceneActive())
+                    if (g.tag == "MainCamera")
                         foreach (var c in g.comps) if (c is Camera cam && cam.enabled) return cam;
                 return null;
             }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -15,15 +14,13 @@ namespace UnityEngine
         internal static double timeD;
         internal static bool inFixed;
         static float fixedDelta = 0.02f;
-        internal static readonly Stopwatch clock = Stopwatch.StartNew();
 
         public static float time => (float)timeD;
         public static float deltaTime => inFixed ? fixedDelta : Engine.FrameTime;
         public static float fixedDeltaTime { get => fixedDelta; set => fixedDelta = value; }
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
-        internal static void Reset() { timeD = 0; inFixed = false; fixedDelta = 0.02f; frameCount = 0; clock.Restart(); }
+        internal static void Reset() { timeD = 0; inFixed = false; fixedDelta = 0.02f; frameCount = 0; }
     }
 
     public class YieldInstruction { }
@@ -266,6 +263,7 @@ namespace UnityEngine
             return (d == 0 ? 0 : d).ToString("F3", CultureInfo.InvariantCulture);
         }
         internal static string V(Vector3 v) => "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")";
+        internal static string Q(string s) => "\"" + (s ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\"";
         static string Angles(Vector3 e)
         {
             float A(float a) { double r = Math.Round(a, 3); return (float)(r >= 360 ? r - 360 : r); }

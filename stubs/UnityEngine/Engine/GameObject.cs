@@ -117,7 +117,7 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        static IEnumerable<GameObject> SceneActive()
+        internal static IEnumerable<GameObject> SceneActive()
         {
             var all = Engine.objects;
             for (int i = 0; i < all.Count; i++)

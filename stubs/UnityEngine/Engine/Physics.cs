@@ -137,16 +137,13 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         static List<Collider> Live()
         {
             var list = new List<Collider>();
-            foreach (var g in Engine.objects.ToArray())
-                if (!g.destroyed && g.Live)
-                    foreach (var c in g.comps) if (c is Collider col && col.enabled) list.Add(col);
+            foreach (var g in GameObject.SceneActive())
+                foreach (var c in g.comps) if (c is Collider col && col.enabled) list.Add(col);
             return list;
         }
 

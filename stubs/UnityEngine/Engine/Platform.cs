@@ -20,16 +20,13 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysPrev = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static readonly bool[] mouse = new bool[3], mousePrev = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
         static Touch[] touchList = new Touch[0];
         static bool touchSupport;
@@ -40,8 +37,6 @@ namespace UnityEngine
         public static Touch[] touches => (Touch[])touchList.Clone();
         public static Touch GetTouch(int index) => touchList[index];
         public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static bool GetMouseButton(int button) => mouse[button];
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
         public static bool GetMouseButtonUp(int button) => mouseUp[button];
@@ -56,15 +51,11 @@ namespace UnityEngine
         // Down/Up hold for the one frame after the state changed.
         internal static void FrameUpdate()
         {
-            keysDown.Clear(); keysUp.Clear();
-            foreach (var k in keys) if (!keysPrev.Contains(k)) keysDown.Add(k);
-            foreach (var k in keysPrev) if (!keys.Contains(k)) keysUp.Add(k);
-            keysPrev.Clear(); keysPrev.UnionWith(keys);
             for (int i = 0; i < 3; i++) { mouseDown[i] = mouse[i] && !mousePrev[i]; mouseUp[i] = !mouse[i] && mousePrev[i]; mousePrev[i] = mouse[i]; }
         }
         internal static void Reset()
         {
-            keys.Clear(); keysPrev.Clear(); keysDown.Clear(); keysUp.Clear();
+            keys.Clear();
             for (int i = 0; i < 3; i++) mouse[i] = mousePrev[i] = mouseDown[i] = mouseUp[i] = false;
             touchList = new Touch[0]; touchSupport = false; mousePosition = Vector3.zero;
         }
@@ -89,14 +80,14 @@ namespace UnityEngine
     public static class Application
     {
         static string dataDir;
-        static readonly Dictionary<LogType, StackTraceLogType> traceTypes = new Dictionary<LogType, StackTraceLogType>();
         public static bool isEditor => false;
         public static bool runInBackground { get; set; }
         public static string persistentDataPath
         {
             get { dataDir ??= Path.Combine(Directory.GetCurrentDirectory(), "persistent"); Directory.CreateDirectory(dataDir); return dataDir; }
         }
-        public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) => traceTypes[logType] = stackTraceType;
+        // Messages are printed without stack traces anyway, so the setting changes nothing.
+        public static void SetStackTraceLogType(LogType logType, StackTraceLogType stackTraceType) { }
         // ---- host API ----
         public static void SetPersistentDataPath(string path) => dataDir = path;
     }
@@ -135,13 +126,9 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, Text(message));
         public static void LogError(object message) => Write(LogType.Error, Text(message));
         public static void LogError(object message, Object context) => Write(LogType.Error, Text(message));
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(CultureInfo.InvariantCulture, format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message + "\n" + exception.StackTrace);
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
         public static void Break() { }
     }
 

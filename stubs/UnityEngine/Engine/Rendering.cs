@@ -152,11 +152,7 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) => px[Index(x, y)] = Store(color);
-        public Color GetPixel(int x, int y) => px[Index(x, y)];
-        public void SetPixels(Color[] colors) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Store(colors[i]); }
-        public Color[] GetPixels() { var r = new Color[px.Length]; for (int i = 0; i < r.Length; i++) r[i] = px[i]; return r; }
         public void SetPixels32(Color32[] colors, int miplevel = 0) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Store(colors[i]); }
-        public Color32[] GetPixels32() => (Color32[])px.Clone();
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
     }
 
@@ -181,7 +177,7 @@ namespace UnityEngine
         public TextAlignment alignment { get; set; } = TextAlignment.Left;
         public bool richText { get; set; } = true;
         internal override string DumpDetail() =>
-            "TextMesh text=\"" + (text ?? "").Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\"", "\\\"") + "\" color=" + color;
+            "TextMesh text=" + Engine.Q(text) + " color=" + color;
     }
 
     public class GUIStyleState

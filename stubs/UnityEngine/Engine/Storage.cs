@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; PlayerPrefs kept in a text file, Resources loaded from a folder, TextAsset.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -25,8 +24,8 @@ namespace UnityEngine
         static Dictionary<string, (char type, string value)> data;
         static string FilePath => file ??= Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.txt");
 
-        /// <summary>Host API: keep the prefs in this file (reloads from it).</summary>
-        public static void SetFilePath(string path) { file = path; data = null; Load(); }
+        /// <summary>Host API: keep the prefs in this file (read from it on next use).</summary>
+        public static void SetFilePath(string path) { file = path; data = null; }
 
         static Dictionary<string, (char, string)> Data { get { if (data == null) Load(); return data; } }
 
@@ -67,26 +66,17 @@ namespace UnityEngine
         static string Get(string key, char type) => Data.TryGetValue(key, out var v) && v.Item1 == type ? v.Item2 : null;
 
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
-        public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-        public static bool HasKey(string key) => Data.ContainsKey(key);
         public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
     }
 
     public static class Resources
     {
-        static string root;
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
         static readonly string[] textExt = { ".txt", ".xml", ".json", ".csv", ".bytes" };
         static readonly string[] fontExt = { ".ttf", ".otf", ".fontsettings" };
         static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".gif" };
 
-        /// <summary>Host API: the folder that plays Unity's Resources folders (default "Resources" beside the assembly).</summary>
-        public static void SetRoot(string path) { root = path; cache.Clear(); }
         internal static void Reset() => cache.Clear();
 
         public static Object Load(string path) => Load(path, null);
@@ -96,7 +86,7 @@ namespace UnityEngine
         // with no fitting file a blank placeholder of the asked type, or null for TextAsset or an unnamed type.
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string dir = Path.Combine(root ?? Path.Combine(AppContext.BaseDirectory, "Resources"), Path.GetDirectoryName(path) ?? "");
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
             string stem = Path.GetFileName(path);
             string file = Directory.Exists(dir)
                 ? Directory.GetFiles(dir).Where(f => Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault()
