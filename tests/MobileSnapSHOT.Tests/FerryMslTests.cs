@@ -13,7 +13,7 @@ namespace MobileSnapSHOT.Tests
     /// </summary>
     public class FerryMslTests : TestScene
     {
-        const string Plan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n"
+        const string Plan = OneStripPlan
             + "confNavRecord.use_photo_msl true\n";
 
         // Harbour 6 x 6 around (0, -1.5), the current plan; Ridge around (3.5, -1.3), whose 3D
@@ -37,11 +37,6 @@ namespace MobileSnapSHOT.Tests
                 Serve((FerryPlanLoader.FerryPlanFileName, ferry));
             }
             StartWithPackets(3, packets);
-        }
-
-        static Transform[] Children(GameObject parent)
-        {
-            return Enumerable.Range(0, parent.transform.childCount).Select(parent.transform.GetChild).ToArray();
         }
 
         [Fact]

@@ -13,14 +13,12 @@ namespace MobileSnapSHOT.Tests
     /// </summary>
     public class LiveTests : TestScene
     {
-        // One strip east along z = 1.
-        const string Plan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n";
         static readonly string[] Panel = { "gps|true", "tas|140", "bank|21", "heading|90" };
         const string Trigger = "Overview Photo Trigger Displayer - new/Photo Trigger Parent - This session/Photo Trigger: ";
 
         public LiveTests()
         {
-            Serve(("flightplan.txt", Plan));
+            Serve(("flightplan.txt", OneStripPlan));
         }
 
         static Transform Find(string path)
@@ -84,7 +82,7 @@ namespace MobileSnapSHOT.Tests
             Send("photoDeleted|3");
             Assert.False(parent.Find("Photo Trigger: Current Run: Not Flagged: 3").gameObject.activeSelf);
             Assert.Equal(new long[] { 1, 2, 4 }, FlyPlanLoader_Instance.photoUpdatePositions.Select(p => p.idServerAssigned));
-            Assert.Equal(3, Enumerable.Range(0, parent.childCount).Count(i => parent.GetChild(i).gameObject.activeSelf));
+            Assert.Equal(3, Children(parent.gameObject).Count(t => t.gameObject.activeSelf));
             // In track-up the Xs show instead.
             SnapShotButtonPanel_Instance.TrackupButton.IsTrackup = true;
             Engine.Step();

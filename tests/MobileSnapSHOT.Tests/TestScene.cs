@@ -23,6 +23,8 @@ namespace MobileSnapSHOT.Tests
         protected readonly List<string> Log = new List<string>();
         /// <summary>The server stand-in, once Serve has started it.</summary>
         protected FlightServer Server;
+        /// <summary>One strip east along z = 1 at 1200 m over five photos, 0.6 wide.</summary>
+        protected const string OneStripPlan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n";
         /// <summary>The frames Send runs after sending.</summary>
         protected int FramesAfterSend = 3;
         readonly StringWriter serverLog = new StringWriter();
@@ -133,6 +135,11 @@ namespace MobileSnapSHOT.Tests
         protected static void Near(Vector3 expected, Vector3 actual)
         {
             Assert.True(expected == actual, expected.toStringExt() + " != " + actual.toStringExt());
+        }
+
+        protected static Transform[] Children(GameObject parent)
+        {
+            return Enumerable.Range(0, parent.transform.childCount).Select(parent.transform.GetChild).ToArray();
         }
 
         public void Dispose()

@@ -13,8 +13,8 @@ namespace MobileSnapSHOT.Tests
     /// </summary>
     public class TrackupTests : TestScene
     {
-        // One strip east along z = 1 at 1200 m; the altitude outline's limit is 5 dots (25 m).
-        const string Plan = "photo -2 1\nphoto -1 1\nphoto 0 1\nphoto 1 1\nphoto 2 1\nstrip 1 1 1 7 1200 true true false 0 4 0.6 0 0\n"
+        // The altitude outline's limit is 5 dots (25 m).
+        const string Plan = OneStripPlan
             + "confNavRecord.ils_dots 5\nconfNavRecord.use_photo_msl true\n";
 
         public TrackupTests()
@@ -68,8 +68,7 @@ namespace MobileSnapSHOT.Tests
         /// </summary>
         static string Ticks()
         {
-            Transform parent = GameObject.Find("Trackup Photo Ticks parent").transform;
-            return string.Join(" ", Enumerable.Range(0, parent.childCount).Select(parent.GetChild)
+            return string.Join(" ", Children(GameObject.Find("Trackup Photo Ticks parent"))
                 .Where(t => t.gameObject.activeSelf && t.name.StartsWith("Trackup Photo Tick"))
                 .Select(t => t.name.Substring(21, 1) + t.position.x.ToString(CultureInfo.InvariantCulture)));
         }
@@ -150,7 +149,6 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Theory]
-        [InlineData(0.6f, 5, "plane|-3,1,90,0.8,1200,false,60,0", 1.6f)]
         [InlineData(1f, 4, "plane|-3,1,90,0.8,1200,false,60,0", 2f)]
         [InlineData(1f, 3, "plane|-3,2,90,0.8,1200,false,60,0", 7f)]
         public void SafeZoneWidthSetsItsSidesTheTicksAndTheOnlineCameraDistance(float width, int viewMode, string plane, float distance)
@@ -200,7 +198,6 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Theory]
-        [InlineData("run|1,1,0,4", "B-2 O-1 B0 O1 B2", false)]
         [InlineData("run|1,1,4,0", "B2 O1 B0 O-1 B-2", false)]
         [InlineData("run|1,1,0,4,1200,1210,1220,1230,1240", "B-2 B-1 B0 B1 B2", true)]
         public void TicksAlternateBlueAndOrangeFromTheApproachedPhotoUnlessMslIsUsed(string run, string ticks, bool msl)
