@@ -148,7 +148,8 @@ namespace MobileSnapSHOT.Tests
         {
             Start(null, new[] { "gps|true", "plane|-3,1,90,0.8,1200,false,60,0" }.Concat(run).ToArray());
 
-            Assert.Equal(5, FlyPlanLoader_Instance.selectedRun.photo_positions.Count);
+            // The run's line stays selected after it.
+            Assert.Equal(1, SnapShotInteraction_Instance.SelectedStrip.id);
             Assert.DoesNotContain(Children(MslTrianglesDisplayer_Instance.gameObject), t => t.gameObject.activeSelf);
         }
     }

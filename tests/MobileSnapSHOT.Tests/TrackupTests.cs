@@ -76,6 +76,8 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void ServerRunShowsTheTrackupViewAndItsGaugesUntilItEnds()
         {
+            // A second strip, north along x = 3 over photos 5 to 7.
+            Serve(("flightplan.txt", Plan + "photo 3 -2\nphoto 3 -1\nphoto 3 0\nstrip 2 1 1 7 1200 true true false 5 7 0.6 0 0\n"));
             StartRun();
             Send("trackupLabels|2.1 km,01:05", "plane|-1,1.05,90,0.8,1210,false,60,0");
 
@@ -118,7 +120,13 @@ namespace MobileSnapSHOT.Tests
             Assert.Null(GameObject.Find("Safe Zone Parent Object"));
             Assert.Null(GameObject.Find("Trackup Photo Ticks parent"));
             Assert.Null(GameObject.Find("Left Altitude Deviation"));
-            Assert.DoesNotContain(FlyPlanLoader_Instance.photoPositions, p => p.photoLine.active);
+            Assert.DoesNotContain(FlyPlanLoader_Instance.photoPositions, p => p.photoLine?.active == true);
+
+            // The next, shorter run shows only its own ticks and planned photos.
+            Send("run|2,1,5,7", "viewMode|5");
+            Engine.Run(10);
+            Assert.Equal("B3 O3 B3", Ticks());
+            Assert.Equal(new[] { 5, 6, 7 }, FlyPlanLoader_Instance.photoPositions.FindAll(p => p.photoLine?.active == true).Select(p => FlyPlanLoader_Instance.photoPositions.IndexOf(p)));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -138,10 +139,22 @@ namespace EvdaVan.MobileSnapSHOT
             }
             IsRunStarted = false;
             GlobalVariables.runInProgress = false;
-            ConfigurationFilesLoader.SnapShotButtonPanel_Instance.SetTrackup(false);
+            // No run is selected: the track-up displayers clear the run's objects on the next
+            // frame, before the view goes back to the overview.
+            ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun = new FlyPlanLoader.SelectedRun();
+            StartCoroutine(LeaveTrackup());
             if (ConfigurationFilesLoader.IsDemoMode)
             {
                 ConfigurationFilesLoader.AirplaneController_Instance.ExitDemoRun();
+            }
+        }
+
+        private IEnumerator LeaveTrackup()
+        {
+            yield return null;
+            if (!IsRunStarted)
+            {
+                ConfigurationFilesLoader.SnapShotButtonPanel_Instance.SetTrackup(false);
             }
         }
 
@@ -173,10 +186,10 @@ namespace EvdaVan.MobileSnapSHOT
             GlobalVariables.runInProgress = true;
             ConfigurationFilesLoader.SnapShotButtonPanel_Instance.TrackupButton.ToolbarButton.enabled = true;
             ConfigurationFilesLoader.SnapShotButtonPanel_Instance.SetTrackup(true);
+            ConfigurationFilesLoader.TrackupView_Instance.SetTrackupSelectedPhotos();
             // The demo airplane flies the run itself, from its start, with the track-up camera.
             if (ConfigurationFilesLoader.IsDemoMode)
             {
-                ConfigurationFilesLoader.TrackupView_Instance.SetTrackupSelectedPhotos();
                 ConfigurationFilesLoader.AirplaneController_Instance.EnterDemoRun();
             }
         }
