@@ -385,7 +385,9 @@ namespace Host
             demo.WaypointPrefab = Engine.CreatePrefab("Waypoint");
             demo.WaypointPrefab.AddComponent<MeshCollider>();
             demo.DemoWPDistance = 5f;
-            demo.DemoRunStartOffset = 0.25f;
+            // Photos reached within the run's 1.5 s start countdown are not taken: the run starts
+            // half a strip before its first photo, so a short strip's too is reached after it.
+            demo.DemoRunStartOffset = 0.5f;
             demo.DemoPhotoDelay = 0.5f;
             demo.DemoSZWidth = 0.6f;
             demo.DemoTPLineWidthMin = 0.02f;
@@ -396,6 +398,7 @@ namespace Host
             demo.DemoTurnOffsetMin = -0.5f;
             demo.DemoTurnOffsetMax = 0.5f;
             GameObject airplane = roots.Find(r => r.name == "Airplane Controller");
+            airplane.GetComponent<AirplaneControllerScript>().DemoRunSpeed = 0.15f;
             airplane.AddComponent<WaypointsScript>().Waypoints = new List<GameObject>();
             airplane.AddComponent<AirPlaneFlyer>().enabled = false;
             Child(airplane, "Cesna").AddComponent<MeshRenderer>();

@@ -14,8 +14,8 @@ namespace MobileSnapSHOT.Tests
     /// </summary>
     public class DemoTests : TestScene
     {
-        // Strip 1 east along z = 0, strip 2 south along x = 3.2; photos 0.8 apart.
-        const string Plan = "photo 0 0\nphoto 0.8 0\nphoto 1.6 0\nphoto 2.4 0\nphoto 3.2 -0.8\nphoto 3.2 -1.6\nphoto 3.2 -2.4\nphoto 3.2 -3.2\n"
+        // Strip 1 north-east from (0, 0), photos 0.5 apart; strip 2 south along x = 3.2, 0.8 apart.
+        const string Plan = "photo 0 0\nphoto 0.35 0.35\nphoto 0.7 0.7\nphoto 1.05 1.05\nphoto 3.2 -0.8\nphoto 3.2 -1.6\nphoto 3.2 -2.4\nphoto 3.2 -3.2\n"
             + "strip 1 1 1 7 1000 true true false 0 3 0.5 0 0\nstrip 2 1 1 7 1000 true true false 4 7 0.5 0 0\n";
 
         public DemoTests()
@@ -25,11 +25,9 @@ namespace MobileSnapSHOT.Tests
             Server.Stop();
             Restart();
             Scene.Build(new SceneOptions { Demo = true });
-            // Half-second frames and a faster airplane keep the flight short: 0.1 a frame on a run,
-            // which starts half a strip before its first photo, past the 1.5 s start countdown.
+            // Half-second frames keep the flight short: the scene's airplane flies 0.075 a frame
+            // on a run, which starts half a strip before its first photo.
             Engine.FrameTime = 0.5f;
-            AirplaneController_Instance.DemoRunSpeed = 0.2f;
-            DemoManager_Instance.DemoRunStartOffset = 0.5f;
             Engine.Run(4);
         }
 
@@ -77,7 +75,8 @@ namespace MobileSnapSHOT.Tests
 
             FlyRun(0, false);
 
-            // Flown from the strip's end, each photo taken once as the airplane passed it.
+            // Flown from the diagonal strip's far end, each photo taken once as the airplane passed
+            // it; the first one past the 1.5 s start countdown.
             Assert.Equal(Planned(3, 2, 1, 0), Taken());
             Assert.Equal("Line 1 completed\n\n4 photos fired out of 4 photos planned", StatusPanel_Instance.EndOfRunLabel.text);
             Assert.False(AirplaneController_Instance.AFScript.enabled);

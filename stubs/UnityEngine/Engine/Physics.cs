@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; colliders, Physics.Raycast against boxes/spheres/meshes and trigger enter/stay/exit by overlapping bounds (no dynamics).
+// Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; colliders, Physics.Raycast against boxes/spheres/meshes and trigger enter/stay/exit by overlapping oriented boxes (no dynamics).
 using System;
 using System.Collections.Generic;
 
@@ -34,6 +34,13 @@ namespace UnityEngine
             var mf = go.GetComponent<MeshFilter>();
             return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : (Bounds?)null;
         }
+        // The shape as an oriented box in world space: its centre and its three half-axes.
+        internal virtual Vector3[] Box() => new[] { bounds.center, Vector3.right * bounds.extents.x, Vector3.up * bounds.extents.y, Vector3.forward * bounds.extents.z };
+        internal Vector3[] Box(Bounds local)
+        {
+            Matrix4x4 m = transform.localToWorldMatrix;
+            return new[] { m.MultiplyPoint3x4(local.center), m.MultiplyVector(Vector3.right * local.extents.x), m.MultiplyVector(Vector3.up * local.extents.y), m.MultiplyVector(Vector3.forward * local.extents.z) };
+        }
     }
 
     public sealed class BoxCollider : Collider
@@ -42,6 +49,7 @@ namespace UnityEngine
         public Vector3 size { get; set; } = Vector3.one;
         internal override void OnAdded() { if (MeshBounds() is Bounds b) { center = b.center; size = b.size; } }
         public override Bounds bounds => Renderer.WorldBounds(transform, new Bounds(center, size));
+        internal override Vector3[] Box() => Box(new Bounds(center, size));
 
         internal override bool Hit(Ray ray, out float t, out Vector3 normal)
         {
@@ -104,6 +112,7 @@ namespace UnityEngine
         public bool convex { get; set; }
         internal override void OnAdded() => sharedMesh = go.GetComponent<MeshFilter>()?.sharedMesh;
         public override Bounds bounds => sharedMesh == null ? new Bounds(transform.position, Vector3.zero) : Renderer.WorldBounds(transform, sharedMesh.bounds);
+        internal override Vector3[] Box() => sharedMesh == null ? base.Box() : Box(sharedMesh.bounds);
 
         internal override bool Hit(Ray ray, out float t, out Vector3 normal)
         {
@@ -167,7 +176,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
 
-        // ---- triggers: pairs of live colliders, at least one a trigger, whose world bounds overlap ----
+        // ---- triggers: pairs of live colliders, at least one a trigger, whose oriented boxes overlap ----
         static Dictionary<(int, int), (Collider a, Collider b)> contacts = new Dictionary<(int, int), (Collider, Collider)>();
         internal static void Reset() => contacts.Clear();
 
@@ -175,7 +184,8 @@ namespace UnityEngine
         {
             var cols = Live();
             var bounds = new Bounds[cols.Count];
-            for (int i = 0; i < cols.Count; i++) bounds[i] = cols[i].bounds;
+            var boxes = new Vector3[cols.Count][];
+            for (int i = 0; i < cols.Count; i++) { bounds[i] = cols[i].bounds; boxes[i] = cols[i].Box(); }
             var now = new Dictionary<(int, int), (Collider, Collider)>();
             var order = new int[cols.Count];
             for (int i = 0; i < order.Length; i++) order[i] = i;
@@ -184,13 +194,29 @@ namespace UnityEngine
                 for (int oj = oi + 1; oj < order.Length && bounds[order[oj]].min.x <= bounds[order[oi]].max.x; oj++)
                 {
                     Collider a = cols[order[oi]], b = cols[order[oj]];
-                    if ((a.isTrigger || b.isTrigger) && !ReferenceEquals(a.go, b.go) && bounds[order[oi]].Intersects(bounds[order[oj]]))
+                    if ((a.isTrigger || b.isTrigger) && !ReferenceEquals(a.go, b.go) && bounds[order[oi]].Intersects(bounds[order[oj]]) && Overlap(boxes[order[oi]], boxes[order[oj]]))
                         now[a.id < b.id ? (a.id, b.id) : (b.id, a.id)] = a.id < b.id ? (a, b) : (b, a);
                 }
             var before = contacts;
             contacts = now;
             foreach (var kv in before) if (!now.ContainsKey(kv.Key)) Send(kv.Value.a, kv.Value.b, "OnTriggerExit");
             foreach (var kv in now) Send(kv.Value.Item1, kv.Value.Item2, before.ContainsKey(kv.Key) ? "OnTriggerStay" : "OnTriggerEnter");
+        }
+
+        // Separating axes: the cross products of each pair of the two boxes' half-axes (face normals and edge pairs).
+        static bool Overlap(Vector3[] p, Vector3[] q)
+        {
+            Vector3[] g = { p[1], p[2], p[3], q[1], q[2], q[3] };
+            for (int i = 0; i < 6; i++)
+                for (int j = i + 1; j < 6; j++)
+                {
+                    Vector3 axis = Vector3.Cross(g[i], g[j]);
+                    if (axis.sqrMagnitude < 1e-12f) continue;
+                    float r = 0;
+                    foreach (Vector3 h in g) r += Math.Abs(Vector3.Dot(h, axis));
+                    if (Math.Abs(Vector3.Dot(q[0] - p[0], axis)) > r) return false;
+                }
+            return true;
         }
 
         static void Send(Collider a, Collider b, string message)
