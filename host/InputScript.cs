@@ -133,7 +133,7 @@ namespace Host
             {
                 if (!line.StartsWith(" "))
                 {
-                    inside = line.StartsWith(path + " active") || line.StartsWith(path + " inactive") || line.StartsWith(path + "/");
+                    inside = line == path || line.StartsWith(path + " active") || line.StartsWith(path + " inactive") || line.StartsWith(path + "/");
                 }
                 if (inside)
                 {

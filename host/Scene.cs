@@ -24,6 +24,8 @@ namespace Host
     public static class Scene
     {
         static readonly List<GameObject> roots = new List<GameObject>();
+        /// <summary>The config panel's button that calls ConfigurationFilesLoader.ResetPanels.</summary>
+        static UIButtonMessage resetPanelsButton;
 
         /// <summary>The panels of the panel layouts, in DefaultConfigList order.</summary>
         static readonly string[] LayoutPanels =
@@ -41,7 +43,7 @@ namespace Host
             ConfigurationFilesLoader.IsDemoMode = options.Demo;
             Network(options);
             FlightPlan();
-            Airplane();
+            Airplane(options.Demo);
             Cameras();
             Panels();
             Ferry();
@@ -76,6 +78,15 @@ namespace Host
         static UILabel Label(GameObject parent, string name)
         {
             return Child(parent, name).AddComponent<UILabel>();
+        }
+
+        /// <summary>An NGUI button that calls function on target when clicked.</summary>
+        static UIButtonMessage Button(GameObject parent, string name, GameObject target, string function)
+        {
+            UIButtonMessage button = Child(parent, name).AddComponent<UIButtonMessage>();
+            button.target = target;
+            button.functionName = function;
+            return button;
         }
 
         static Material Mat(string name, Color color)
@@ -132,7 +143,7 @@ namespace Host
         /// The airplane and the objects it moves: its turn-radius circles and labels, and the drift
         /// arrows' displayer.
         /// </summary>
-        static void Airplane()
+        static void Airplane(bool demo)
         {
             // Switched on before the controller, whose Awake finds them by name in demo mode.
             GameObject focus = Root("Focus Object");
@@ -146,6 +157,8 @@ namespace Host
             GameObject model = Child(controllerGo, "Airplane Model");
             GameObject topDown = Child(model, "Top Down Airplane");
             topDown.AddComponent<SpriteRenderer>();
+            // The outline of the airplane seen from above.
+            topDown.AddComponent<AirplaneGenerator>().airplaneGo = topDown;
             Child(topDown, "propeller");
             GameObject thirdPerson = Child(model, "3rd Person Airplane");
             thirdPerson.AddComponent<SpriteRenderer>();
@@ -163,7 +176,9 @@ namespace Host
             controller.AirplaneToObject = airplaneTo;
             controller.TargetMarker = Child(focus, "Target Marker", false);
             controller.HeadingMaterial = Mat("Heading", Color.yellow);
-            controller.AirplaneCollider = controllerGo.AddComponent<BoxCollider>();
+            // A tap on the airplane's collider opens its settings; demo mode takes the collider on
+            // the controller itself.
+            controller.AirplaneCollider = (demo ? controllerGo : Child(controllerGo, "Airplane Collider")).AddComponent<BoxCollider>();
             controller.AirspaceCollider = Child(controllerGo, "Airspace Collider").AddComponent<BoxCollider>();
             // The marker is 2% of the camera distance across, centred on the received position.
             controller.Scaler = 0.02f;
@@ -250,9 +265,7 @@ namespace Host
             buttons.StopRunButton = Child(buttonsGo, "Stop Run Button");
             buttons.PhotoFlagButton = Child(buttonsGo, "Photo Flag Button");
             buttons.TriggerCameraButton = Child(buttonsGo, "Trigger Camera Button");
-            ButtonMessage trackupButton = Child(buttonsGo, "Trackup Button").AddComponent<ButtonMessage>();
-            trackupButton.target = buttonsGo;
-            trackupButton.functionName = "OnTrackupButton";
+            Button(buttonsGo, "Trackup Button", buttonsGo, "OnTrackupButton");
             Child(buttonsGo, "Third Person Button").AddComponent<ThirdPersonButtonScript>();
 
             GameObject statusGo = Root("Status Panel");
@@ -287,13 +300,18 @@ namespace Host
             photoGo.AddComponent<PhotoPanelScript>().OptionsPanel = Child(photoGo, "Photo Options Panel", false);
 
             GameObject configGo = Root("UI Config Commands");
-            configGo.AddComponent<UIConfigCommands>().ConfigTopPanel = Child(configGo, "Config Top Panel", false);
+            UIConfigCommands config = configGo.AddComponent<UIConfigCommands>();
+            config.ConfigTopPanel = Child(configGo, "Config Top Panel", false);
+            resetPanelsButton = Button(config.ConfigTopPanel, "Reset Panels Button", null, "ResetPanels");
             GameObject runSelectGo = Root("Run Select Button");
             runSelectGo.AddComponent<RunSelectButtonScript>().RunSelectMessage = Child(runSelectGo, "Run Select Message", false);
             GameObject optionsGo = Root("Status Option Button");
             StatusOptionButtonScript options = optionsGo.AddComponent<StatusOptionButtonScript>();
             options.GagePanelOptionsMenu = Child(optionsGo, "Gage Options Panel", false);
             options.AirplaneSettingsMenu = Child(optionsGo, "Airplane Settings Panel", false);
+            GameObject airplane = roots.Find(r => r.name == "Airplane Controller");
+            Button(options.AirplaneSettingsMenu, "Increase Turn Radius Button", airplane, "IncreaseRadiusCircleSize");
+            Button(options.AirplaneSettingsMenu, "Decrease Turn Radius Button", airplane, "DecreaseRadiusCircleSize");
             GameObject toolTipGo = Root("Tool Tip Manager");
             toolTipGo.AddComponent<ToolTipManager>().ToolTipPanel = Child(toolTipGo, "Tooltip Panel", false);
         }
@@ -366,9 +384,7 @@ namespace Host
             Child(buttons, "Adjust Line Button").AddComponent<AdjustLineButtonScript>();
             GameObject sequence = Child(buttons, "Sequence Button");
             sequence.AddComponent<SequenceButtonScript>();
-            ButtonMessage reset = Child(buttons, "Reset Sequence Button").AddComponent<ButtonMessage>();
-            reset.target = sequence;
-            reset.functionName = "ResetSequence";
+            Button(buttons, "Reset Sequence Button", sequence, "ResetSequence");
         }
 
         /// <summary>
@@ -414,6 +430,9 @@ namespace Host
             go.SetActive(false);
             ConfigurationFilesLoader loader = go.AddComponent<ConfigurationFilesLoader>();
             loader.DisplayMode = options.Mode;
+            // Unity keeps a string field that the inspector left blank as an empty string.
+            loader.buildMessage = string.Empty;
+            resetPanelsButton.target = go;
             GameObject settings = Child(go, "Panel Settings");
             loader.SmallScreenSettings = Layout(settings, "Small Screen Settings", 0.5f, false);
             loader.MediumScreenSettings = Layout(settings, "Medium Screen Settings", 0.8f, true);

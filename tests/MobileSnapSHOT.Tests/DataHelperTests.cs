@@ -15,9 +15,11 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Fact]
-        public void AirplaneOutlineIsParsedAndNormalisedOnAwake()
+        public void AirplaneOutlineIsParsedAndNormalisedAtTheStart()
         {
-            var generator = new GameObject("Airplane Generator").AddComponent<AirplaneGenerator>();
+            Serve();
+            StartApp(0);
+            var generator = GameObject.Find("Top Down Airplane").GetComponent<AirplaneGenerator>();
 
             Vector3[] points = OutlinePoints(generator);
             Assert.Equal(1f, points.Max(p => p.x), 4);

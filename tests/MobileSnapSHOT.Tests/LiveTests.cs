@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using EvdaVan.MobileSnapSHOT;
+using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -201,22 +202,18 @@ namespace MobileSnapSHOT.Tests
         [InlineData(-1, -0.25f)]
         [InlineData(-20, -3f)]
         [InlineData(20, 3f)]
-        public void TurnRadiusOffsetStepsWithinItsLimits(int steps, float offset)
+        public void TurnRadiusButtonsStepItsOffsetWithinItsLimits(int steps, float offset)
         {
-            TurnRadiusScript turn = new GameObject("Turn Radius").AddComponent<TurnRadiusScript>();
+            StartWithPackets(3, "gps|true", "plane|-2,1,90,800,1200,true,60,0");
+            // A tap on the airplane opens its settings.
+            Vector3 airplane = Camera.main.WorldToScreenPoint(AirplaneController_Instance.transform.position);
+            new InputScript(new[] { FormattableString.Invariant($"1 tap {airplane.x} {airplane.y}") }).Run(2);
             for (int i = 0; i < Math.Abs(steps); i++)
             {
-                if (steps < 0)
-                {
-                    turn.DecreaseRadiusCircleSize();
-                }
-                else
-                {
-                    turn.IncreaseRadiusCircleSize();
-                }
+                GameObject.Find(steps < 0 ? "Decrease Turn Radius Button" : "Increase Turn Radius Button").SendMessage("OnClick");
             }
 
-            Assert.Equal(offset, turn.RadiusOffset, 5);
+            Assert.Equal(offset, TurnRadidus_Instance.RadiusOffset, 5);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using EvdaVan.MobileSnapSHOT;
+using Host;
 using UnityEngine;
 using Xunit;
 using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
@@ -79,6 +80,11 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal(compatible, loader.buildMessage == string.Empty);
             Assert.Equal(missedTriggers, FlyPlanLoader_Instance.serverSupportMissedTriggerRetrieval);
             Assert.Equal(!missedTriggers, Log.Contains("Error: <b>Server cannot support retrieval of missed photo triggers. Server build: " + build + "</b>"));
+            // An incompatible build's message stays on screen until it is clicked.
+            Assert.Equal(!compatible, Engine.DumpScene().Contains("\n  Button rect=(x:50.00, y:1440.00, width:810.00, height:470.00) text=\"The server build " + build));
+            new InputScript(new[] { "1 mouse 540 240", "2 button 0 down" }).Run(3);
+            Assert.Equal(!compatible, loader.buildMessageAcknowledged);
+            Assert.DoesNotContain("Button rect=", Engine.DumpScene());
         }
 
         [Theory]
@@ -114,10 +120,12 @@ namespace MobileSnapSHOT.Tests
         public void ResetPanelsSavesTheLayoutThatTheNextStartReadsBack()
         {
             Screen.SetResolution(480, 800, true);
-            ConfigurationFilesLoader loader = StartApp(1);
+            Serve(("flightplan.txt", OneStripPlan));
+            StartApp(1);
             GagePanel_Instance.HeadingPanel.transform.localPosition = new Vector3(5, 5, 0);
 
-            loader.ResetPanels();
+            // A tap on the map opens the config panel, whose reset button is then clicked.
+            new InputScript(new[] { "1 tap 240 400", "2 click Reset Panels Button" }).Run(2);
 
             Vector3 small = new Vector3(-200, 150, 0);
             Assert.Equal(small, GagePanel_Instance.HeadingPanel.transform.localPosition);

@@ -464,6 +464,14 @@ namespace EvdaVan.MobileSnapSHOT
             return GUI.Button(position, this.buildMessage, style);
         }
 
+        private void OnGUI()
+        {
+            if (!IsDemoMode && !this.buildCompatable && !this.buildMessageAcknowledged)
+            {
+                this.buildMessageAcknowledged = this.acknowledgeClientIncompatibleDialogue();
+            }
+        }
+
         private void RemoveCubesFromScene()
         {
             // Matches the exact name "Cube" only. isCubesRemoved becomes true only if at least one

@@ -173,7 +173,7 @@ namespace EvdaVan.MobileSnapSHOT
         /// Starts the run over the strip's photos approachingPhotoIndex to exitingPhotoIndex (indices
         /// of FlyPlanLoader.photoPositions, in flying order), with the planned altitude of each
         /// photo in msl when known: the strip is selected, the run is in progress, the track-up
-        /// button can be pressed and the track-up view is entered.
+        /// button can be pressed, the track-up view is entered and lists the run's photos.
         /// </summary>
         public void StartRun(FlyPlanStrip strip, int approachingPhotoIndex, int exitingPhotoIndex, List<float> msl)
         {

@@ -1,4 +1,4 @@
-// Stand-in for NGUI (UIWidget, UILabel, UISprite, UIPanel, TweenScale, NGUITools): plain replacement written from the app's calls; draws nothing, widgets keep their text and size for the scene dump, TweenScale runs on the player loop.
+// Stand-in for NGUI (UIWidget, UILabel, UISprite, UIPanel, UIButtonMessage, TweenScale, NGUITools): plain replacement written from the app's calls; draws nothing, widgets keep their text and size for the scene dump, TweenScale runs on the player loop.
 using UnityEngine;
 
 /// <summary>A widget's size in UI pixels.</summary>
@@ -42,6 +42,18 @@ public class UIPanel : MonoBehaviour
 }
 
 /// <summary>Scales its transform from `from` to `to` over duration seconds while enabled, then disables itself.</summary>
+/// <summary>A click on the button object calls functionName on target.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    private void OnClick()
+    {
+        target.SendMessage(functionName);
+    }
+}
+
 public class TweenScale : MonoBehaviour
 {
     public Vector3 from = Vector3.one;

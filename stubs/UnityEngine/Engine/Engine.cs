@@ -92,6 +92,7 @@ namespace UnityEngine
             foreach (var c in coroutines.ToArray())
                 if (!c.done && c.owner.go.Live && Ready(c)) Advance(c);
             Each("LateUpdate");
+            GUI.buttons.Clear();
             Each("OnGUI");
             for (int round = 0; round < 100; round++)
             {
@@ -118,7 +119,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear();
             suspend = 0; fixedAcc = 0; FrameTime = 0.04f;
             Time.Reset(); Input.Reset(); Screen.Reset(); Physics.Reset(); Resources.Reset();
-            Mesh.ResetPrimitives(); Material.ResetDefaults();
+            Mesh.ResetPrimitives(); Material.ResetDefaults(); GUI.buttons.Clear();
         }
 
         // ---- script calls ----
@@ -289,6 +290,7 @@ namespace UnityEngine
             }
             foreach (var g in objects.ToArray())
                 if (!g.destroyed && g.transform.parentField == null && !g.prefabRoot) Dump(g, g.name);
+            if (GUI.buttons.Count > 0) sb.Append("GUI\n").Append(string.Join("\n", GUI.buttons)).Append('\n');
             return sb.ToString();
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; Renderer, Material, Shader, Texture2D (real pixels), TextMesh, Font and immediate-mode GUI that draws nothing.
+// Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; Renderer, Material, Shader, Texture2D (real pixels), TextMesh, Font and immediate-mode GUI whose buttons are listed in the scene dump.
 using System;
 using System.Collections.Generic;
 
@@ -212,12 +212,19 @@ namespace UnityEngine
         }
     }
 
-    // Immediate-mode GUI: nothing is drawn and no button is ever clicked.
+    // Immediate-mode GUI: draws nothing; the buttons of the last OnGUI pass are listed under "GUI" at
+    // the end of the scene dump, and a button is clicked on the frame the left mouse button goes down inside it.
     public static class GUI
     {
+        internal static readonly List<string> buttons = new List<string>();
         public static GUISkin skin { get; set; } = new GUISkin { name = "Default" };
-        public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
+        public static bool Button(Rect position, string text) => Button(position, text, null);
+        public static bool Button(Rect position, string text, GUIStyle style)
+        {
+            buttons.Add("  Button rect=" + position + " text=" + Engine.Q(text));
+            // GUI rectangles count y down from the top of the screen, the mouse up from the bottom.
+            return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+        }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
