@@ -24,8 +24,6 @@ namespace Host
     public static class Scene
     {
         static readonly List<GameObject> roots = new List<GameObject>();
-        /// <summary>The config panel's button that calls ConfigurationFilesLoader.ResetPanels.</summary>
-        static UIButtonMessage resetPanelsButton;
 
         /// <summary>The panels of the panel layouts, in DefaultConfigList order.</summary>
         static readonly string[] LayoutPanels =
@@ -300,9 +298,7 @@ namespace Host
             photoGo.AddComponent<PhotoPanelScript>().OptionsPanel = Child(photoGo, "Photo Options Panel", false);
 
             GameObject configGo = Root("UI Config Commands");
-            UIConfigCommands config = configGo.AddComponent<UIConfigCommands>();
-            config.ConfigTopPanel = Child(configGo, "Config Top Panel", false);
-            resetPanelsButton = Button(config.ConfigTopPanel, "Reset Panels Button", null, "ResetPanels");
+            configGo.AddComponent<UIConfigCommands>().ConfigTopPanel = Child(configGo, "Config Top Panel", false);
             GameObject runSelectGo = Root("Run Select Button");
             runSelectGo.AddComponent<RunSelectButtonScript>().RunSelectMessage = Child(runSelectGo, "Run Select Message", false);
             GameObject optionsGo = Root("Status Option Button");
@@ -432,7 +428,8 @@ namespace Host
             loader.DisplayMode = options.Mode;
             // Unity keeps a string field that the inspector left blank as an empty string.
             loader.buildMessage = string.Empty;
-            resetPanelsButton.target = go;
+            // UIConfigCommands woke with the roots above; its config panel gets the layout reset button.
+            Button(UIConfigCommands.Instance.ConfigTopPanel, "Reset Panels Button", go, "ResetPanels");
             GameObject settings = Child(go, "Panel Settings");
             loader.SmallScreenSettings = Layout(settings, "Small Screen Settings", 0.5f, false);
             loader.MediumScreenSettings = Layout(settings, "Medium Screen Settings", 0.8f, true);

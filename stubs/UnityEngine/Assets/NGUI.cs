@@ -41,7 +41,6 @@ public class UIPanel : MonoBehaviour
     }
 }
 
-/// <summary>Scales its transform from `from` to `to` over duration seconds while enabled, then disables itself.</summary>
 /// <summary>A click on the button object calls functionName on target.</summary>
 public class UIButtonMessage : MonoBehaviour
 {
@@ -54,6 +53,7 @@ public class UIButtonMessage : MonoBehaviour
     }
 }
 
+/// <summary>Scales its transform from `from` to `to` over duration seconds while enabled, then disables itself.</summary>
 public class TweenScale : MonoBehaviour
 {
     public Vector3 from = Vector3.one;

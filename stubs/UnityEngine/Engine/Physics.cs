@@ -35,7 +35,11 @@ namespace UnityEngine
             return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : (Bounds?)null;
         }
         // The shape as an oriented box in world space: its centre and its three half-axes.
-        internal virtual Vector3[] Box() => new[] { bounds.center, Vector3.right * bounds.extents.x, Vector3.up * bounds.extents.y, Vector3.forward * bounds.extents.z };
+        internal virtual Vector3[] Box()
+        {
+            Bounds b = bounds;
+            return new[] { b.center, Vector3.right * b.extents.x, Vector3.up * b.extents.y, Vector3.forward * b.extents.z };
+        }
         internal Vector3[] Box(Bounds local)
         {
             Matrix4x4 m = transform.localToWorldMatrix;
