@@ -117,6 +117,19 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Fact]
+        public void FerryOnlyStartFramesTheCurrentPlan()
+        {
+            File.Delete(Path.Combine(Server.Folder, "flightplan.txt"));
+            Start(Ferry);
+
+            // Harbour, 6 wide around (0, -1.5), fits across the narrower side of the screen.
+            Camera camera = CameraController_Instance.OverviewCamera;
+            Near(new Vector3(0f, 0f, -1.5f), FlyPlanLoader_Instance.FlightPlanCenterObject.transform.position);
+            Near(new Vector3(0f, FlyPlanLoader_Instance.DefaultCameraHeight, -1.5f), camera.transform.position);
+            Assert.Equal(6f * 1.25f, camera.orthographicSize * 2f * Mathf.Min(1f, camera.aspect), 4);
+        }
+
+        [Fact]
         public void MslRunShowsATriangleAndLabelAtEachPhotoAheadOfTheAirplane()
         {
             Start(null, "gps|true", "heading|90", "plane|-3,1,90,0.8,1200,false,60,0",

@@ -91,6 +91,7 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
         [Fact]
         public void UnreadableLinesAreLoggedAndSkipped()
         {
+            Serve((BackgroundLoader.FileName, "true 0 0 1 x\nfalse 0 0 3 0\n"));
             Start(Plan + "photo 4\nstrip 4 1 x 7 1000 true true false 0 3 0.5 0 0\nstrip 5 1 1 7 1000 true true false 8 12 0.5 0 0\n"
                 + "confNavRecord.ils_dots 5\nglobBoolRecord.nothing true\nboolRecord.chaining maybe\nrunway 3\n");
 
@@ -104,6 +105,9 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
             }
             Assert.Contains("Error: flightplan.txt: Strip 5-1-1 (0) skipped: photos 8..12 are not in the plan", Log);
             Assert.True(FlyPlanLoader_Instance.strips.All(s => s.overviewStripGo.activeInHierarchy));
+            // The background line after the bad one is drawn.
+            Assert.Contains(Log, l => l.StartsWith("Error: background.txt line 1 skipped"));
+            Near(new Vector3(3f, BackgroundLoader_Instance.Height, 0f), BackgroundLoader_Instance.lines.Single().line.points3[1]);
         }
 
         [Theory]

@@ -30,25 +30,36 @@ namespace EvdaVan.MobileSnapSHOT
 
         /// <summary>
         /// Each line of the background file, when the server sent one, is a map line: whether it
-        /// also shows in track-up (true/false), then its points as normalized east north pairs.
+        /// also shows in track-up (true/false), then its points as normalized east north pairs. A
+        /// line that cannot be read is logged and skipped.
         /// </summary>
         public void LoadBackgrounds()
         {
-            foreach (string[] fields in FlyPlanLoader.ReadFields(FileName) ?? new string[0][])
+            string[][] fileLines = FlyPlanLoader.ReadFields(FileName) ?? new string[0][];
+            for (int l = 0; l < fileLines.Length; l++)
             {
+                string[] fields = fileLines[l];
                 if (fields.Length == 0)
                 {
                     continue;
                 }
-                Vector3[] points = new Vector3[(fields.Length - 1) / 2];
-                for (int i = 0; i < points.Length; i++)
+                try
                 {
-                    points[i] = Position.NormlizedToVector3(fields[2 * i + 1], fields[2 * i + 2]) + Vector3.up * Height;
+                    bool showInTrackup = bool.Parse(fields[0]);
+                    Vector3[] points = new Vector3[(fields.Length - 1) / 2];
+                    for (int i = 0; i < points.Length; i++)
+                    {
+                        points[i] = Position.NormlizedToVector3(fields[2 * i + 1], fields[2 * i + 2]) + Vector3.up * Height;
+                    }
+                    VectorLine line = new VectorLine("Background Line " + lines.Count, points, Color.gray, null, 1f, LineType.Continuous, Joins.Weld);
+                    line.vectorObject.transform.SetParent(transform, false);
+                    line.Draw3D();
+                    lines.Add(new BackgroundLine { line = line, showInTrackup = showInTrackup });
                 }
-                VectorLine line = new VectorLine("Background Line " + lines.Count, points, Color.gray, null, 1f, LineType.Continuous, Joins.Weld);
-                line.vectorObject.transform.SetParent(transform, false);
-                line.Draw3D();
-                lines.Add(new BackgroundLine { line = line, showInTrackup = bool.Parse(fields[0]) });
+                catch (Exception e)
+                {
+                    Debug.LogError(FileName + " line " + (l + 1) + " skipped: " + e.Message);
+                }
             }
         }
 

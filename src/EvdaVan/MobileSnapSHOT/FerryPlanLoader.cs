@@ -50,7 +50,8 @@ namespace EvdaVan.MobileSnapSHOT
         /// <summary>
         /// Reads the ferry plans the server sent, if any: a line that cannot be read, or a plan
         /// without points, is logged and skipped. Each plan is centred on its outline, numbered in
-        /// file order, displayed and listed. Runs after the flight plan is loaded.
+        /// file order, displayed and listed; in ferry mode the overview is centred on the current
+        /// plan. Runs after the flight plan is loaded.
         /// </summary>
         public void LoadFerryPlanFiles()
         {
@@ -89,6 +90,10 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 plan.initializeDisplay();
                 plan.Set2DLabel(-plan.fpIndex * plan.fp2DLabel.GetUILabelComponent().height);
+            }
+            if (IsFerryMode && CurrentPlan != null)
+            {
+                ConfigurationFilesLoader.FlyPlanLoader_Instance.SetOverviewCamera(CurrentPlan.center, CurrentPlan.PlanSize);
             }
         }
 

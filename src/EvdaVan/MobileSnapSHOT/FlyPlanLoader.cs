@@ -483,10 +483,7 @@ namespace EvdaVan.MobileSnapSHOT
         }
 
         /// <summary>
-        /// Centres the overview on the plan's photos. DefaultCameraHeight is the distance at which
-        /// the overview camera (orthographic size = distance * OrthographicSizeScaler) shows the
-        /// whole plan across the narrower side of the screen, with OverviewFlightPlanScaler to
-        /// spare.
+        /// Centres the overview on the plan's photos.
         /// </summary>
         private void SetOverviewCamera()
         {
@@ -495,10 +492,20 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 box.CheckMinMax(photo.position);
             }
-            FlightPlanCenterPos = photoPositions.Count == 0 ? Vector3.zero : (box.min + box.max) * 0.5f;
+            SetOverviewCamera(photoPositions.Count == 0 ? Vector3.zero : (box.min + box.max) * 0.5f, box.GetWidthDepthSize());
+        }
+
+        /// <summary>
+        /// Centres the overview on center. DefaultCameraHeight is the distance at which the
+        /// overview camera (orthographic size = distance * OrthographicSizeScaler) shows size
+        /// across the narrower side of the screen, with OverviewFlightPlanScaler to spare.
+        /// </summary>
+        public void SetOverviewCamera(Vector3 center, float size)
+        {
+            FlightPlanCenterPos = center;
             CameraControllerScript cameras = ConfigurationFilesLoader.CameraController_Instance;
             OverviewScript overview = ConfigurationFilesLoader.Overview_Instance;
-            float shown = box.GetWidthDepthSize() * (1f + overview.OverviewFlightPlanScaler) / Mathf.Min(1f, cameras.OverviewCamera.aspect);
+            float shown = size * (1f + overview.OverviewFlightPlanScaler) / Mathf.Min(1f, cameras.OverviewCamera.aspect);
             DefaultCameraHeight = Mathf.Clamp(shown / (2f * cameras.OrthographicSizeScaler), overview.OverviewFlightPlanDistMin, overview.OverviewFlightPlanDistMax);
             ResetFlightPlanObject();
         }
