@@ -11,7 +11,7 @@ namespace Host
     public static class Program
     {
         const string Usage = "usage: Host [--frames 100] [--screen 1080x1920] [--mode PILOT|SIM|MASTER] [--demo]"
-            + " [--server localhost] [--port 5000] [--udp-port 5001] [--listen-port 0] [--prefs FILE] [--data DIR] [--input FILE]";
+            + " [--server localhost] [--port 5000] [--udp-port 5001] [--prefs FILE] [--data DIR] [--input FILE]";
 
         public static int Main(string[] args)
         {
@@ -36,7 +36,6 @@ namespace Host
                     case "--server": options.ServerAddress = Value(); break;
                     case "--port": options.ServerPort = int.Parse(Value()); break;
                     case "--udp-port": options.ServerUdpPort = int.Parse(Value()); break;
-                    case "--listen-port": options.ListenPort = int.Parse(Value()); break;
                     case "--prefs": PlayerPrefs.SetFilePath(Value()); break;
                     case "--data": Application.SetPersistentDataPath(Value()); break;
                     case "--input": input = InputScript.Read(Value()); break;

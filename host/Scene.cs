@@ -12,8 +12,6 @@ namespace Host
         public string ServerAddress = "localhost";
         public int ServerPort = 5000;
         public int ServerUdpPort = 5001;
-        /// <summary>The app's UDP port for the server's packets; 0 takes any free port.</summary>
-        public int ListenPort;
     }
 
     /// <summary>
@@ -107,7 +105,6 @@ namespace Host
             UdpPacketProcessor udp = Child(network, "UdpPacketProcessor").AddComponent<UdpPacketProcessor>();
             udp.ServerAddress = o.ServerAddress;
             udp.ServerPort = o.ServerUdpPort;
-            udp.ListenPort = o.ListenPort;
             Child(network, "Feature Loader").AddComponent<FeatureLoader>();
         }
 

@@ -9,8 +9,8 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J8: a normal start against the flight server stand-in keeps the flight plan; a demo start
-    /// on a fresh engine flies it by itself.
+    /// J8: a demo start, as in a fresh process, flies the flight plan that a normal start kept by
+    /// itself.
     /// </summary>
     public class DemoTests : TestScene
     {
@@ -20,10 +20,11 @@ namespace MobileSnapSHOT.Tests
 
         public DemoTests()
         {
-            Serve(("flightplan.txt", Plan));
-            StartApp(1);
-            Server.Stop();
-            Restart();
+            // A fresh process: the plan that an earlier normal start kept, no state of that start.
+            Directory.CreateDirectory(Path.Combine(Dir, "data"));
+            Directory.CreateDirectory(DemoManagerScript.DemoFolder);
+            File.WriteAllText(Path.Combine(DemoManagerScript.DemoFolder, "flightplan.txt"), Plan);
+            FreshStatics();
             Scene.Build(new SceneOptions { Demo = true });
             // Half-second frames keep the flight short: the scene's airplane flies 0.075 a frame
             // on a run, which starts half a strip before its first photo.
@@ -61,7 +62,6 @@ namespace MobileSnapSHOT.Tests
         [Fact]
         public void DemoCirclesTheSavedPlanAndFliesARunTakingEachPlannedPhoto()
         {
-            Assert.Equal(Plan, File.ReadAllText(Path.Combine(DemoManagerScript.DemoFolder, "flightplan.txt")));
             Assert.Equal(2, FlyPlanLoader_Instance.strips.Count);
             Assert.NotNull(GameObject.Find("Overview Strip Displayer - new"));
             Transform waypoints = DemoManager_Instance.WaypointParent;
@@ -82,6 +82,8 @@ namespace MobileSnapSHOT.Tests
             Assert.False(AirplaneController_Instance.AFScript.enabled);
             Assert.True(AirplaneController_Instance.GetComponent<WaypointsScript>().enabled);
             Assert.Null(GameObject.Find("Photo id:0,legId:1,stripId:1"));
+            // Nothing a demo start leaves unset (the ferry plans) was reached.
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
 
         [Fact]

@@ -113,7 +113,7 @@ namespace MobileSnapSHOT.Tests
 
             Assert.Equal(plans, FerryPlanLoader_Instance.parent3DPins.transform.childCount);
             Assert.Equal(ferryMode, FerryPlanLoader_Instance.IsFerryMode);
-            Assert.Equal(errors, Log.Count(l => l.StartsWith("Error: " + FerryPlanLoader.FerryPlanFileName)));
+            Assert.Equal(errors, Log.Count(l => l.StartsWith("Error: FerryPlanLoader.LoadFerryPlanFiles (): " + FerryPlanLoader.FerryPlanFileName)));
         }
 
         [Fact]

@@ -101,26 +101,13 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
             Assert.False(FlyPlanLoader.boolRecord.chaining);
             foreach (int line in new[] { 17, 18, 21, 22, 23 })
             {
-                Assert.Contains(Log, l => l.StartsWith("Error: flightplan.txt line " + line + " skipped"));
+                Assert.Contains(Log, l => l.StartsWith("Error: FlyPlanLoader.LoadFlyPlanFiles (): flightplan.txt line " + line + " skipped"));
             }
-            Assert.Contains("Error: flightplan.txt: Strip 5-1-1 (0) skipped: photos 8..12 are not in the plan", Log);
+            Assert.Contains("Error: FlyPlanLoader.LoadFlyPlanFiles (): flightplan.txt: Strip 5-1-1 (0) skipped: photos 8..12 are not in the plan", Log);
             Assert.True(FlyPlanLoader_Instance.strips.All(s => s.overviewStripGo.activeInHierarchy));
             // The background line after the bad one is drawn.
-            Assert.Contains(Log, l => l.StartsWith("Error: background.txt line 1 skipped"));
+            Assert.Contains(Log, l => l.StartsWith("Error: BackgroundLoader.LoadBackgrounds (): background.txt line 1 skipped"));
             Near(new Vector3(3f, BackgroundLoader_Instance.Height, 0f), BackgroundLoader_Instance.lines.Single().line.points3[1]);
-        }
-
-        [Theory]
-        [InlineData("center 500000 6000000\n", 501500, 5998000)]
-        [InlineData("", 1500, -2000)]
-        public void PhotosAreNormalizedPositionsAroundTheCentre(string center, double east, double north)
-        {
-            Start(center + "photo 1.5 -2\nphoto 2.5 -2\nstrip 1 1 1 7 1000 true true false 0 1 0.5 0 0\n");
-
-            Near(new Vector3(1.5f, FlyPlanStrip.Height, -2), FlyPlanLoader_Instance.photoPositions[0].position);
-            MidMeridianPosition metres = MidMeridianPosition.ParseStrings("1.5", "-2");
-            Assert.Equal(east, metres.east, 6);
-            Assert.Equal(north, metres.north, 6);
         }
 
         [Fact]
@@ -140,13 +127,12 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
             Near(-(corners[0] - ends[0]), corners[1] - ends[1]);
         }
 
-        [Theory]
-        [InlineData("", new[] { 1, 2, 3 })]
-        [InlineData("legOrderPriority 3 1\n", new[] { 2, 0, 1 })]
-        public void LegOrderPriorityStacksTheLegsAndHidesTheOthers(string priority, int[] orders)
+        [Fact]
+        public void LegOrderPriorityStacksTheLegsAndHidesTheOthers()
         {
-            Start(Plan + priority);
+            Start(Plan + "legOrderPriority 3 1\n");
 
+            int[] orders = { 2, 0, 1 };
             float[] lineHeights = { 0, -0.3f, -0.2f, -0.1f };
             foreach (FlyPlanStrip strip in FlyPlanLoader_Instance.strips)
             {

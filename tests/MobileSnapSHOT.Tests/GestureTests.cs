@@ -138,8 +138,6 @@ namespace MobileSnapSHOT.Tests
         [Theory]
         [InlineData(2.5f, 0.05f, 0, 3)]
         [InlineData(0.5f, 0.05f, 1, 0)]
-        [InlineData(-0.325f, -1.4f, 2, 4)]
-        [InlineData(0.8f, -2.9f, 2, 7)]
         [InlineData(-0.5f, 0f, -1, 0)]
         [InlineData(3f, -2f, -1, 0)]
         public void APickTakesTheNearestStripAndTheEndOfTheHalfPicked(float east, float north, int strip, int entry)

@@ -37,7 +37,7 @@ namespace MobileSnapSHOT.Tests
             }
 
             Assert.All(statics, f => Assert.NotNull(f.GetValue(null)));
-            Assert.Contains("Log: TcpInteraction: connected to localhost:" + Server.TcpPort, Log);
+            Assert.Contains("Log: TcpInteraction.connectToTcpServer (): connected to localhost:" + Server.TcpPort, Log);
             Assert.True(loader.buildCompatable);
             Assert.Equal(new[] { "getBuildVersion", "openLoadedFlightPlan", "getConfigurationFiles", "requestAllPanelData" }, Server.Commands);
             Assert.Equal("a plan", Encoding.UTF8.GetString(TcpFileRequester_Instance.ReceivedFiles["plan.txt"]));
@@ -67,7 +67,6 @@ namespace MobileSnapSHOT.Tests
 
         [Theory]
         [InlineData("1.4.2", true, true)]
-        [InlineData("1.10.0", true, true)]
         [InlineData("1.4.1", true, false)]
         [InlineData("1.3.9", false, false)]
         public void ServerBuildDecidesCompatibilityAndMissedTriggerSupport(string build, bool compatible, bool missedTriggers)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using EvdaVan.MobileSnapSHOT;
 using FlightServerStandIn;
@@ -28,6 +29,18 @@ namespace MobileSnapSHOT.Tests
         /// <summary>The frames Send runs after sending.</summary>
         protected int FramesAfterSend = 3;
         readonly StringWriter serverLog = new StringWriter();
+        /// <summary>The app's static fields as a fresh process has them.</summary>
+        static readonly Dictionary<FieldInfo, object> freshStatics;
+
+        /// <summary>Runs before the first test starts.</summary>
+        static TestScene()
+        {
+            freshStatics = typeof(ConfigurationFilesLoader).Assembly.GetTypes()
+                .Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                .ToDictionary(f => f, f => f.GetValue(null));
+        }
         string dir;
 
         protected TestScene()
@@ -111,7 +124,7 @@ namespace MobileSnapSHOT.Tests
         /// </summary>
         protected void Send(params string[] packets)
         {
-            int port = int.Parse(Log.Last(l => l.StartsWith("Log: UdpPacketProcessor: listening on port ")).Split(' ').Last());
+            int port = int.Parse(Log.Last(l => l.StartsWith("Log: UdpPacketProcessor.ConnectToServer (): listening on port ")).Split(' ').Last());
             using (var udp = new UdpClient())
             {
                 foreach (byte[] packet in packets.Select(Encoding.UTF8.GetBytes))
@@ -125,6 +138,18 @@ namespace MobileSnapSHOT.Tests
         /// <summary>
         /// Clears the engine for the app's next start and reloads PlayerPrefs from their file.
         /// </summary>
+        /// <summary>
+        /// Sets the app's static fields back as a fresh process has them (a start in the same
+        /// process would leave them set).
+        /// </summary>
+        protected static void FreshStatics()
+        {
+            foreach (KeyValuePair<FieldInfo, object> field in freshStatics)
+            {
+                field.Key.SetValue(null, field.Value);
+            }
+        }
+
         protected void Restart()
         {
             Engine.Reset();

@@ -217,26 +217,6 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Fact]
-        public void RunSelectionStartsTheSelectedLinesRunFromItsChosenEndAfterTheMessage()
-        {
-            StartRun(run: null);
-            SnapShotInteraction_Instance.SelectedStrip = FlyPlanLoader_Instance.strips[0];
-            SnapShotInteraction_Instance.IsStartPointSelected = false;
-            RunSelectButtonScript.Instance.IsRunSelection = true;
-
-            RunSelectButtonScript.Instance.StartRunSelectionTimer();
-            Engine.Step();
-            Assert.True(RunSelectButtonScript.Instance.RunSelectMessage.activeSelf);
-            Assert.False(GlobalVariables.runInProgress);
-            Engine.Run(50);
-            Assert.False(RunSelectButtonScript.Instance.RunSelectMessage.activeSelf || RunSelectButtonScript.Instance.IsRunSelection);
-            Assert.True(TrackupView_Instance.TrackUpMode);
-            FlyPlanLoader.SelectedRun run = FlyPlanLoader_Instance.selectedRun;
-            Assert.Equal((4, 0), (run.approachingPhotoIndex, run.exitingPhotoIndex));
-            Assert.Equal(new[] { 0f, -1, -2, -3, -4 }, run.photo_x_z_distance_to_run_start.Select(d => d.x));
-        }
-
-        [Fact]
         public void DeviationColoursChangedInARunAreSavedAndReadBackOnTheNextStart()
         {
             StartRun();

@@ -35,8 +35,8 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public void LoadBackgrounds()
         {
-            string[][] fileLines = FlyPlanLoader.ReadFields(FileName) ?? new string[0][];
-            for (int l = 0; l < fileLines.Length; l++)
+            string[][] fileLines = FlyPlanLoader.ReadFields(FileName);
+            for (int l = 0; fileLines != null && l < fileLines.Length; l++)
             {
                 string[] fields = fileLines[l];
                 if (fields.Length == 0)
@@ -58,7 +58,7 @@ namespace EvdaVan.MobileSnapSHOT
                 }
                 catch (Exception e)
                 {
-                    Debug.LogError(FileName + " line " + (l + 1) + " skipped: " + e.Message);
+                    Debug.LogError("BackgroundLoader.LoadBackgrounds (): " + FileName + " line " + (l + 1) + " skipped: " + e.Message);
                 }
             }
         }

@@ -26,7 +26,7 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 serverBuildVersion = BuildVersion.parseVersionString(connection.Request("getBuildVersion"));
             }
-            Debug.Log("BuildRequirement: server build " + serverBuildVersion.versionString);
+            Debug.Log("BuildRequirement.isBuildCompatibleWithServer (): server build " + serverBuildVersion.versionString);
             if (serverBuildVersion.combined >= BuildVersion.parseVersionString(MinimumServerBuild).combined)
             {
                 message = string.Empty;

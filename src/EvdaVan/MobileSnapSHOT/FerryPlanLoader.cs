@@ -55,9 +55,9 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public void LoadFerryPlanFiles()
         {
-            string[][] lines = FlyPlanLoader.ReadFields(FerryPlanFileName) ?? new string[0][];
+            string[][] lines = FlyPlanLoader.ReadFields(FerryPlanFileName);
             List<FerryPlan> read = new List<FerryPlan>();
-            for (int i = 0; i < lines.Length; i++)
+            for (int i = 0; lines != null && i < lines.Length; i++)
             {
                 try
                 {
@@ -65,14 +65,14 @@ namespace EvdaVan.MobileSnapSHOT
                 }
                 catch (System.Exception e)
                 {
-                    Debug.LogError(FerryPlanFileName + " line " + (i + 1) + " skipped: " + e.Message);
+                    Debug.LogError("FerryPlanLoader.LoadFerryPlanFiles (): " + FerryPlanFileName + " line " + (i + 1) + " skipped: " + e.Message);
                 }
             }
             foreach (FerryPlan plan in read)
             {
                 if (plan.positions.Count == 0)
                 {
-                    Debug.LogError(FerryPlanFileName + ": ferry plan " + plan.fpName + " skipped: no points");
+                    Debug.LogError("FerryPlanLoader.LoadFerryPlanFiles (): " + FerryPlanFileName + ": ferry plan " + plan.fpName + " skipped: no points");
                     continue;
                 }
                 BBox box = new BBox();

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -340,7 +341,7 @@ namespace EvdaVan.MobileSnapSHOT
             string[][] lines = ReadFields(fileName);
             if (lines == null)
             {
-                Debug.LogError("FlyPlanLoader: no " + fileName);
+                Debug.LogError("FlyPlanLoader.LoadFlyPlanFiles (): no " + fileName);
                 lines = new string[0][];
             }
             for (int i = 0; i < lines.Length; i++)
@@ -351,12 +352,12 @@ namespace EvdaVan.MobileSnapSHOT
                 }
                 catch (Exception e)
                 {
-                    Debug.LogError(fileName + " line " + (i + 1) + " skipped: " + e.Message);
+                    Debug.LogError("FlyPlanLoader.LoadFlyPlanFiles (): " + fileName + " line " + (i + 1) + " skipped: " + e.Message);
                 }
             }
             foreach (FlyPlanStrip strip in strips.FindAll(s => s.firstPhotoIndex < 0 || s.lastPhotoIndex < s.firstPhotoIndex || s.lastPhotoIndex >= photoPositions.Count))
             {
-                Debug.LogError(fileName + ": " + strip.ToString_short() + " skipped: photos " + strip.firstPhotoIndex + ".." + strip.lastPhotoIndex + " are not in the plan");
+                Debug.LogError("FlyPlanLoader.LoadFlyPlanFiles (): " + fileName + ": " + strip.ToString_short() + " skipped: photos " + strip.firstPhotoIndex + ".." + strip.lastPhotoIndex + " are not in the plan");
                 strips.Remove(strip);
             }
             setFPStrips();
@@ -365,7 +366,7 @@ namespace EvdaVan.MobileSnapSHOT
             ConfigurationFilesLoader.OverviewStripEndpointDisplayer_Instance.CreateTriangleGos();
             ConfigurationFilesLoader.OverviewPhotoTickDisplayer_Instance.createTickGos();
             ConfigurationFilesLoader.OverviewSingleShotPhotoDisplayer_Instance.createSingleShotGos();
-            Debug.Log("FlyPlanLoader: " + strips.Count + " strips, " + photoPositions.Count + " photos");
+            Debug.Log("FlyPlanLoader.LoadFlyPlanFiles (): " + strips.Count + " strips, " + photoPositions.Count + " photos");
         }
 
         /// <summary>
@@ -414,7 +415,7 @@ namespace EvdaVan.MobileSnapSHOT
             }
             else if (fields[0] == "legOrderPriority")
             {
-                LegOrderPriority = Array.ConvertAll(fields[1..], leg => int.Parse(leg, invariant));
+                LegOrderPriority = fields.Skip(1).Select(leg => int.Parse(leg, invariant)).ToArray();
             }
             else if (fields[0] == "strip")
             {
@@ -896,7 +897,7 @@ namespace EvdaVan.MobileSnapSHOT
                 case "photoDeleted":
                     FlightPlanPhotoPosition deleted = photoUpdatePositions.Find(p => p.idServerAssigned == id);
                     // Not yet drawn when the deletion comes in the same frame as the photo.
-                    if (deleted?.triggerGo != null)
+                    if (deleted != null && deleted.triggerGo != null)
                     {
                         triggers.removePhotoTriggerGo(deleted);
                     }

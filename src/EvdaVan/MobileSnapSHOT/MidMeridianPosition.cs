@@ -29,12 +29,13 @@ namespace EvdaVan.MobileSnapSHOT
         {
             centerEast = 0;
             centerNorth = 0;
-            foreach (string[] fields in FlyPlanLoader.ReadFields(FlyPlanLoader.FlightPlanFileNames[0]) ?? new string[0][])
+            string[][] lines = FlyPlanLoader.ReadFields(FlyPlanLoader.FlightPlanFileNames[0]);
+            for (int i = 0; lines != null && i < lines.Length; i++)
             {
-                if (fields.Length > 0 && fields[0] == "center")
+                if (lines[i].Length > 0 && lines[i][0] == "center")
                 {
-                    centerEast = double.Parse(fields[1], CultureInfo.InvariantCulture);
-                    centerNorth = double.Parse(fields[2], CultureInfo.InvariantCulture);
+                    centerEast = double.Parse(lines[i][1], CultureInfo.InvariantCulture);
+                    centerNorth = double.Parse(lines[i][2], CultureInfo.InvariantCulture);
                 }
             }
         }

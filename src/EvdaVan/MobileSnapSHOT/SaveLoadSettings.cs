@@ -47,8 +47,9 @@ namespace EvdaVan.MobileSnapSHOT
                     continue;
                 }
                 string[] f = saved.Split(' ');
-                float F(int i) => float.Parse(f[i], CultureInfo.InvariantCulture);
-                container.SetupPanel(panel.Value, new Vector3(F(0), F(1), F(2)), F(3), bool.Parse(f[4]));
+                CultureInfo invariant = CultureInfo.InvariantCulture;
+                Vector3 position = new Vector3(float.Parse(f[0], invariant), float.Parse(f[1], invariant), float.Parse(f[2], invariant));
+                container.SetupPanel(panel.Value, position, float.Parse(f[3], invariant), bool.Parse(f[4]));
             }
             GagePanelScript gage = ConfigurationFilesLoader.GagePanel_Instance;
             gage.HeadingPanelSize = gage.HeadingPanel.transform.localScale.x;

@@ -47,7 +47,16 @@ namespace EvdaVan.MobileSnapSHOT
         public byte[] ReadBytes(int count)
         {
             byte[] data = new byte[count];
-            stream.ReadExactly(data, 0, count);
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(data, read, count - read);
+                if (n <= 0)
+                {
+                    throw new IOException("The flight server closed the connection.");
+                }
+                read += n;
+            }
             return data;
         }
 

@@ -100,7 +100,7 @@ namespace EvdaVan.MobileSnapSHOT
             if (nearest != null)
             {
                 SelectedStrip = nearest;
-                Debug.Log("SnapShotInteraction: line " + SelectedStrip.id + "-" + SelectedStrip.sectionId + "-" + SelectedStrip.legId + " selected");
+                Debug.Log("SnapShotInteraction.Update (): line " + SelectedStrip.id + "-" + SelectedStrip.sectionId + "-" + SelectedStrip.legId + " selected");
             }
         }
 
@@ -123,7 +123,7 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 return;
             }
-            Debug.Log("SnapShotInteraction: line " + SelectedStrip.id + "-" + SelectedStrip.sectionId + "-" + SelectedStrip.legId + " deselected");
+            Debug.Log("SnapShotInteraction.DeselectLine (): line " + SelectedStrip.id + "-" + SelectedStrip.sectionId + "-" + SelectedStrip.legId + " deselected");
             SelectedStrip = null;
         }
 
@@ -220,7 +220,6 @@ namespace EvdaVan.MobileSnapSHOT
         public void ProcessRunPacket(string header, string data)
         {
             string[] f = data.Split(',');
-            Vector3 Point(int i) => Position.NormlizedToVector3(f[2 * i], f[2 * i + 1]) + Vector3.up * FlyPlanStrip.Height;
             switch (header)
             {
                 case "run":
@@ -231,18 +230,18 @@ namespace EvdaVan.MobileSnapSHOT
                     GlobalVariables.runInProgress = false;
                     break;
                 case "safeZone":
-                    SetSafeZone(Point(0), Point(1), Point(2), Point(3));
+                    SetSafeZone(PacketPoint(f, 0), PacketPoint(f, 1), PacketPoint(f, 2), PacketPoint(f, 3));
                     break;
                 case "footprint":
                     for (int i = 0; i < 4; i++)
                     {
-                        TrackUpViewScript.TrackupRectPoints[i] = Point(i);
+                        TrackUpViewScript.TrackupRectPoints[i] = PacketPoint(f, i);
                     }
                     break;
                 case "markers":
-                    TrackUpViewScript.Marker1Pos = Point(0);
-                    TrackUpViewScript.Marker2Pos = Point(1);
-                    TrackUpViewScript.Marker3Pos = Point(2);
+                    TrackUpViewScript.Marker1Pos = PacketPoint(f, 0);
+                    TrackUpViewScript.Marker2Pos = PacketPoint(f, 1);
+                    TrackUpViewScript.Marker3Pos = PacketPoint(f, 2);
                     ConfigurationFilesLoader.TrackupView_Instance.newMarkerPos = true;
                     break;
                 case "viewMode":
@@ -264,6 +263,15 @@ namespace EvdaVan.MobileSnapSHOT
                     ConfigurationFilesLoader.CourseDeviationDisplayer_Instance.displayColor = ColorParser.ParseColor32Strings(f[4], ' ');
                     break;
             }
+        }
+
+        /// <summary>
+        /// Point i of a run packet's "east,north,east,north,..." fields, at the flight plan's
+        /// height.
+        /// </summary>
+        private static Vector3 PacketPoint(string[] f, int i)
+        {
+            return Position.NormlizedToVector3(f[2 * i], f[2 * i + 1]) + Vector3.up * FlyPlanStrip.Height;
         }
 
         /// <summary>

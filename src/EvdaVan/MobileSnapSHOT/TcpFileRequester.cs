@@ -25,7 +25,7 @@ namespace EvdaVan.MobileSnapSHOT
         public void connectToTcpServer()
         {
             connection = new ServerConnection(ServerAddress, ServerPort);
-            Debug.Log("TcpFileRequester: connected to " + ServerAddress + ":" + ServerPort);
+            Debug.Log("TcpFileRequester.connectToTcpServer (): connected to " + ServerAddress + ":" + ServerPort);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace EvdaVan.MobileSnapSHOT
                 ReceivedFiles[parts[2]] = connection.ReadBytes(int.Parse(parts[1], CultureInfo.InvariantCulture));
                 line = connection.ReadLine();
             }
-            Debug.Log("TcpFileRequester: received " + ReceivedFiles.Count + " files: " + string.Join(", ", ReceivedFiles.Keys));
+            Debug.Log("TcpFileRequester.getConfigurationFiles (): received " + ReceivedFiles.Count + " files: " + string.Join(", ", ReceivedFiles.Keys));
         }
 
         /// <summary>
@@ -70,7 +70,10 @@ namespace EvdaVan.MobileSnapSHOT
 
         private void OnDestroy()
         {
-            connection?.Dispose();
+            if (connection != null)
+            {
+                connection.Dispose();
+            }
         }
     }
 }

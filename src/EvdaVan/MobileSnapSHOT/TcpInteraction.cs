@@ -16,7 +16,7 @@ namespace EvdaVan.MobileSnapSHOT
         public void connectToTcpServer()
         {
             connection = new ServerConnection(ServerAddress, ServerPort);
-            Debug.Log("TcpInteraction: connected to " + ServerAddress + ":" + ServerPort);
+            Debug.Log("TcpInteraction.connectToTcpServer (): connected to " + ServerAddress + ":" + ServerPort);
         }
 
         /// <summary>
@@ -56,7 +56,10 @@ namespace EvdaVan.MobileSnapSHOT
 
         private void OnDestroy()
         {
-            connection?.Dispose();
+            if (connection != null)
+            {
+                connection.Dispose();
+            }
         }
     }
 }

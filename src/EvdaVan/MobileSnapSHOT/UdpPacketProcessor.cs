@@ -16,25 +16,21 @@ namespace EvdaVan.MobileSnapSHOT
     {
         public string ServerAddress;
         public int ServerPort;
-        /// <summary>
-        /// The local port the packets arrive on; 0 takes any free port.
-        /// </summary>
-        public int ListenPort;
 
         private UdpClient socket;
         private readonly ConcurrentQueue<string> packets = new ConcurrentQueue<string>();
 
         /// <summary>
-        /// Binds the socket and sends "hello" to the server, which then sends its packets to the
-        /// address that hello came from.
+        /// Binds the socket to any free port and sends "hello" to the server, which then sends its
+        /// packets to the address that hello came from.
         /// </summary>
         public void ConnectToServer()
         {
-            socket = new UdpClient(ListenPort);
+            socket = new UdpClient(0);
             IPAddress server = Dns.GetHostAddresses(ServerAddress).First(a => a.AddressFamily == AddressFamily.InterNetwork);
             byte[] hello = Encoding.UTF8.GetBytes("hello");
             socket.Send(hello, hello.Length, new IPEndPoint(server, ServerPort));
-            Debug.Log("UdpPacketProcessor: listening on port " + ((IPEndPoint)socket.Client.LocalEndPoint).Port);
+            Debug.Log("UdpPacketProcessor.ConnectToServer (): listening on port " + ((IPEndPoint)socket.Client.LocalEndPoint).Port);
             new Thread(Receive) { IsBackground = true }.Start();
         }
 
@@ -98,7 +94,10 @@ namespace EvdaVan.MobileSnapSHOT
 
         private void OnDestroy()
         {
-            socket?.Close();
+            if (socket != null)
+            {
+                socket.Close();
+            }
         }
     }
 }
