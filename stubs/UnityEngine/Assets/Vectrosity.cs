@@ -57,7 +57,6 @@ namespace Vectrosity
 
         public string name
         {
-            get => lineName;
             set { lineName = value; vectorObject.name = "Vector " + value; }
         }
 
@@ -70,7 +69,6 @@ namespace Vectrosity
 
         public Material material
         {
-            get => renderer.sharedMaterial;
             set => renderer.sharedMaterial = value;
         }
 

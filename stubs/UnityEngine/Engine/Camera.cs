@@ -5,12 +5,11 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
+        public float fieldOfView { get; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float depth { get; set; }
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public float nearClipPlane { get; } = 0.3f;
+        public Rect rect { get; } = new Rect(0, 0, 1, 1);
 
         public float aspect => (float)pixelWidth / Math.Max(1, pixelHeight);
         public int pixelWidth => (int)(Screen.width * rect.width);

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): plain replacement, renders nothing; Component, Behaviour and MonoBehaviour with the Awake/OnEnable/OnDisable lifecycle and coroutines.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -10,21 +9,9 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go.transform;
         public override string name { get => go.name; set => go.name = value; }
-        public string tag { get => go.tag; set => go.tag = value; }
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component[] GetComponents(Type type) => go.GetComponents(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => go.GetComponentInChildren(type, includeInactive);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => go.GetComponentsInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string tag) => go.tag == tag;
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
 
         internal virtual void Refresh() { }
         internal virtual void OnAdded() { }
@@ -41,7 +28,6 @@ namespace UnityEngine
             get => enabledField;
             set { if (enabledField == value) return; enabledField = value; if (Engine.suspend == 0) Refresh(); }
         }
-        public bool isActiveAndEnabled => enabledField && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -75,10 +61,5 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutines(this, routine); }
-        public void StopCoroutine(IEnumerator routine) { if (routine != null) Engine.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

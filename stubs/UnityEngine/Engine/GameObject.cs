@@ -6,7 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum PrimitiveType { Sphere = 0, Cube = 3 }
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { RequireReceiver = 0 }
 
     public sealed class GameObject : Object
     {
@@ -24,10 +24,6 @@ namespace UnityEngine
             transform = new Transform();
             Attach(transform);
             Engine.objects.Add(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
         }
 
         public GameObject gameObject => this;
@@ -67,9 +63,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
             if (type.IsAbstract || type == typeof(Transform) || type == typeof(Component) || type == typeof(Behaviour)) return null;
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
@@ -85,8 +78,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => GetComponent(typeof(T)) is T t ? t : default;
-        public Component[] GetComponents(Type type) => comps.Where(type.IsInstanceOfType).ToArray();
-        public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
 
         IEnumerable<Component> InTree(bool includeInactive)
         {
@@ -95,17 +86,10 @@ namespace UnityEngine
             foreach (var ch in transform.children)
                 foreach (var c in ch.go.InTree(includeInactive)) yield return c;
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            InTree(includeInactive).FirstOrDefault(type.IsInstanceOfType);
         public T GetComponentInChildren<T>(bool includeInactive = false) => InTree(includeInactive).OfType<T>().FirstOrDefault();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
-            InTree(includeInactive).Where(type.IsInstanceOfType).ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InTree(includeInactive).OfType<T>().ToArray();
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -139,7 +123,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) => SceneActive().FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => SceneActive().Where(g => g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)

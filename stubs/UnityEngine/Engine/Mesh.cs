@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct CombineInstance
     {
         public Mesh mesh;
-        public int subMeshIndex;
         public Matrix4x4 transform;
     }
 
@@ -26,8 +25,6 @@ namespace UnityEngine
         public int vertexCount => verts.Length;
         public int[] triangles { get => Copy(tris); set { tris = Copy(value); RecalculateBounds(); } }
         public Vector2[] uv { get => Copy(uv0); set => uv0 = Copy(value); }
-        public Vector3[] normals { get => Copy(norms); set => norms = Copy(value); }
-        public Color[] colors { get => Copy(cols); set => cols = Copy(value); }
         public Bounds bounds { get; set; }
 
         public void Clear(bool keepVertexLayout = true)

@@ -29,21 +29,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
 
-        public static Object Instantiate(Object original) => Clone(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            Clone(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Clone(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Clone(original, parent, true, position, rotation);
 
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -57,15 +46,12 @@ namespace UnityEngine
             for (int i = 0; i < arr.Length; i++) arr[i] = found[i];
             return arr;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
 
         // Deep copy of a GameObject tree (or of the tree holding a component); meshes, materials and
         // other assets referenced from the copied fields stay shared.
         static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is Material m) return new Material(m) { name = m.name + "(Clone)" };
-            if (original is Mesh mesh) { var c = mesh.Copy(); c.name = mesh.name + "(Clone)"; return c; }
             if (!(original is GameObject) && !(original is Component))
                 throw new NotSupportedException("Instantiate of " + original.GetType().Name);
             GameObject src = original as GameObject ?? ((Component)original).gameObject;

@@ -7,10 +7,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public abstract class Collider : Component
@@ -19,13 +17,13 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public abstract Bounds bounds { get; }
         // Nearest hit of the world ray in front of its origin (an origin inside the shape does not hit).
-        internal abstract bool Hit(Ray ray, out float t, out Vector3 normal);
+        internal abstract bool Hit(Ray ray, out float t);
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            if (!Hit(ray, out float t, out Vector3 n) || t > maxDistance) return false;
-            hitInfo = new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = this };
+            if (!Hit(ray, out float t) || t > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(t), distance = t, collider = this };
             return true;
         }
         protected string Head() => GetType().Name + " enabled=" + (enabled ? "true" : "false") + " isTrigger=" + (isTrigger ? "true" : "false");
@@ -55,27 +53,24 @@ namespace UnityEngine
         public override Bounds bounds => Renderer.WorldBounds(transform, new Bounds(center, size));
         internal override Vector3[] Box() => Box(new Bounds(center, size));
 
-        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        internal override bool Hit(Ray ray, out float t)
         {
-            t = 0; normal = Vector3.zero;
+            t = 0;
             Matrix4x4 w2l = transform.worldToLocalMatrix;
             Vector3 o = w2l.MultiplyPoint3x4(ray.origin), d = w2l.MultiplyVector(ray.direction);
             Vector3 lo = center - size * 0.5f, hi = center + size * 0.5f;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int axis = -1; float sign = 0;
+            int axis = -1;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1e-12f) { if (o[i] < lo[i] || o[i] > hi[i]) return false; continue; }
                 float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                float s = -1f;
-                if (t1 > t2) { (t1, t2) = (t2, t1); s = 1f; }
-                if (t1 > tmin) { tmin = t1; axis = i; sign = s; }
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > tmin) { tmin = t1; axis = i; }
                 if (t2 < tmax) tmax = t2;
             }
             if (axis < 0 || tmin > tmax || tmin < 0) return false;
             t = tmin;
-            var n = Vector3.zero; n[axis] = sign;
-            normal = (transform.rotation * n).normalized;
             return true;
         }
         internal override string DumpDetail() => Head() + " center=" + Engine.V(center) + " size=" + Engine.V(size);
@@ -96,15 +91,14 @@ namespace UnityEngine
         }
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2f * WorldRadius()));
 
-        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        internal override bool Hit(Ray ray, out float t)
         {
-            t = 0; normal = Vector3.zero;
+            t = 0;
             Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
             float r = WorldRadius(), b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
             if (disc < 0) return false;
             t = -b - (float)Math.Sqrt(disc);
             if (t < 0) return false;
-            normal = (ray.GetPoint(t) - c).normalized;
             return true;
         }
         internal override string DumpDetail() => Head() + " center=" + Engine.V(center) + " radius=" + Engine.F(radius);
@@ -113,14 +107,14 @@ namespace UnityEngine
     public sealed class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
+        public bool convex { get; }
         internal override void OnAdded() => sharedMesh = go.GetComponent<MeshFilter>()?.sharedMesh;
         public override Bounds bounds => sharedMesh == null ? new Bounds(transform.position, Vector3.zero) : Renderer.WorldBounds(transform, sharedMesh.bounds);
         internal override Vector3[] Box() => sharedMesh == null ? base.Box() : Box(sharedMesh.bounds);
 
-        internal override bool Hit(Ray ray, out float t, out Vector3 normal)
+        internal override bool Hit(Ray ray, out float t)
         {
-            t = float.PositiveInfinity; normal = Vector3.zero;
+            t = float.PositiveInfinity;
             if (sharedMesh == null) return false;
             Matrix4x4 m = transform.localToWorldMatrix;
             Vector3[] v = sharedMesh.vertices; int[] tri = sharedMesh.triangles;
@@ -139,8 +133,6 @@ namespace UnityEngine
                 float d = Vector3.Dot(e2, q) / det;
                 if (d < 0 || d >= t) continue;
                 t = d;
-                normal = Vector3.Cross(e1, e2).normalized;
-                if (Vector3.Dot(normal, ray.direction) > 0) normal = -normal;
             }
             return !float.IsPositiveInfinity(t);
         }
@@ -174,11 +166,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : default;
             return hits.Length > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
 
         // ---- triggers: pairs of live colliders, at least one a trigger, whose oriented boxes overlap ----
         static Dictionary<(int, int), (Collider a, Collider b)> contacts = new Dictionary<(int, int), (Collider, Collider)>();

@@ -4,20 +4,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ShadowCastingMode { Off = 0, On = 1 }
 }
 
 namespace UnityEngine
 {
     using UnityEngine.Rendering;
 
-    public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left, Center, Right }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum MotionVectorGenerationMode { Object = 1, ForceNoMotion = 2 }
+    public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+    public enum FilterMode { Point = 0, Bilinear = 1 }
+    public enum TextAnchor { UpperLeft, MiddleCenter }
+    public enum TextAlignment { Left, Center }
+    public enum FontStyle { Normal, Bold }
 
     public abstract class Renderer : Component
     {
@@ -26,7 +25,6 @@ namespace UnityEngine
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
         public MotionVectorGenerationMode motionVectorGenerationMode { get; set; } = MotionVectorGenerationMode.Object;
-        public int sortingOrder { get; set; }
 
         public Material sharedMaterial { get => shared; set => shared = value; }
         // First access makes an own copy "<name> (Instance)" of the shared material; later accesses return it.
@@ -44,8 +42,6 @@ namespace UnityEngine
             }
             set => shared = value;
         }
-        public Material[] materials { get => new[] { material }; set => shared = value.Length > 0 ? value[0] : null; }
-        public Material[] sharedMaterials { get => shared == null ? new Material[0] : new[] { shared }; set => shared = value.Length > 0 ? value[0] : null; }
 
         // World-space box around the MeshFilter's mesh.
         public Bounds bounds
@@ -109,11 +105,10 @@ namespace UnityEngine
         }
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Texture mainTexture { set => SetTexture("_MainTex", value); }
         public void SetColor(string name, Color value) => colors[name] = value;
         public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.white;
         public void SetTexture(string name, Texture value) => textures[name] = value;
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out var t) ? t : null;
 
         static Material defaultMaterial;
         internal static Material DefaultMaterial => defaultMaterial ??= new Material(Shader.Find("Standard")) { name = "Default-Material" };
@@ -123,10 +118,7 @@ namespace UnityEngine
     public class Texture : Object
     {
         internal int w, h;
-        public int width => w;
-        public int height => h;
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
     }
 
     public sealed class Texture2D : Texture
@@ -134,7 +126,6 @@ namespace UnityEngine
         Color32[] px;
         public TextureFormat format { get; }
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
@@ -144,14 +135,7 @@ namespace UnityEngine
         }
 
         Color32 Store(Color32 c) => format == TextureFormat.RGB24 ? new Color32(c.r, c.g, c.b, 255) : c;
-        int Index(int x, int y)
-        {
-            if (wrapMode == TextureWrapMode.Clamp) { x = Mathf.Clamp(x, 0, w - 1); y = Mathf.Clamp(y, 0, h - 1); }
-            else { x = ((x % w) + w) % w; y = ((y % h) + h) % h; }
-            return y * w + x;
-        }
 
-        public void SetPixel(int x, int y, Color color) => px[Index(x, y)] = Store(color);
         public void SetPixels32(Color32[] colors, int miplevel = 0) { for (int i = 0; i < px.Length && i < colors.Length; i++) px[i] = Store(colors[i]); }
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
     }
@@ -159,7 +143,6 @@ namespace UnityEngine
     public class Font : Object
     {
         public Material material { get; set; }
-        public Font() : this("") { }
         public Font(string name) { this.name = name; material = new Material(Shader.Find("GUI/Text Shader")) { name = "Font Material" }; }
     }
 
@@ -172,7 +155,6 @@ namespace UnityEngine
         public FontStyle fontStyle { get; set; }
         public float characterSize { get; set; } = 1f;
         public float lineSpacing { get; set; } = 1f;
-        public float offsetZ { get; set; }
         public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
         public TextAlignment alignment { get; set; } = TextAlignment.Left;
         public bool richText { get; set; } = true;
@@ -217,15 +199,13 @@ namespace UnityEngine
     public static class GUI
     {
         internal static readonly List<string> buttons = new List<string>();
-        public static GUISkin skin { get; set; } = new GUISkin { name = "Default" };
-        public static bool Button(Rect position, string text) => Button(position, text, null);
+        public static GUISkin skin { get; } = new GUISkin { name = "Default" };
         public static bool Button(Rect position, string text, GUIStyle style)
         {
             buttons.Add("  Button rect=" + position + " text=" + Engine.Q(text));
             // GUI rectangles count y down from the top of the screen, the mouse up from the bottom.
             return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
         }
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
 }

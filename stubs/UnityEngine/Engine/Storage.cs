@@ -10,12 +10,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { data = bytes; this.name = name; }
         public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => (byte[])data.Clone();
-        public override string ToString() => text;
     }
 
     public static class PlayerPrefs
@@ -75,16 +71,11 @@ namespace UnityEngine
         static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
         static readonly string[] textExt = { ".txt", ".xml", ".json", ".csv", ".bytes" };
         static readonly string[] fontExt = { ".ttf", ".otf", ".fontsettings" };
-        static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".gif" };
 
         internal static void Reset() => cache.Clear();
 
-        public static Object Load(string path) => Load(path, null);
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
-        // A file path.<ext> decides the kind (text -> TextAsset; font, material, image, prefab -> a blank one);
-        // with no fitting file a blank placeholder of the asked type, or null for TextAsset or an unnamed type.
-        public static Object Load(string path, Type systemTypeInstance)
+        // A file path.<ext> decides the kind (text -> TextAsset, font -> a blank Font); with no fitting file, null.
+        public static Object Load(string path)
         {
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
             string stem = Path.GetFileName(path);
@@ -92,22 +83,12 @@ namespace UnityEngine
                 ? Directory.GetFiles(dir).Where(f => Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault()
                 : null;
             string ext = file == null ? "" : Path.GetExtension(file).ToLowerInvariant();
-            Type kind = textExt.Contains(ext) ? typeof(TextAsset) : fontExt.Contains(ext) ? typeof(Font) : ext == ".mat" ? typeof(Material)
-                : imageExt.Contains(ext) ? typeof(Texture2D) : ext == ".prefab" ? typeof(GameObject) : null;
-            Type want = systemTypeInstance;
-            if (kind == null || (want != null && !want.IsAssignableFrom(kind)))
-            {
-                kind = want == typeof(Texture) ? typeof(Texture2D) : want;
-                file = null;
-                if (kind != typeof(Font) && kind != typeof(Material) && kind != typeof(Texture2D) && kind != typeof(GameObject)) return null;
-            }
+            Type kind = textExt.Contains(ext) ? typeof(TextAsset) : fontExt.Contains(ext) ? typeof(Font) : null;
+            if (kind == null) return null;
             if (cache.TryGetValue((path, kind), out var hit) && hit) return hit;
             Object made;
             if (kind == typeof(TextAsset)) made = new TextAsset(File.ReadAllBytes(file), stem);
-            else if (kind == typeof(Font)) made = new Font(stem);
-            else if (kind == typeof(Material)) made = new Material(Shader.Find("Standard")) { name = stem };
-            else if (kind == typeof(Texture2D)) { var t = new Texture2D(1, 1) { name = stem }; t.SetPixel(0, 0, Color.white); t.Apply(); made = t; }
-            else made = Engine.CreatePrefab(stem);
+            else made = new Font(stem);
             return cache[(path, kind)] = made;
         }
     }
