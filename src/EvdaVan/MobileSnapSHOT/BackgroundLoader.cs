@@ -35,32 +35,25 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public void LoadBackgrounds()
         {
-            string[][] fileLines = FlyPlanLoader.ReadFields(FileName);
-            for (int l = 0; fileLines != null && l < fileLines.Length; l++)
+            FlyPlanLoader.ReadLines(FileName, "BackgroundLoader.LoadBackgrounds", ReadLine);
+        }
+
+        private void ReadLine(string[] fields)
+        {
+            if (fields.Length == 0)
             {
-                string[] fields = fileLines[l];
-                if (fields.Length == 0)
-                {
-                    continue;
-                }
-                try
-                {
-                    bool showInTrackup = bool.Parse(fields[0]);
-                    Vector3[] points = new Vector3[(fields.Length - 1) / 2];
-                    for (int i = 0; i < points.Length; i++)
-                    {
-                        points[i] = Position.NormlizedToVector3(fields[2 * i + 1], fields[2 * i + 2]) + Vector3.up * Height;
-                    }
-                    VectorLine line = new VectorLine("Background Line " + lines.Count, points, Color.gray, null, 1f, LineType.Continuous, Joins.Weld);
-                    line.vectorObject.transform.SetParent(transform, false);
-                    line.Draw3D();
-                    lines.Add(new BackgroundLine { line = line, showInTrackup = showInTrackup });
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError("BackgroundLoader.LoadBackgrounds (): " + FileName + " line " + (l + 1) + " skipped: " + e.Message);
-                }
+                return;
             }
+            bool showInTrackup = bool.Parse(fields[0]);
+            Vector3[] points = new Vector3[(fields.Length - 1) / 2];
+            for (int i = 0; i < points.Length; i++)
+            {
+                points[i] = Position.NormlizedToVector3(fields[2 * i + 1], fields[2 * i + 2]) + Vector3.up * Height;
+            }
+            VectorLine line = new VectorLine("Background Line " + lines.Count, points, Color.gray, null, 1f, LineType.Continuous, Joins.Weld);
+            line.vectorObject.transform.SetParent(transform, false);
+            line.Draw3D();
+            lines.Add(new BackgroundLine { line = line, showInTrackup = showInTrackup });
         }
 
         /// <summary>

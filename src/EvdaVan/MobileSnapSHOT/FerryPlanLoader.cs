@@ -55,19 +55,8 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         public void LoadFerryPlanFiles()
         {
-            string[][] lines = FlyPlanLoader.ReadFields(FerryPlanFileName);
             List<FerryPlan> read = new List<FerryPlan>();
-            for (int i = 0; lines != null && i < lines.Length; i++)
-            {
-                try
-                {
-                    ReadPlanLine(lines[i], read);
-                }
-                catch (System.Exception e)
-                {
-                    Debug.LogError("FerryPlanLoader.LoadFerryPlanFiles (): " + FerryPlanFileName + " line " + (i + 1) + " skipped: " + e.Message);
-                }
-            }
+            FlyPlanLoader.ReadLines(FerryPlanFileName, "FerryPlanLoader.LoadFerryPlanFiles", fields => ReadPlanLine(fields, read));
             foreach (FerryPlan plan in read)
             {
                 if (plan.positions.Count == 0)

@@ -338,22 +338,9 @@ namespace EvdaVan.MobileSnapSHOT
             boolRecord = new BoolRecord();
             globBoolRecord = new GlobBoolRecord();
             string fileName = FlightPlanFileNames[0];
-            string[][] lines = ReadFields(fileName);
-            if (lines == null)
+            if (!ReadLines(fileName, "FlyPlanLoader.LoadFlyPlanFiles", ReadPlanLine))
             {
                 Debug.LogError("FlyPlanLoader.LoadFlyPlanFiles (): no " + fileName);
-                lines = new string[0][];
-            }
-            for (int i = 0; i < lines.Length; i++)
-            {
-                try
-                {
-                    ReadPlanLine(lines[i]);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError("FlyPlanLoader.LoadFlyPlanFiles (): " + fileName + " line " + (i + 1) + " skipped: " + e.Message);
-                }
             }
             foreach (FlyPlanStrip strip in strips.FindAll(s => s.firstPhotoIndex < 0 || s.lastPhotoIndex < s.firstPhotoIndex || s.lastPhotoIndex >= photoPositions.Count))
             {
@@ -398,6 +385,28 @@ namespace EvdaVan.MobileSnapSHOT
                 fields[i] = lines[i].Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             }
             return fields;
+        }
+
+        /// <summary>
+        /// Hands the fields of each line of the file (ReadFields) to readLine; a line that it
+        /// cannot read (it throws) is logged as the caller's and skipped. False when there is no
+        /// such file.
+        /// </summary>
+        public static bool ReadLines(string fileName, string caller, Action<string[]> readLine)
+        {
+            string[][] lines = ReadFields(fileName);
+            for (int i = 0; lines != null && i < lines.Length; i++)
+            {
+                try
+                {
+                    readLine(lines[i]);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(caller + " (): " + fileName + " line " + (i + 1) + " skipped: " + e.Message);
+                }
+            }
+            return lines != null;
         }
 
         private void ReadPlanLine(string[] fields)
