@@ -43,18 +43,22 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Fact]
-        public void HeightMapIsDividedByItsRange()
+        public void HeightMapIsScaledFromItsLowestToItsHighest()
         {
-            var data = new HeightMapData[1, 2];
+            var data = new HeightMapData[1, 3];
             data[0, 0].height = 10;
             data[0, 1].height = 30;
+            data[0, 2].height = 20;
             data[0, 1].position = new Vector3(1, 2, 3);
+            var flat = new HeightMapData[1, 2];
+            flat[0, 0].height = flat[0, 1].height = 7;
 
             HeightMapData[,] normalized = HeightMapData.normalizedHeightMap(data);
 
-            Assert.Equal(0.5f, normalized[0, 0].height);
-            Assert.Equal(1.5f, normalized[0, 1].height);
+            Assert.Equal(new[] { 0f, 1f, 0.5f }, new[] { normalized[0, 0].height, normalized[0, 1].height, normalized[0, 2].height });
             Assert.Equal(new Vector3(1, 2, 3), normalized[0, 1].position);
+            // A flat map lies at its lowest height.
+            Assert.Equal(new[] { 0f, 0f }, HeightMapData.normalizedHeightMap(flat).Cast<HeightMapData>().Select(h => h.height));
         }
 
         [Fact]

@@ -87,6 +87,15 @@ namespace MobileSnapSHOT.Tests
         }
 
         [Fact]
+        public void ConfigurationFilesLoadInDemoModeFromTheKeptFiles()
+        {
+            Instance.LoadConfigurationFiles();
+
+            Assert.Contains("Log: Load configuration files........Done. ", Log);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
         public void EachRunSetsItsOwnPhotoTriggersAfresh()
         {
             FlyRun(0, true);

@@ -319,8 +319,8 @@ namespace EvdaVan.MobileSnapSHOT
         public void LoadConfigurationFiles()
         {
             // The configuration files are requested from the server before anything below reads
-            // them.
-            if (this.getConfigurationFilesFromSnapShot_static)
+            // them; demo mode has no server and reads the files kept for it.
+            if (this.getConfigurationFilesFromSnapShot_static && !IsDemoMode)
             {
                 TcpFileRequester_Instance.getConfigurationFiles();
             }
@@ -439,7 +439,10 @@ namespace EvdaVan.MobileSnapSHOT
             DisplayStatusEntryMover.initializeEntries();
             Debug.Log("Load configuration files........Done. ");
             // Done last, after every loader has read its data from the requested streams.
-            TcpFileRequester_Instance.disposeMemoryStreams();
+            if (!IsDemoMode)
+            {
+                TcpFileRequester_Instance.disposeMemoryStreams();
+            }
         }
 
         /// <summary>

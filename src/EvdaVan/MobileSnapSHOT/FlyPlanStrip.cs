@@ -607,8 +607,7 @@ namespace EvdaVan.MobileSnapSHOT{
             }
             // Init is only called once. Collider scale is changed otherwise.
             colliderObject =
-               UnityEngine.Object.Instantiate(UnityEngine.GameObject.CreatePrimitive(PrimitiveType.Cube), Vector3.zero, Quaternion.identity) as
-                   GameObject;
+               UnityEngine.GameObject.CreatePrimitive(PrimitiveType.Cube);
            colliderObject.transform.SetParent(ConfigurationFilesLoader.FlyPlanLoader_Instance.GetSubFlightPlanStripsCollidersParent(legId));
            colliderObject.name = "Strip Collider id:" + id + ",sectionId:" + sectionId + ",legId:" + legId +",userId:"+ userId;
            colliderObject.transform.ResetTransform();
@@ -650,6 +649,8 @@ namespace EvdaVan.MobileSnapSHOT{
 
         private void InitStripShadow()
         {
+            // Created once, like the line and the preselect number.
+            if (flyLineShadow != null) return;
             // The shadow sits 0.001 below the line so the line draws over it.
             var positions = new[] { GetFlatOriginalStartPosition()+ new Vector3(0, -0.001f, 0), GetFlatOriginalEndPosition() + new Vector3 (0, -0.001f, 0) };
             flyLineShadow = new VectorLine("Strip Shadow id:" + id + ",sectionId:" + sectionId + ",legId:" + legId +",userId:"+ userId,
@@ -973,8 +974,8 @@ namespace EvdaVan.MobileSnapSHOT{
             {
                 StartEndPoints.StartPoint.transform.position += preselectOffset;
             }
-            // The z scale grows by 0.1 on every call rather than being set.
-            StartEndPoints.StartPoint.transform.localScale = new Vector3(scale, scale * 0.5f, StartEndPoints.StartPoint.transform.localScale.z + 0.1f);
+            // The z scale is kept as it is.
+            StartEndPoints.StartPoint.transform.localScale = new Vector3(scale, scale * 0.5f, StartEndPoints.StartPoint.transform.localScale.z);
             StartEndPoints.StartCollider.size = new Vector3(2, 2, 0.2f);
             StartEndPoints.EndPoint.transform.position = GetFlatCurrentEndPosition() + GetEndOffset();
             StartEndPoints.EndPoint.transform.SetPositionY(StartEndPoints.EndPoint.transform.position.y - offsetY + LegOffset.y);
@@ -982,7 +983,7 @@ namespace EvdaVan.MobileSnapSHOT{
             {
                 StartEndPoints.EndPoint.transform.position += preselectOffset;
             }
-            StartEndPoints.EndPoint.transform.localScale = new Vector3(scale, scale * 0.5f, StartEndPoints.EndPoint.transform.localScale.z + 0.1f);
+            StartEndPoints.EndPoint.transform.localScale = new Vector3(scale, scale * 0.5f, StartEndPoints.EndPoint.transform.localScale.z);
             StartEndPoints.EndCollider.size = new Vector3 (2, 2, 0.2f);
         }
 

@@ -9,9 +9,8 @@ namespace EvdaVan.MobileSnapSHOT
         public float height;
 
         /// <summary>
-        /// Divides each height by the range between the highest and lowest heights without
-        /// subtracting the lowest, so results are not confined to 0..1. Example: heights 10 and 30
-        /// give 0.5 and 1.5. A flat map has a range of zero and gives infinite or NaN heights.
+        /// Scales each height to 0..1 between the lowest and highest heights. Example: heights 10,
+        /// 20 and 30 give 0, 0.5 and 1. A flat map, whose range is zero, gives 0 everywhere.
         /// </summary>
         public static HeightMapData[,] normalizedHeightMap(HeightMapData[,] data)
         {
@@ -42,7 +41,7 @@ namespace EvdaVan.MobileSnapSHOT
                 {
                     normalized[x, y].latLonPos = data[x, y].latLonPos;
                     normalized[x, y].position = data[x, y].position;
-                    normalized[x, y].height = data[x, y].height / extent;
+                    normalized[x, y].height = extent == 0 ? 0 : (data[x, y].height - lowest) / extent;
                 }
             }
             return normalized;

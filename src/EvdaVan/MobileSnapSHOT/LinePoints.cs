@@ -81,11 +81,11 @@ namespace EvdaVan.MobileSnapSHOT
                 // generated mesh's orientation.
                 StartPoint.transform.localEulerAngles = new Vector3(StartPoint.transform.localEulerAngles.x - 90, StartPoint.transform.localEulerAngles.y - 180, StartPoint.transform.localEulerAngles.z);
 
-                // These collider sizes come from the already adjusted angles, so they change with
-                // the strip's heading.
-                float _bcSizeX = StartPoint.transform.localEulerAngles.x - 90;
-                float _bcSizeY = StartPoint.transform.localEulerAngles.y - 180;
-                float _bcSizeZ = StartPoint.transform.localEulerAngles.z;
+                // The markers' collider size, the same as FlyPlanStrip.ScaleStripEndPoints gives
+                // them.
+                float _bcSizeX = 2;
+                float _bcSizeY = 2;
+                float _bcSizeZ = 0.2f;
 
                 //add Box Collider size to Start and End point
                 StartPoint.AddComponent<BoxCollider>();
@@ -113,7 +113,7 @@ namespace EvdaVan.MobileSnapSHOT
 
                 EndPoint.AddComponent<BoxCollider>();
                 EndCollider = EndPoint.GetComponent<BoxCollider>();
-                // The end collider reuses the start point's angle values, not the end point's own.
+                // The end collider takes the same size as the start's.
                 EndCollider.size = new Vector3(_bcSizeX, _bcSizeY, _bcSizeZ);
                 EndCollider.enabled = false;
 
