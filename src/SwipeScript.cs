@@ -41,7 +41,7 @@ public class SwipeScript : MonoBehaviour
     {
         // Skipped while the object is already tweening so punches do not stack; both tweens
         // restore the scale to exactly one on completion.
-        if (gesture.Selection.name.Contains("Panel") && !LeanTween.isTweening(gesture.Selection))
+        if (gesture.Selection != null && gesture.Selection.name.Contains("Panel") && !LeanTween.isTweening(gesture.Selection))
         {
 			LeanTween.scaleX(gesture.Selection, gesture.Selection.transform.localScale.x * -PunchDistance, PunchTime).setEase(LeanTweenType.punch).setOnComplete(() => { gesture.Selection.transform.localScale = Vector3.one; });
 			LeanTween.scaleY(gesture.Selection, gesture.Selection.transform.localScale.y * -PunchDistance, PunchTime).setEase(LeanTweenType.punch).setOnComplete(() => { gesture.Selection.transform.localScale = Vector3.one; });

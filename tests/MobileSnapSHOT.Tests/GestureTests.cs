@@ -89,6 +89,26 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal(Vector3.one, panel.transform.localScale);
         }
 
+        /// <summary>
+        /// Zoomed out past the airplane's colliders, a tap where nothing lies throws nothing, and a
+        /// drag from one empty corner to the other pans the plan with the finger.
+        /// </summary>
+        [Fact]
+        public void ATapAndADragWhereNothingLiesThrowNothingAndPanWithTheFinger()
+        {
+            Play("1 pinch started -100", "2 pinch updated -100", "3 pinch updated -100", "4 pinch updated -100", "5 pinch ended 0");
+            Engine.Run(30);
+            Play("1 tap 10 10");
+            Assert.DoesNotContain(Log, l => l.Contains("Exception"));
+
+            Transform center = FlyPlanLoader_Instance.FlightPlanCenterObject.transform;
+            Vector3 before = center.position;
+            Vector3 move = Camera.main.ScreenToWorldPoint(new Vector3(1070, 1910, 1)) - Camera.main.ScreenToWorldPoint(new Vector3(10, 10, 1));
+            Play("1 drag started 10 10", "2 drag updated 500 900", "3 drag ended 1070 1910");
+            Assert.Equal(before.x - move.x, center.position.x, 3);
+            Assert.Equal(before.z - move.z, center.position.z, 3);
+        }
+
         [Fact]
         public void AStripEndDraggedToAPhotoAResetAndTwoPicksReachTheServerAndTheMap()
         {
@@ -111,6 +131,20 @@ namespace MobileSnapSHOT.Tests
             Assert.True(Strip(2).sequenceNumberGo.activeInHierarchy);
             Assert.True(GameObject.Find("Run Sequence Script/Leading Strip Indicator").activeSelf);
             Assert.False(AdjustLineButtonScript.isAdjustLineExec || SnapShotInteraction_Instance.IsAdjustLine);
+        }
+
+        /// <summary>
+        /// A strip tapped in pick-sequence mode with GPS active reaches AddLineToSequence twice
+        /// (TapScript): it stays one pick, and the next pick takes the next number.
+        /// </summary>
+        [Fact]
+        public void AStripAddedTwiceByOneTapKeepsItsNumber()
+        {
+            Play("1 click Reset Sequence Button", "2 click Sequence Button");
+            SequenceButtonScript.AddLineToSequence(2, new Vector3(1f, 0, -3.2f), 4);
+            SequenceButtonScript.AddLineToSequence(2, new Vector3(1f, 0, -3.2f), 4);
+            Play("1 mouse " + At(2.5f, 0.05f), "2 button 1 down", "3 button 1 up");
+            Assert.Equal(new[] { 1, 2 }, new[] { Strip(2).sequenceNumber, Strip(0).sequenceNumber });
         }
 
         /// <summary>

@@ -55,9 +55,13 @@ namespace EvdaVan.MobileSnapSHOT
 
             if (phase == ContinuousGesturePhase.Started)
             {
-                // The start hit point is kept so the Ended phase can turn the whole drag into one
-                // pan offset.
+                // The start hit point (without a hit, the point under the finger at strip height)
+                // is kept so the Ended phase can turn the whole drag into one pan offset.
                 startPosition = gesture.Raycast.Hit3D.point;
+                if (gesture.Selection == null)
+                {
+                    startPosition = Camera.main.ScreenToWorldPoint(new Vector3(gesture.Position.x, gesture.Position.y, Camera.main.transform.position.y - FlyPlanStrip.Height));
+                }
                 ConfigurationFilesLoader.SnapShotInteraction_Instance.SetTouchCursor(startPosition);
                 isLineSelected = false;
             }
@@ -237,9 +241,8 @@ namespace EvdaVan.MobileSnapSHOT
 
             }
 
-            // Stays at zero when nothing was hit, and the pan offset below is then measured from
-            // the origin.
-            Vector3 worldPos = Vector3.zero;
+            // The point under the finger at strip height when nothing was hit.
+            Vector3 worldPos = Camera.main.ScreenToWorldPoint(new Vector3(gesture.Position.x, gesture.Position.y, Camera.main.transform.position.y - FlyPlanStrip.Height));
             if (gesture.Selection != null)
             {
                 worldPos = gesture.Raycast.Hit3D.point;

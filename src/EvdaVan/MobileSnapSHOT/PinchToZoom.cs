@@ -68,6 +68,7 @@ namespace EvdaVan.MobileSnapSHOT
             if (phase == ContinuousGesturePhase.Started)
             {
                 PinchToZoom.IsPinch = true;
+                isReleased = false;
                 pinchPosition = Camera.main.transform.position;
                 // The zoom direction is fixed from the first delta and kept for the whole pinch.
                 if (gesture.Delta > 0)

@@ -319,7 +319,7 @@ namespace EvdaVan.MobileSnapSHOT
             for (i = 0; i < ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Count; i++)
             {
                 strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips[i];
-                if (!strip.show)    // pay no attention if strip is currently hidden
+                if (!strip.show || strip.sequenceNumber > 0)    // pay no attention if strip is currently hidden or already sequenced
                 {
                     continue;
                 }
@@ -365,8 +365,6 @@ namespace EvdaVan.MobileSnapSHOT
             //  a strip already in the sequence is never returned as the result.
             if (closestStrip != null)
             {
-                // Filtering after the search means a sequenced strip that is nearest hides a
-                // farther unsequenced one instead of letting it be chosen.
                 if (closestStrip.sequenceNumber > 0)
                 {
                     closestStrip = null;
