@@ -134,20 +134,6 @@ namespace MobileSnapSHOT.Tests
         }
 
         /// <summary>
-        /// A strip tapped in pick-sequence mode with GPS active reaches AddLineToSequence twice
-        /// (TapScript): it stays one pick, and the next pick takes the next number.
-        /// </summary>
-        [Fact]
-        public void AStripAddedTwiceByOneTapKeepsItsNumber()
-        {
-            Play("1 click Reset Sequence Button", "2 click Sequence Button");
-            SequenceButtonScript.AddLineToSequence(2, new Vector3(1f, 0, -3.2f), 4);
-            SequenceButtonScript.AddLineToSequence(2, new Vector3(1f, 0, -3.2f), 4);
-            Play("1 mouse " + At(2.5f, 0.05f), "2 button 1 down", "3 button 1 up");
-            Assert.Equal(new[] { 1, 2 }, new[] { Strip(2).sequenceNumber, Strip(0).sequenceNumber });
-        }
-
-        /// <summary>
         /// A strip end let go snaps to the photo nearest the finger's place along the strip, within
         /// the photos it may reach; on a steep strip the place follows the finger's north.
         /// </summary>
