@@ -797,6 +797,11 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 // transforms are not applied.
                 leftGo.GetComponent<MeshFilter>().mesh.CombineMeshes( leftCombined.ToArray() , true , false );
                 rightGo.GetComponent<MeshFilter>().mesh.CombineMeshes( rightCombined.ToArray() , true , false );
+                // The segment meshes were copied in, so they are released.
+                for( j = 0 ; j < leftCombined.Count ; j++ ) {
+                    Destroy( leftCombined[j].mesh );
+                    Destroy( rightCombined[j].mesh );
+                }
 
             }
             else {
@@ -910,8 +915,9 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 }
 
                 // Clearing first drops the old triangles, which may refer to vertices the new
-                // smaller array lacks.
-                if( recreated ) {
+                // smaller array lacks: after six-element arrays, or after the per-photo path
+                // combined several segments into the meshes.
+                if( recreated || tempMesh.vertexCount != 4 || tempMeshLineGo.vertexCount != 4 ) {
                     tempMesh.Clear();
                     tempMeshLineGo.Clear();
                 }

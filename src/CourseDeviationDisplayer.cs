@@ -191,8 +191,9 @@ public class CourseDeviationDisplayer : MonoBehaviour
 
         if (intersected)//case 4
         {
-            // Only vertices 2, 3 and 4 are indexed, so just the triangle on the course side is
-            // drawn; intersectionStart and planePosition stay in the array unused.
+            // Two triangles meet at the crossing point: intersectionStart, planePosition and
+            // intersectionMid on the plane side, intersectionMid, intersectionEnd and
+            // coursePosition on the course side.
             meshVertices = new Vector3[5]{
                 intersectionStart,
                 planePosition, 
@@ -211,7 +212,9 @@ public class CourseDeviationDisplayer : MonoBehaviour
             
             // Each triangle is listed in both windings so the patch shows from above and below
             // without a double-sided material.
-            meshTriangles = new int[6]{
+            meshTriangles = new int[12]{
+                0, 1, 2,
+                2, 1, 0,
                 2, 3, 4,
                 4, 3, 2
             };

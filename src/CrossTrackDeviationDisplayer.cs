@@ -386,7 +386,7 @@ public class CrossTrackDeviationDisplayer : MonoBehaviour
 
         // The z value is the camera's height above the plane, so ScreenToWorldPoint returns a
         // point at plane height.
-        screenCenterPixelPosition = new Vector3(0, 0,
+        screenCenterPixelPosition = new Vector3(Screen.width/2, Screen.height/2,
             trackupCamera.transform.position.y - planePosition.y);
         screenCenterWorldPosition = trackupCamera.ScreenToWorldPoint(screenCenterPixelPosition);
 

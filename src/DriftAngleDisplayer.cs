@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using EvdaVan.MobileSnapSHOT;
 
 /// <summary>
@@ -227,8 +228,8 @@ public class DriftAngleDisplayer : MonoBehaviour {
 				
 		String[] tokens = data.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
 		
-		double azimuth = Double.Parse(tokens[0]);
-		double wca = Double.Parse(tokens[1]);
+		double azimuth = Double.Parse(tokens[0], CultureInfo.InvariantCulture);
+		double wca = Double.Parse(tokens[1], CultureInfo.InvariantCulture);
 		int numTokens = Int32.Parse(tokens[2]);
 		Boolean hasPosition;
 		

@@ -78,6 +78,8 @@ namespace MobileSnapSHOT.Tests
             // Flown from the diagonal strip's far end, each photo taken once as the airplane passed
             // it; the first one past the 1.5 s start countdown.
             Assert.Equal(Planned(3, 2, 1, 0), Taken());
+            // The track-up view's list of the run keeps its flying order.
+            Assert.Equal(Planned(3, 2, 1, 0), TrackupView_Instance.SelectedPhotosList.Select(p => p.GetFlatPosition()));
             Assert.Equal("Line 1 completed\n\n4 photos fired out of 4 photos planned", StatusPanel_Instance.EndOfRunLabel.text);
             Assert.False(AirplaneController_Instance.AFScript.enabled);
             Assert.True(AirplaneController_Instance.GetComponent<WaypointsScript>().enabled);

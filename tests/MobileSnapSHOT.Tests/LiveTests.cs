@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using EvdaVan.MobileSnapSHOT;
 using Host;
@@ -57,6 +58,8 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal("R 140/21", Find("Turn Radius Parent/Radius Label 1/Radius Label").GetComponent<TextMesh>().text);
             Assert.Equal("L 140/21", Find("Turn Radius Parent/Radius Label 2/Radius Label").GetComponent<TextMesh>().text);
             Near(new Vector3(-2, 0, 0.2f), Find("Turn Radius Parent/Radius Label 1/Radius Label").position);
+            // The label's background, not its text, takes the ground's colour.
+            Assert.Equal(GameObject.Find("Ground").GetComponent<MeshRenderer>().material.color, Find("Turn Radius Parent/Radius Label 1/Radius Label/Background").GetComponent<MeshRenderer>().material.color);
             // The arrows start at the airplane, above its heading line, and stay there.
             (Vector3 start, Vector3 tip) drift = Arrow("Drift Angle (blue)");
             (Vector3 start, Vector3 tip) wca = Arrow("Drift Wind Correction Angle (green)");
@@ -155,6 +158,39 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal(gps, GameObject.Find("new Heading Line Go") != null);
             Assert.Equal(gps && showTurnRadius, Find("Turn Radius Parent/Turn Radius Circles Parent").GetChild(0).gameObject.activeSelf);
             Near(gps ? new Vector3(1, 0, 1) : Vector3.zero, AirplaneController_Instance.transform.position);
+        }
+
+        [Fact]
+        public void WithoutATurnRadiusTheCirclesReachTheTurnCentre()
+        {
+            StartWithPackets(3, "gps|true", "plane|-2,1,90,0,1200,true,60,0");
+            StatusPanel_Instance.TurnRadiusCenterPoint1 = new Vector3(-2, 0, 4);
+            Engine.Step();
+
+            Assert.Equal(3f, TurnRadidus_Instance.RadiusValue, 4);
+        }
+
+        [Fact]
+        public void PacketNumbersReadTheSameOnADeviceWithACommaDecimalSeparator()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                StartWithPackets(3, "gps|true", "plane|1,2,45.5,800.5,1200.5,true,60.5,0.5", "drift|95.5,85.5,0");
+
+                Assert.Equal(45.5f, AirplaneControllerScript.receivedHeading);
+                Assert.Equal(800.5f, AirplaneController_Instance.ReceivedTurnRadius);
+                Assert.Equal(1200.5f, AirplaneController_Instance.gpsAltitude);
+                Assert.Equal(60.5f, AirplaneController_Instance.speed);
+                Assert.Equal(0.5f + AirplaneController_Instance.ConvergeOffset, AirplaneControllerScript.Convergence, 5);
+                Assert.Equal(95.5, DriftAngleDisplayer_Instance.angle);
+                Assert.Equal(85.5, DriftAngleDisplayer_Instance.wca);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

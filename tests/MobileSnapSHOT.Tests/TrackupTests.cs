@@ -102,6 +102,8 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal("B-2 O-1 B0 O1 B2", Ticks());
             Assert.Equal("01:05", GameObject.Find("Trackup Third Person Panel/Time Label").GetComponent<UILabel>().text);
             Assert.True(GameObject.Find("Cross Track Deviation").activeSelf);
+            // No colours saved yet: the bar is opaque green and cyan.
+            Assert.Equal("Colors RGBA(0, 255, 0, 255) RGBA(0, 255, 255, 255) RGBA(0, 0, 0, 255)", GameObject.Find("Cross Track Deviation").GetComponent<MeshRenderer>().sharedMaterial.name);
             Vector3[] course = Vertices("Course Deviation");
             Vector3[] altitude = Vertices("Right Altitude Deviation");
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using EvdaVan.MobileSnapSHOT;
 using UnityEngine;
 using System.Collections;
@@ -281,7 +282,7 @@ namespace EvdaVan.MobileSnapSHOT
 
             // Each triangle is listed in both windings, so the quad renders from above and from
             // below whatever the back-face culling.
-            int[] t = {0,1,2,    2,1,0,    2,3,0,    0,3,2};
+            int[] t = {0,1,2,    2,1,0,    2,1,3,    3,1,2};
             
             Mesh m = new Mesh();
             m.vertices = v;
@@ -403,8 +404,9 @@ namespace EvdaVan.MobileSnapSHOT
             Vector3 p1, p2;
             if (ConfigurationFilesLoader.SnapShotInteraction_Instance.IsStartPointSelected == false)
             {
-                // List.Reverse reverses the shared selected photo list in place, so the order seen
-                // elsewhere changes too.
+                // The shared list is already in flying order (SetTrackupSelectedPhotos reversed it),
+                // so a copy is reversed, and its last photo is the first one flown.
+                photoList = new List<FlightPlanPhotoPosition>(photoList);
                 photoList.Reverse();
                 p1 = photoList.Last().GetFlatPosition();
                 p2 = photoList.First().GetFlatPosition();
@@ -1000,16 +1002,16 @@ namespace EvdaVan.MobileSnapSHOT
             // the fields are never reset here.
             if (split.Length >= 4)
             {
-                receivedHeading = (float)double.Parse(split[3]);
+                receivedHeading = (float)double.Parse(split[3], CultureInfo.InvariantCulture);
             }
             if (split.Length >= 5)
             {
-                receivedTurnRadius = (float)double.Parse(split[4]);
+                receivedTurnRadius = (float)double.Parse(split[4], CultureInfo.InvariantCulture);
             }
 
             if (split.Length >= 6)
             {
-                gpsAltitude = (float)double.Parse(split[5]);
+                gpsAltitude = (float)double.Parse(split[5], CultureInfo.InvariantCulture);
             }
 
             if (split.Length >= 7)
@@ -1019,11 +1021,11 @@ namespace EvdaVan.MobileSnapSHOT
 
             if (split.Length >= 8)
             {
-                receivedSpeedOverGround = (float)double.Parse(split[7]);
+                receivedSpeedOverGround = (float)double.Parse(split[7], CultureInfo.InvariantCulture);
             }
             if (split.Length >= 9)
             {
-                Convergence = (float)double.Parse(split[8]);
+                Convergence = (float)double.Parse(split[8], CultureInfo.InvariantCulture);
             }
 
             // This runs even when the packet has no speed field, so speed then takes the last

@@ -104,7 +104,7 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 triangleGameObject.SetActive(true);
             }
-            else if (!show && triangleGameObject.activeInHierarchy)
+            else if (!show && triangleGameObject.activeSelf)
             {
                 triangleGameObject.SetActive(false);
             }
@@ -118,7 +118,7 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 textGameObject.SetActive(true);
             }
-            else if (!show && textGameObject.activeInHierarchy)
+            else if (!show && textGameObject.activeSelf)
             {
                 textGameObject.SetActive(false);
             }

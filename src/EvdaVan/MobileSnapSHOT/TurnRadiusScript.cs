@@ -203,11 +203,11 @@ namespace EvdaVan.MobileSnapSHOT
 				Vector3 myLocation = ConfigurationFilesLoader.AirplaneController_Instance.MyTransform.position;
 				Vector3 turnCenter = new Vector3(ConfigurationFilesLoader.StatusPanel_Instance.TurnRadiusCenterPoint1.x, myLocation.y, ConfigurationFilesLoader.StatusPanel_Instance.TurnRadiusCenterPoint1.z);
 				
-				// This is the squared distance, not the distance. For example, 3 units away gives
-				// 9 before RadiusOffset is added.
-				float sqrMagnitude = Mathf.Abs((myLocation - turnCenter).sqrMagnitude);
+				// The radius is the distance to the turn centre. For example, 3 units away gives 3
+				// before RadiusOffset is added.
+				float magnitude = Mathf.Abs((myLocation - turnCenter).magnitude);
 				
-				RadiusValue = sqrMagnitude + RadiusOffset;
+				RadiusValue = magnitude + RadiusOffset;
 				// A centre point at exactly (0, 0) is treated as having no turn data, so the
 				// radius is zero.
 				if (turnCenter.x.Equals(0f) && (turnCenter.z.Equals(0f)))
@@ -370,7 +370,7 @@ namespace EvdaVan.MobileSnapSHOT
 	
 		private void SetLabelBackground(GameObject radiusLabel)
 		{
-			radiusLabel.GetComponentInChildren<MeshRenderer>().material.color = GameObject.FindGameObjectWithTag("Ground").GetComponent<MeshRenderer>().material.color;
+			radiusLabel.transform.FindChild("Background").GetComponent<MeshRenderer>().material.color = GameObject.FindGameObjectWithTag("Ground").GetComponent<MeshRenderer>().material.color;
 		}
 	
 		public void RemoveRadiusCircles()
