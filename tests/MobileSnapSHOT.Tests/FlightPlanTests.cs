@@ -128,6 +128,17 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
         }
 
         [Fact]
+        public void AStripOfLegZeroGetsHiddenEndTrianglesAndTheStripsAfterItTheirs()
+        {
+            Start(Plan.Replace("strip 1 1 2", "strip 1 1 0"));
+
+            FlyPlanStrip legZero = FlyPlanLoader_Instance.strips[1];
+            Assert.False(legZero.startTriangleGo.activeInHierarchy || legZero.endTriangleGo.activeInHierarchy);
+            Assert.True(FlyPlanLoader_Instance.strips.Where(s => s != legZero).All(s => s.startTriangleGo.activeInHierarchy && s.endTriangleGo.activeInHierarchy));
+            Assert.DoesNotContain(Log, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
         public void LegOrderPriorityStacksTheLegsAndHidesTheOthers()
         {
             Start(Plan + "legOrderPriority 3 1\n");
@@ -166,6 +177,28 @@ strip 3 1 1 7 1000 true true true 7 9 0.4 0 0
             Assert.Equal(2f, shaft.transform.localScale.z, 4);
             Assert.False(loader.strips[0].overviewStripGo.activeInHierarchy);
             Assert.True(loader.strips[2].tickParentGo.activeSelf && !loader.strips[0].tickParentGo.activeSelf);
+        }
+
+        [Fact]
+        public void APsuRunsLineRunsToTheSafeZoneLastReportedUntilTheRunEnds()
+        {
+            Start(Plan + "globBoolRecord.is_PSU_job true\n");
+            FlyPlanLoader loader = FlyPlanLoader_Instance;
+            GlobalVariables.runInProgress = true;
+            loader.selectedRun.selectedStrip = loader.strips[0];
+            SnapShotInteraction_Instance.SetSafeZone(new Vector3(0, 0, 1), new Vector3(4, 0, 1), new Vector3(4, 0, -1), new Vector3(0, 0, -1));
+            Engine.Step();
+            Transform tick = GameObject.Find("Selected Leg Tick Two").transform;
+            Assert.Equal(4f, tick.position.x, 4);
+
+            SnapShotInteraction_Instance.SetSafeZone(new Vector3(0, 0, 1), new Vector3(6, 0, 1), new Vector3(6, 0, -1), new Vector3(0, 0, -1));
+            Engine.Step();
+
+            Assert.Equal(6f, tick.position.x, 4);
+            // The run ends: the line goes.
+            GlobalVariables.runInProgress = false;
+            Engine.Step();
+            Assert.False(tick.gameObject.activeInHierarchy);
         }
     }
 }

@@ -89,6 +89,10 @@ namespace MobileSnapSHOT.Tests
             Engine.Step();
             Assert.False(parent.gameObject.activeSelf);
             Assert.True(GameObject.Find("Flyplan Loader/Updated Photos Xs").activeSelf);
+            // A photo taken and deleted there never had its square.
+            Send("photo|5,2,1,0");
+            Send("photoDeleted|5");
+            Assert.Equal(new long[] { 1, 2, 4 }, FlyPlanLoader_Instance.photoUpdatePositions.Select(p => p.idServerAssigned));
         }
 
         [Theory]

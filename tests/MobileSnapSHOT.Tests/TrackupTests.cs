@@ -101,6 +101,8 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal(new Vector3(-3, 0, 1), GameObject.Find("Trackup Marker 2").transform.position);
             Assert.Equal("B-2 O-1 B0 O1 B2", Ticks());
             Assert.Equal("01:05", GameObject.Find("Trackup Third Person Panel/Time Label").GetComponent<UILabel>().text);
+            // Each planned photo of the run shows its line, blue and orange in turn.
+            Assert.Equal("B O B O B - - -", string.Join(" ", FlyPlanLoader_Instance.photoPositions.Select(p => p.photoLine == null || !p.photoLine.active ? "-" : p.photoLine.color == Color.blue ? "B" : "O")));
             Assert.True(GameObject.Find("Cross Track Deviation").activeSelf);
             Vector3[] course = Vertices("Course Deviation");
             Vector3[] altitude = Vertices("Right Altitude Deviation");
@@ -214,6 +216,15 @@ namespace MobileSnapSHOT.Tests
 
             Assert.Equal(ticks, Ticks());
             Assert.Equal(msl, FlyPlanLoader_Instance.selectedRun.hasMslData);
+        }
+
+        [Fact]
+        public void ARunStartedDuringAnotherShowsOnlyItsOwnTicks()
+        {
+            StartRun();
+            Send("run|1,1,1,3");
+
+            Assert.Equal("B-1 O0 B1", Ticks());
         }
 
         [Fact]

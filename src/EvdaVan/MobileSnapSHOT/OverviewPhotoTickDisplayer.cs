@@ -377,9 +377,8 @@ namespace EvdaVan.MobileSnapSHOT
                             // Rotation is reset before Rotate, otherwise the strip heading would
                             // add up on each call.
                             photoTickGos[p].transform.rotation = Quaternion.identity;
-                            // Only the absolute y of the strip direction is used, so opposite
-                            // headings such as -30 and 30 degrees give the same tick orientation.
-                            photoTickGos[p].transform.Rotate(new Vector3(0f, Mathf.Abs(currentStrip.direction.y), 0f));
+                            // The tick is turned to the strip's heading.
+                            photoTickGos[p].transform.Rotate(new Vector3(0f, currentStrip.direction.y, 0f));
                             photoTickGos[p].SetActive(showThisTick);
                         }
 

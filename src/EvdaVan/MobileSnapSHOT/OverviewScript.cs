@@ -69,8 +69,8 @@ namespace EvdaVan.MobileSnapSHOT
         {
             if (ConfigurationFilesLoader.SnapShotInteraction_Instance.IsRunStarted && ConfigurationFilesLoader.FlyPlanLoader_Instance.IsStartEndEnabled == true && IsTrackupOverviewMode == true)
             {
-                // Re-entered every frame while the flag stays set, so the camera is re-parented
-                // and the photos coroutine is started again each frame during the run.
+                // EnterOverviewRunView turns the start and end points off, which clears
+                // IsStartEndEnabled, so it runs again only when they are turned back on.
                 EnterOverviewRunView();
             }
 

@@ -637,9 +637,8 @@ namespace EvdaVan.MobileSnapSHOT {
                                     singlePhotoStatusGo.transform.parent = parentGo.transform;
 
                                     singlePhotoStatusGo.name = "Rejected Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
-                                    // Only the size of direction.y is used for the yaw, so
-                                    // opposite flight directions give the same rotation.
-                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, Mathf.Abs(strip.direction.y), 0));
+                                    // The marker is turned to the strip's heading.
+                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
                                     singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
@@ -650,7 +649,7 @@ namespace EvdaVan.MobileSnapSHOT {
                                     singlePhotoStatusGo.transform.parent = parentGo.transform;
 
                                     singlePhotoStatusGo.name = "Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
-                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, Mathf.Abs(strip.direction.y), 0));
+                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
                                     singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
@@ -662,7 +661,7 @@ namespace EvdaVan.MobileSnapSHOT {
                                     singlePhotoStatusGo.transform.parent = flownPsuParent.transform;
 
                                     singlePhotoStatusGo.name = "Accepted Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
-                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, Mathf.Abs(strip.direction.y), 0));
+                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
                                     singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
@@ -674,7 +673,7 @@ namespace EvdaVan.MobileSnapSHOT {
                                     singlePhotoStatusGo.transform.parent = flownPsuParent.transform;
 
                                     singlePhotoStatusGo.name = "Flown Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
-                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, Mathf.Abs(strip.direction.y), 0));
+                                    singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
                                     singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
@@ -687,7 +686,7 @@ namespace EvdaVan.MobileSnapSHOT {
                             singlePhotoDotGo.transform.parent = parentGo.transform;
 
                             singlePhotoDotGo.name = "Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
-                            singlePhotoDotGo.transform.Rotate(new Vector3(0, Mathf.Abs(strip.direction.y), 0));
+                            singlePhotoDotGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
                             singlePhotoDotGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
                             singlePhotoDotGo.SetActive(true);
                             strip.singleShotDotGo = singlePhotoDotGo;
@@ -698,7 +697,7 @@ namespace EvdaVan.MobileSnapSHOT {
                             singlePhotoBorderGo.transform.parent = parentGo.transform;
 
                             singlePhotoBorderGo.name = "Single Shot Photo Border for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
-                            singlePhotoBorderGo.transform.Rotate(new Vector3(0, Mathf.Abs(strip.direction.y), 0));
+                            singlePhotoBorderGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
                             singlePhotoBorderGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
                             singlePhotoBorderGo.SetActive(true);
 

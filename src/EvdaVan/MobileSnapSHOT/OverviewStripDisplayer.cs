@@ -331,8 +331,9 @@ namespace EvdaVan.MobileSnapSHOT
             Vector3 lastPhotoPos;
             Vector3 endPos;
             // The indicator is drawn only when the photo currently on is exactly one of the two
-            // displayed end photos; the strip's far end decides which way the indicator points.
-            if (leadingStrip.photoOnIndex == leadingStrip.displayedFirstPhotoIndex) {
+            // displayed end photos; the strip's far end decides which way the indicator points, so
+            // a strip showing one photo gives no way and no indicator.
+            if (leadingStrip.photoOnIndex == leadingStrip.displayedFirstPhotoIndex && leadingStrip.displayedFirstPhotoIndex != leadingStrip.displayedLastPhotoIndex) {
                 firstPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedFirstPhotoIndex].position;
                 lastPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedLastPhotoIndex].position;
                 float length = (float)Math.Sqrt (firstPhotoPos.squaredDistanceToInXandZ (lastPhotoPos));
@@ -343,7 +344,7 @@ namespace EvdaVan.MobileSnapSHOT
                 // indicatorLength 1000 and a 200-unit strip the factor is 5.
                 Vector3 towardsLastPhoto = firstPhotoPos - lastPhotoPos;
                 endPos = (indicatorLength / length) * towardsLastPhoto + firstPhotoPos;
-            } else if (leadingStrip.photoOnIndex == leadingStrip.displayedLastPhotoIndex) {
+            } else if (leadingStrip.photoOnIndex == leadingStrip.displayedLastPhotoIndex && leadingStrip.displayedFirstPhotoIndex != leadingStrip.displayedLastPhotoIndex) {
                 firstPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedLastPhotoIndex].position;
                 lastPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedFirstPhotoIndex].position;
                 float length = (float)Math.Sqrt (firstPhotoPos.squaredDistanceToInXandZ (lastPhotoPos));
@@ -679,7 +680,7 @@ namespace EvdaVan.MobileSnapSHOT
                         strip_go.name = "Strip: " + stripToUse.id + "-" + stripToUse.sectionId;
                         strip_go.transform.parent = legParentGo [(int)LegChoices.full].transform;
                         //	      need to rotate the line and label
-                        strip_go.transform.Rotate (new Vector3 (0f, Math.Abs (stripToUse.direction.y), 0f));
+                        strip_go.transform.Rotate (new Vector3 (0f, stripToUse.direction.y, 0f));
                         strip_go.SetActive (false);
                         legLineGos [(int)LegChoices.full].Add (strip_go);
                         stripToUse.fullStripGo = strip_go;
@@ -690,7 +691,7 @@ namespace EvdaVan.MobileSnapSHOT
                     strip_go.name = "Strip: " + stripToUse.id + "-" + stripToUse.sectionId + "-" + stripToUse.legId;
                     strip_go.transform.parent = legParentGo [legIndex].transform;
                     //	      need to rotate the line and label
-                    strip_go.transform.Rotate (new Vector3 (0f, Math.Abs (stripToUse.direction.y), 0f));
+                    strip_go.transform.Rotate (new Vector3 (0f, stripToUse.direction.y, 0f));
                     strip_go.SetActive (false);
                     legLineGos [legIndex].Add (strip_go);
                     stripToUse.overviewStripGo = strip_go;
@@ -858,7 +859,6 @@ namespace EvdaVan.MobileSnapSHOT
             
             Vector3 temp;
             Vector3 throwAway = selectedStrip.direction;
-            throwAway.y = Math.Abs (throwAway.y);
             Vector3 displayedScale = Vector3.one;
             displayedScale.x = legSelectedLineWidth;
             displayedScale.z = selectedStrip.displayedPhotoDistance;
@@ -950,9 +950,11 @@ namespace EvdaVan.MobileSnapSHOT
             legSelectedGo.SetActive (false);
         }
 
+        // The next Update redraws the PSU line to the new safe-zone corners.
         public void UpdateBasedOnSafeZone ()
         {
             safeZoneUpdate = true;
+            legSelectedGo.SetActive (false);
         }
 
         /// <summary>
@@ -1085,8 +1087,12 @@ namespace EvdaVan.MobileSnapSHOT
                     showLegStrips ();
                     showSequenceNumbers ();
                 } else {
-                    // hide all pin strips and displayerd strip
+                    // hide all pin strips and displayerd strip; the next run's line waits for
+                    // its own safe zone
                     hideLegStrips ();
+                    if (legSelectedGo.activeSelf == true)
+                        legSelectedGo.SetActive (false);
+                    safeZoneUpdate = false;
                 }
             }
 

@@ -115,9 +115,9 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         Color32[] colorPixs;
         int colorCycleIndex;
 
-        // Leg type 0 never gets materials, so sharedMaterials[0] stays null. A strip with legId 0
-        // that reaches the material lookup would throw.
-        for (int legType = 1; legType < sharedMaterials.Length; legType++)
+        // Leg type 0 takes its black colours like the other legs, so a strip with legId 0 has
+        // materials too.
+        for (int legType = 0; legType < sharedMaterials.Length; legType++)
         {
             sharedMaterials[legType] = new Material[4];
             for (int i = 0; i < sharedMaterials[legType].Length; i++)
@@ -145,7 +145,7 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         }
 
         selectedLegMaterials = new Material[4][];
-        for (int legType = 1; legType < selectedLegMaterials.Length; legType++)
+        for (int legType = 0; legType < selectedLegMaterials.Length; legType++)
         {
             selectedLegMaterials[legType] = new Material[4];
             for (int i = 0; i < selectedLegMaterials[legType].Length; i++)
@@ -170,8 +170,8 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         if (showDebugGos)
         {
 
-            // Index i maps to leg i / 4 and state i % 4. The loop starts at 4 because leg 0 has no
-            // materials.
+            // Index i maps to leg i / 4 and state i % 4. The loop starts at 4, leg 0's black
+            // materials are left out.
             debugSharedMaterials = new GameObject[16];
 
             for (int i = 4; i < debugSharedMaterials.Length; i++)
@@ -384,7 +384,7 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
 
     /// <summary>
     /// Order matters: the colour tables must exist before initMaterials, and the leg 1 template
-    /// must exist before legs 2 and 3 and the selection markers are cloned from it.
+    /// must exist before legs 0, 2 and 3 and the selection markers are cloned from it.
     /// triangleParentGo must already exist, which CreateTriangleGos ensures.
     /// </summary>
     private void initTemplateGo()
@@ -520,10 +520,12 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         legTemplateGos[legType].GetComponent<MeshFilter>().sharedMesh = newMesh;
 
         // The clones share the leg 1 mesh by reference, and only their material differs.
+        legTemplateGos[0] = Instantiate(legTemplateGos[1], transform);
         legTemplateGos[2] = Instantiate(legTemplateGos[1], transform);
         legTemplateGos[3] = Instantiate(legTemplateGos[1], transform);
 
 
+        legTemplateGos[0].GetComponent<Renderer>().sharedMaterial = sharedMaterials[0][0];
         legTemplateGos[2].GetComponent<Renderer>().sharedMaterial = sharedMaterials[2][0];
         legTemplateGos[3].GetComponent<Renderer>().sharedMaterial = sharedMaterials[3][0];
 
@@ -531,6 +533,7 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
 
         dummyMeshUvs = new List<Vector2>(legMeshUvs[1]);
 
+        legTemplateGos[0].name = "0. Black Leg Endpoint Template";
         legTemplateGos[1].name = "1. Blue Leg Endpoint Template";
         legTemplateGos[2].name = "2. Red Leg Endpoint Template";
         legTemplateGos[3].name = "3. Black Leg Endpoint Template";
@@ -615,11 +618,11 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
             // start marker still points along the flight path and the end marker points back.
             if (strip.displayedLastPhotoIndex >= strip.displayedFirstPhotoIndex)
             {
-                legRotationDirection = Mathf.Abs(strip.direction.y);
+                legRotationDirection = strip.direction.y;
             }
             else
             {
-                legRotationDirection = Mathf.Abs(strip.direction.y) + 180;
+                legRotationDirection = strip.direction.y + 180;
             }
             triGo.transform.Rotate(new Vector3(0, legRotationDirection, 0));
             triGo.transform.position = legStartPos;
@@ -635,11 +638,11 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
             triGo.transform.parent = triangleParentGo.transform;
             if (strip.displayedLastPhotoIndex >= strip.displayedFirstPhotoIndex)
             {
-                legRotationDirection = Mathf.Abs(strip.direction.y) + 180;
+                legRotationDirection = strip.direction.y + 180;
             }
             else
             {
-                legRotationDirection = Mathf.Abs(strip.direction.y);
+                legRotationDirection = strip.direction.y;
             }
             triGo.transform.Rotate(new Vector3(0, legRotationDirection, 0));
             triGo.transform.position = legEndPos;

@@ -1233,9 +1233,8 @@ namespace EvdaVan.MobileSnapSHOT
                     SetTrackupSelectedPhotos();
                 }
 
-                // The loop runs Count + 1 times and always styles element 0. It throws if the list
-                // is still empty after SetTrackupSelectedPhotos.
-                for (int i = 0; i < SelectedPhotosList.Count+1; i++)//+1 temp solution
+                // Each photo of the list is styled, alternating blue and orange.
+                for (int i = 0; i < SelectedPhotosList.Count; i++)
                 {
                     if (index % 2 == 0)
                     {
@@ -1246,7 +1245,8 @@ namespace EvdaVan.MobileSnapSHOT
                         color = custom_colors.ORANGE_1.GetColor32();
                     }
 
-                    SelectedPhotosList[0].SetTrackUpView(PhotoScale, SelectedLineWidth, color);
+                    SelectedPhotosList[i].SetTrackUpView(PhotoScale, SelectedLineWidth, color);
+                    index++;
                 }
             }
 
@@ -1437,7 +1437,7 @@ namespace EvdaVan.MobileSnapSHOT
                     SetTrackupSelectedPhotos();
                 }
 
-                for (int i = 0; i < SelectedPhotosList.Count + 1; i++)//+1 temp solution
+                for (int i = 0; i < SelectedPhotosList.Count; i++)
                 {
                     if (index % 2 == 0)
                     {
@@ -1450,7 +1450,8 @@ namespace EvdaVan.MobileSnapSHOT
 
                     yield return null;
 
-                    SelectedPhotosList[0].SetTrackUpView(PhotoScale, SelectedLineWidth, color);
+                    SelectedPhotosList[i].SetTrackUpView(PhotoScale, SelectedLineWidth, color);
+                    index++;
                 }
             }
 
@@ -1761,9 +1762,8 @@ namespace EvdaVan.MobileSnapSHOT
         {
             PhotoScale = SafeZoneSize * PhotoScaler;
 
-            // The upper bound is exclusive here, so the photo at lastPhotoIndex is not rescaled.
-            // GetIsDrawn's loop does include it.
-            for (int i = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.firstPhotoIndex; i < ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.lastPhotoIndex; i++)
+            // Up to and including lastPhotoIndex, as GetIsDrawn's loop.
+            for (int i = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.firstPhotoIndex; i <= ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.lastPhotoIndex; i++)
             {
                 ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[i].ScalePhotoPosition(PhotoScale, PhotoLineWidthScale);
             }

@@ -334,9 +334,9 @@ namespace EvdaVan.MobileSnapSHOT
             // sets indexUpdated.
             if (!FlyPlanLoader.globBoolRecord.is_PSU_job)
             {
-                // The absolute yaw is taken, so a run flown in either direction gives the same
-                // tick orientation.
-                direction.y = Mathf.Abs(ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.selectedStrip.direction.y);
+                // The strip's heading, so a run flown in either direction gives the same tick
+                // orientation.
+                direction.y = ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.selectedStrip.direction.y;
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnRunSelected (): direction: " + direction.toStringExt());
 
                 indexUpdated = true;
@@ -345,8 +345,8 @@ namespace EvdaVan.MobileSnapSHOT
 
         /// <summary>
         /// PSU layout: walks from startIndex up to but excluding endIndex, so a one-photo run
-        /// (indices 1 apart) places exactly one tick. Tick objects beyond this pass's count stay in
-        /// their previous state.
+        /// (indices 1 apart) places exactly one tick. Tick objects beyond this pass's count are
+        /// hidden.
         /// </summary>
         private void updateBasedOnPsu()
         {
@@ -386,6 +386,7 @@ namespace EvdaVan.MobileSnapSHOT
                     inc = 1;
                 }
 
+                resetGos();
                 stopwatch.Start();
                 blue_segment_counter = 0;
                 Vector3 flipDirection = direction;
@@ -479,9 +480,12 @@ namespace EvdaVan.MobileSnapSHOT
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): inc: " + inc);
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): i: " + i);
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions.Count: " + ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions.Count);
-                // goTickList can still be null here if the failure happens before the first shown
+                // goTickList is still null here if the failure happens before the first shown
                 // photo.
-                Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): tickGos.Count: " + goTickList.Count);
+                if (goTickList != null)
+                {
+                    Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): tickGos.Count: " + goTickList.Count);
+                }
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): t: " + ti);
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnPsu (): error occurs after stage: " + step);
 
@@ -522,6 +526,7 @@ namespace EvdaVan.MobileSnapSHOT
                     inc = 1;
                 }
              
+                resetGos();
                 stopwatch.Start();
                 blue_segment_counter = 0;
                 for (i = startIndex;
@@ -605,7 +610,10 @@ namespace EvdaVan.MobileSnapSHOT
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): inc: " + inc);
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): i: " + i);
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions.Count: " + ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions.Count);
-                Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): tickGos.Count: " + goTickList.Count);
+                if (goTickList != null)
+                {
+                    Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): tickGos.Count: " + goTickList.Count);
+                }
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): t: " + ti);
                 Debug.Log("TrackupPhotoTickDisplayer.updateBasedOnIndex (): error occurs after stage: " + step);
                 // Pauses the editor on a layout failure so the logged state can be inspected.
