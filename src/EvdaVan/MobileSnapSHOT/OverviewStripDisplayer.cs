@@ -321,8 +321,8 @@ namespace EvdaVan.MobileSnapSHOT
         public void showLeadingStrip ()
         {
             // With no leading strip the indicator is hidden, which also clears a stale indicator
-            // left from earlier strips.
-            if (leadingStrip == null) {
+            // left from earlier strips; a strip showing one photo gives no way and no indicator.
+            if (leadingStrip == null || leadingStrip.displayedFirstPhotoIndex == leadingStrip.displayedLastPhotoIndex) {
                 if (leadingLineGo.activeSelf)
                     leadingLineGo.SetActive (false);
                 return;
@@ -331,9 +331,8 @@ namespace EvdaVan.MobileSnapSHOT
             Vector3 lastPhotoPos;
             Vector3 endPos;
             // The indicator is drawn only when the photo currently on is exactly one of the two
-            // displayed end photos; the strip's far end decides which way the indicator points, so
-            // a strip showing one photo gives no way and no indicator.
-            if (leadingStrip.photoOnIndex == leadingStrip.displayedFirstPhotoIndex && leadingStrip.displayedFirstPhotoIndex != leadingStrip.displayedLastPhotoIndex) {
+            // displayed end photos; the strip's far end decides which way the indicator points.
+            if (leadingStrip.photoOnIndex == leadingStrip.displayedFirstPhotoIndex) {
                 firstPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedFirstPhotoIndex].position;
                 lastPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedLastPhotoIndex].position;
                 float length = (float)Math.Sqrt (firstPhotoPos.squaredDistanceToInXandZ (lastPhotoPos));
@@ -344,7 +343,7 @@ namespace EvdaVan.MobileSnapSHOT
                 // indicatorLength 1000 and a 200-unit strip the factor is 5.
                 Vector3 towardsLastPhoto = firstPhotoPos - lastPhotoPos;
                 endPos = (indicatorLength / length) * towardsLastPhoto + firstPhotoPos;
-            } else if (leadingStrip.photoOnIndex == leadingStrip.displayedLastPhotoIndex && leadingStrip.displayedFirstPhotoIndex != leadingStrip.displayedLastPhotoIndex) {
+            } else if (leadingStrip.photoOnIndex == leadingStrip.displayedLastPhotoIndex) {
                 firstPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedLastPhotoIndex].position;
                 lastPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedFirstPhotoIndex].position;
                 float length = (float)Math.Sqrt (firstPhotoPos.squaredDistanceToInXandZ (lastPhotoPos));
