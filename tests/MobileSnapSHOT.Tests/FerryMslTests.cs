@@ -62,7 +62,10 @@ namespace MobileSnapSHOT.Tests
             Assert.Equal(new[] { Color.red, Color.grey }, pins.Select(p => p.Find("Ferry Pin Base").GetComponent<Renderer>().material.color));
             // Both outlines, closed.
             Assert.Equal(new[] { "Vector Border Points for fp: Harbour", "Vector Border Points for fp: Ridge" }, Children(ferry.parentBorders).Select(t => t.name));
-            Near(new Vector3(1.5f, 0f, -3f), Children(ferry.parentBorders)[1].GetComponent<MeshFilter>().sharedMesh.vertices.Take(2).Aggregate((a, b) => (a + b) * 0.5f));
+            Vector3[] ridge = Children(ferry.parentBorders)[1].GetComponent<MeshFilter>().sharedMesh.vertices;
+            Vector3 first = (ridge[0] + ridge[1]) * 0.5f;
+            Near(new Vector3(1.5f, first.y, -3f), first);
+            Near(first, (ridge[ridge.Length - 2] + ridge[ridge.Length - 1]) * 0.5f);
             // The crosshair across the current plan's centre, east-west and north-south, and five
             // rings of 10 to 50 around it; none for Ridge.
             Vector3 cross = new Vector3(0f, ferry.CrosshairOffset, -1.5f);

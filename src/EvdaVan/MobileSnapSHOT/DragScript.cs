@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -317,13 +318,15 @@ namespace EvdaVan.MobileSnapSHOT
             return tMinEnd;
         }
         /// <summary>
-        /// Returns the nearest strip collider of sub-plan 2 to the last drag position; the parent
-        /// transform is also a candidate.
+        /// Returns the nearest strip collider of sub-plans 1 to 3 to the last drag position; their
+        /// parent transforms are also candidates.
         /// </summary>
         Transform GetClosestStrip()
         {
 
-            Transform[] allDescendants1 = ConfigurationFilesLoader.FlyPlanLoader_Instance.GetSubFlightPlanStripsCollidersParent(2).GetComponentsInChildren<Transform>();
+            Transform[] allDescendants1 = ConfigurationFilesLoader.FlyPlanLoader_Instance.GetSubFlightPlanStripsCollidersParent(1).GetComponentsInChildren<Transform>()
+                .Concat(ConfigurationFilesLoader.FlyPlanLoader_Instance.GetSubFlightPlanStripsCollidersParent(2).GetComponentsInChildren<Transform>())
+                .Concat(ConfigurationFilesLoader.FlyPlanLoader_Instance.GetSubFlightPlanStripsCollidersParent(3).GetComponentsInChildren<Transform>()).ToArray();
 
             float minDist = Mathf.Infinity;
 

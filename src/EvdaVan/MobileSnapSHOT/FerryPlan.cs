@@ -92,8 +92,8 @@ namespace EvdaVan.MobileSnapSHOT
 
 		private void initializeBorderPoints()
 		{
-			// Draws the offset outline, not the raw positions, so each point is lifted by its own
-			// offset.
+			// Draws the offset outline, not the raw positions, so the outline is lifted to its
+			// plan's layer.
 			borderPoints = new VectorLine( string.Empty, positionOffsets.ToArray() , Color.black, null, 1.0f, LineType.Continuous, Joins.None );
 			borderPoints.name = "Border Points for fp: " + fpName;
 			borderPoints.vectorObject.SetParent( _ferryPlanLoader.parentBorders );
@@ -291,9 +291,9 @@ namespace EvdaVan.MobileSnapSHOT
 			positionOffsets = new List < Vector3 >();
 			for( int i = 0 ; i < positions.Count ; i++ )
 			{
-				// Each point is lifted by PlanPositionOffset times its index, e.g. with offset 0.1
-				// the fourth point sits 0.3 higher.
-				positionOffsets.Add( new Vector3( positions[ i ].x, positions[ i ].y + _ferryPlanLoader.PlanPositionOffset * i, positions[ i ].z ) );
+				// Every point of the plan is lifted by PlanPositionOffset times the plan's layer, so
+				// each plan's outline lies flat at its own height.
+				positionOffsets.Add( new Vector3( positions[ i ].x, positions[ i ].y + _ferryPlanLoader.PlanPositionOffset * layer, positions[ i ].z ) );
 			}
 		}
 

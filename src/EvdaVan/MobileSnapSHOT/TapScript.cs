@@ -47,7 +47,7 @@ namespace EvdaVan.MobileSnapSHOT
                 {
                     StatusOptionButtonScript.Instance.CloseOptionsMenu();
                 }
-                else if(!ConfigurationFilesLoader.CameraController_Instance.OnPanel && (UIConfigCommands.Instance.IsShow))
+                else if(!ConfigurationFilesLoader.CameraController_Instance.OnPanel && (UIConfigCommands.Instance.IsShow) && !ConfigurationFilesLoader.TrackupView_Instance.enabled)
                 {
                     UIConfigCommands.Instance.ToggleConfigPanel();
                 }
