@@ -381,7 +381,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Demo mode (issue 9), as a demo scene has it: the network objects off, the "Demo
+        /// Demo mode, as a demo scene has it: the network objects off, the "Demo
         /// Manager" with the demo flight's settings, the waypoints' parent and prefab, and the
         /// airplane's waypoint flyer, path flyer and "Cesna" model. Distances in scene units (km).
         /// </summary>
@@ -395,7 +395,7 @@ namespace Host
             demo.WaypointPrefab.AddComponent<MeshCollider>();
             demo.DemoWPDistance = 5f;
             // Photos reached within the run's 1.5 s start countdown are not taken: the run starts
-            // half a strip before its first photo, so a short strip's too is reached after it.
+            // half a strip before its first photo, so even a short strip's first photo is reached after it.
             demo.DemoRunStartOffset = 0.5f;
             demo.DemoPhotoDelay = 0.5f;
             demo.DemoSZWidth = 0.6f;

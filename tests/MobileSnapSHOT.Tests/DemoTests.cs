@@ -9,7 +9,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J8: a demo start, as in a fresh process, flies the flight plan that a normal start kept by
+    /// A demo start, as in a fresh process, flies the flight plan that a normal start kept by
     /// itself.
     /// </summary>
     public class DemoTests : TestScene

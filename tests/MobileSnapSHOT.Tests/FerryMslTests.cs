@@ -8,7 +8,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J9: the ferry plans the server sends, shown at the start on the host's scene. J10: the MSL
+    /// The ferry plans the server sends, shown at the start on the host's scene, and the MSL
     /// triangles of a run the server starts with a planned altitude per photo.
     /// </summary>
     public class FerryMslTests : TestScene

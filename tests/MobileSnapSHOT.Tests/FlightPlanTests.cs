@@ -7,7 +7,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J2: the flight plan the server sends, loaded at the start on the host's scene, and the
+    /// The flight plan the server sends, loaded at the start on the host's scene, and the
     /// overview that shows it.
     /// </summary>
     public class FlightPlanTests : TestScene

@@ -9,7 +9,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J6 and J7: the map's gestures and the run planning, delivered as the host's input script
+    /// The map's gestures and the run planning, delivered as the host's input script
     /// does, to the app started on the host's scene against the flight server stand-in.
     /// </summary>
     public class GestureTests : TestScene

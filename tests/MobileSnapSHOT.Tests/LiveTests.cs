@@ -10,7 +10,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J3 and J4: the live airplane and the photos taken, from the UDP packets of the flight
+    /// The live airplane and the photos taken, from the UDP packets of the flight
     /// server stand-in to the app started on the host's scene.
     /// </summary>
     public class LiveTests : TestScene

@@ -11,7 +11,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J1: the start on the host's scene against the flight server stand-in on loopback.
+    /// The start on the host's scene against the flight server stand-in on loopback.
     /// </summary>
     public class StartTests : TestScene
     {

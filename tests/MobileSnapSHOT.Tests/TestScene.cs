@@ -136,9 +136,6 @@ namespace MobileSnapSHOT.Tests
         }
 
         /// <summary>
-        /// Clears the engine for the app's next start and reloads PlayerPrefs from their file.
-        /// </summary>
-        /// <summary>
         /// Sets the app's static fields back as a fresh process has them (a start in the same
         /// process would leave them set).
         /// </summary>
@@ -150,6 +147,9 @@ namespace MobileSnapSHOT.Tests
             }
         }
 
+        /// <summary>
+        /// Clears the engine for the app's next start and reloads PlayerPrefs from their file.
+        /// </summary>
         protected void Restart()
         {
             Engine.Reset();

@@ -8,7 +8,7 @@ using static EvdaVan.MobileSnapSHOT.ConfigurationFilesLoader;
 namespace MobileSnapSHOT.Tests
 {
     /// <summary>
-    /// J5: a run the server starts, flown in the track-up view with its safe zone, footprint,
+    /// A run the server starts, flown in the track-up view with its safe zone, footprint,
     /// start and end lines, photo ticks and deviation gauges, on the host's scene.
     /// </summary>
     public class TrackupTests : TestScene
