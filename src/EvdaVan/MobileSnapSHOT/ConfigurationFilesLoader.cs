@@ -241,12 +241,12 @@ namespace EvdaVan.MobileSnapSHOT
             AltitudeDeviationDisplayer_Instance = this.Add_Instance_Objects<AltitudeDeviationDisplayer>("Altitude Deviation Displayer");
             CourseDeviationDisplayer_Instance = this.Add_Instance_Objects<CourseDeviationDisplayer>("Course Deviation Displayer");
             // The same create-and-attach pattern as Add_Instance_Objects.
-            GameObject obj3 = new GameObject("Vor Waypoint Texts Displayer");
-            obj3.AddComponent<VorWaypointTextsDisplayer>();
-            VorWaypointTexts_Instance = obj3.GetComponent<VorWaypointTextsDisplayer>();
-            obj3 = new GameObject("End Point Triangle Creator");
-            obj3.AddComponent<EndPointTriangleCreator>();
-            EndPointTriangleCreator_Instance = obj3.GetComponent<EndPointTriangleCreator>();
+            GameObject instanceObject = new GameObject("Vor Waypoint Texts Displayer");
+            instanceObject.AddComponent<VorWaypointTextsDisplayer>();
+            VorWaypointTexts_Instance = instanceObject.GetComponent<VorWaypointTextsDisplayer>();
+            instanceObject = new GameObject("End Point Triangle Creator");
+            instanceObject.AddComponent<EndPointTriangleCreator>();
+            EndPointTriangleCreator_Instance = instanceObject.GetComponent<EndPointTriangleCreator>();
             // HasConnected is set after the connection attempt whatever
             // InitializeNetworkConnections returns.
             if (!IsDemoMode)
@@ -257,15 +257,15 @@ namespace EvdaVan.MobileSnapSHOT
             else
             {
                 // The Network object is turned off in demo scenes. A "Demo Manager" object must
-                // exist, or the next line throws.
-                GameObject obj4 = GameObject.Find("Network");
-                if (obj4 != null)
+                // exist, or its GetComponent below throws.
+                GameObject networkObject = GameObject.Find("Network");
+                if (networkObject != null)
                 {
                     Debug.Log("Disable the (Network) GameObject in demo scene!");
-                    obj4.SetActive(false);
+                    networkObject.SetActive(false);
                 }
-                GameObject obj5 = GameObject.Find("Demo Manager");
-                DemoManager_Instance = obj5.GetComponent<DemoManagerScript>();
+                GameObject demoManagerObject = GameObject.Find("Demo Manager");
+                DemoManager_Instance = demoManagerObject.GetComponent<DemoManagerScript>();
                 DemoManager_Instance.InitDemoMode();
             }
         }
@@ -276,9 +276,10 @@ namespace EvdaVan.MobileSnapSHOT
             GlobalVariables.runInProgress = false;
             FileLogger.outputDebugLog(string.Empty, false);
             Debug.Log("Initializing Network Connections ..........");
-            bool flag = false;
+            bool connected = false;
             Application.runInBackground = true;
-            // Cleared first, so any exception below leaves the build marked incompatible.
+            // Cleared first, so an exception before the build check leaves the build marked
+            // incompatible.
             this.buildCompatable = false;
             try
             {
@@ -303,17 +304,17 @@ namespace EvdaVan.MobileSnapSHOT
                 {
                     FlyPlanLoader_Instance.verifiedServerSupportMissedTriggerRetrieval = true;
                     FlyPlanLoader_Instance.serverSupportMissedTriggerRetrieval = false;
-                    Debug.LogErrorFormat("<b>Server cannot support retrieval of missed photo triggers. Server build: " + BuildRequirement_Instance.serverBuildVersion.versionString + "</b>", new object[0]);
+                    Debug.LogErrorFormat("<b>Server cannot support retrieval of missed photo triggers. Server build: " + BuildRequirement_Instance.serverBuildVersion.versionString + "</b>");
                 }
-                flag = true;
+                connected = true;
             }
             catch (Exception exception)
             {
                 Debug.LogError(exception);
                 Debug.LogError(exception.StackTrace);
-                flag = false;
+                connected = false;
             }
-            return flag;
+            return connected;
         }
 
         public void LoadConfigurationFiles()
@@ -333,19 +334,19 @@ namespace EvdaVan.MobileSnapSHOT
                 // relative to it.
                 MidMeridianPosition.initializeCenter();
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                Debug.LogError(exception2);
-                Debug.LogError(exception2.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             try
             {
                 FlyPlanLoader_Instance.LoadFlyPlanFiles();
             }
-            catch (Exception exception4)
+            catch (Exception exception)
             {
-                Debug.LogError(exception4);
-                Debug.LogError(exception4.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             if (!IsDemoMode)
             {
@@ -353,10 +354,10 @@ namespace EvdaVan.MobileSnapSHOT
                 {
                     FerryPlanLoader_Instance.LoadFerryPlanFiles();
                 }
-                catch (Exception exception5)
+                catch (Exception exception)
                 {
-                    Debug.LogError(exception5);
-                    Debug.LogError(exception5.StackTrace);
+                    Debug.LogError(exception);
+                    Debug.LogError(exception.StackTrace);
                 }
             }
             try
@@ -364,20 +365,20 @@ namespace EvdaVan.MobileSnapSHOT
                 ConfDisp_Instance = new ConfDisp();
                 ConfDisp_Instance.LoadFromFile();
             }
-            catch (Exception exception6)
+            catch (Exception exception)
             {
-                Debug.LogError(exception6);
-                Debug.LogError(exception6.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             try
             {
                 BoundingBox_Instance = new BoundingBox();
                 BoundingBox_Instance.loadFromFile();
             }
-            catch (Exception exception7)
+            catch (Exception exception)
             {
-                Debug.LogError(exception7);
-                Debug.LogError(exception7.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             try
             {
@@ -386,10 +387,10 @@ namespace EvdaVan.MobileSnapSHOT
                     BackgroundLoader_Instance.LoadBackgrounds();
                 }
             }
-            catch (Exception exception9)
+            catch (Exception exception)
             {
-                Debug.LogError(exception9);
-                Debug.LogError(exception9.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             try
             {
@@ -397,10 +398,10 @@ namespace EvdaVan.MobileSnapSHOT
                 MmHeightMapLoader_Instance.readMmHeightMap();
                 Debug.Log("LoadConfigurationFiles (): after call MmHeightMapLoader_Instance.readMmHeightMap()");
             }
-            catch (Exception exception10)
+            catch (Exception exception)
             {
-                Debug.LogError(exception10);
-                Debug.LogError(exception10.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             Debug.Log("After load background");
             try
@@ -410,10 +411,10 @@ namespace EvdaVan.MobileSnapSHOT
                     AirspaceLoader_Instance.LoadAirspaces();
                 }
             }
-            catch (Exception exception11)
+            catch (Exception exception)
             {
-                Debug.LogError(exception11);
-                Debug.LogError(exception11.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             try
             {
@@ -422,19 +423,19 @@ namespace EvdaVan.MobileSnapSHOT
                     VorManager_Instance.LoadVorPositions();
                 }
             }
-            catch (Exception exception13)
+            catch (Exception exception)
             {
-                Debug.LogError(exception13);
-                Debug.LogError(exception13.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             try
             {
                 ToolBar_Instance.LoadToolBar();
             }
-            catch (Exception exception14)
+            catch (Exception exception)
             {
-                Debug.LogError(exception14);
-                Debug.LogError(exception14.StackTrace);
+                Debug.LogError(exception);
+                Debug.LogError(exception.StackTrace);
             }
             DisplayStatusEntryMover.initializeEntries();
             Debug.Log("Load configuration files........Done. ");
@@ -452,7 +453,7 @@ namespace EvdaVan.MobileSnapSHOT
         private bool acknowledgeClientIncompatibleDialogue()
         {
             GUIStyle style = new GUIStyle(GUI.skin.GetStyle("Button"));
-            style.fontSize = 0x18;
+            style.fontSize = 24;
             style.wordWrap = true;
             // Example: on a 1080x1920 screen the rectangle starts at x 50, y 1440, and is 810 wide
             // and 470 high.
@@ -479,11 +480,11 @@ namespace EvdaVan.MobileSnapSHOT
         {
             // Matches the exact name "Cube" only. isCubesRemoved becomes true only if at least one
             // was destroyed.
-            foreach (GameObject obj2 in FindObjectsOfType(typeof(GameObject)) as GameObject[])
+            foreach (GameObject sceneObject in FindObjectsOfType(typeof(GameObject)) as GameObject[])
             {
-                if (obj2.name == "Cube")
+                if (sceneObject.name == "Cube")
                 {
-                    Destroy(obj2);
+                    Destroy(sceneObject);
                     this.isCubesRemoved = true;
                 }
             }
@@ -501,14 +502,14 @@ namespace EvdaVan.MobileSnapSHOT
         {
             // Lines are split on '\n' only.
             char[] separator = new char[] { '\n' };
-            string[] strArray = file.text.Split(separator);
-            foreach (string str in strArray)
+            string[] lines = file.text.Split(separator);
+            foreach (string line in lines)
             {
                 // Blank lines are skipped, including the one produced by a trailing newline.
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(line))
                 {
-                    char[] chArray2 = new char[] { ':' };
-                    string[] settings = str.Split(chArray2);
+                    char[] keyValueSeparator = new char[] { ':' };
+                    string[] settings = line.Split(keyValueSeparator);
                     this.InitDisplaySettings(settings);
                 }
             }
@@ -519,15 +520,15 @@ namespace EvdaVan.MobileSnapSHOT
             // Each non-empty line must hold a colon. A line without one makes settings[1] throw
             // before the switch. Text after a second colon is ignored, and unknown keys fall
             // through silently.
-            string str = settings[1];
+            string value = settings[1];
             switch (settings[0])
             {
                 case "ButtonCount":
-                    SnapShotStaticPanel_Instance.TopButtonCount = int.Parse(str);
+                    SnapShotStaticPanel_Instance.TopButtonCount = int.Parse(value);
                     break;
 
                 case "ButtonIconScale":
-                    SnapShotButtonPanel_Instance.ButtonIconScale = float.Parse(str);
+                    SnapShotButtonPanel_Instance.ButtonIconScale = float.Parse(value);
                     break;
 
                 case "ToolsTabPanelEnabled":
@@ -535,52 +536,52 @@ namespace EvdaVan.MobileSnapSHOT
                     // later "true" for this key cannot find it to turn it back on.
                     if (GameObject.Find("Tools Tab Panel") != null)
                     {
-                        GameObject.Find("Tools Tab Panel").SetActive(bool.Parse(str));
+                        GameObject.Find("Tools Tab Panel").SetActive(bool.Parse(value));
                     }
                     break;
 
                 case "SimulationButtonEnabled":
-                    SnapShotButtonPanel_Instance.SimulationButton.SetActive(bool.Parse(str));
+                    SnapShotButtonPanel_Instance.SimulationButton.SetActive(bool.Parse(value));
                     break;
 
                 case "GPSButtonEnabled":
-                    SnapShotButtonPanel_Instance.GPSButton.SetActive(bool.Parse(str));
+                    SnapShotButtonPanel_Instance.GPSButton.SetActive(bool.Parse(value));
                     break;
 
                 // The same parsed value drives both the visible panel and the config toggle, so
                 // the two stay in step.
                 case "PhotoPanelEnabled":
-                    StatusPanel_Instance.PhotoStatusPanel.SetActive(bool.Parse(str));
-                    UIConfigCommands.Instance.ConfigPhotoPanel.IsEnabled = bool.Parse(str);
+                    StatusPanel_Instance.PhotoStatusPanel.SetActive(bool.Parse(value));
+                    UIConfigCommands.Instance.ConfigPhotoPanel.IsEnabled = bool.Parse(value);
                     break;
 
                 case "NavigationPanelEnabled":
-                    StatusPanel_Instance.NavigationStatusPanel.SetActive(bool.Parse(str));
-                    UIConfigCommands.Instance.ConfigNavigationPanel.IsEnabled = bool.Parse(str);
+                    StatusPanel_Instance.NavigationStatusPanel.SetActive(bool.Parse(value));
+                    UIConfigCommands.Instance.ConfigNavigationPanel.IsEnabled = bool.Parse(value);
                     break;
 
                 case "HeadingPanelEnabled":
-                    GagePanel_Instance.HeadingPanel.SetActive(bool.Parse(str));
+                    GagePanel_Instance.HeadingPanel.SetActive(bool.Parse(value));
                     break;
 
                 case "CrossTrackPanelEnabled":
-                    GagePanel_Instance.CrossTrackPanel.SetActive(bool.Parse(str));
+                    GagePanel_Instance.CrossTrackPanel.SetActive(bool.Parse(value));
                     break;
 
                 case "StopRunButtonEnabled":
-                    SnapShotButtonPanel_Instance.StopRunButton.SetActive(bool.Parse(str));
+                    SnapShotButtonPanel_Instance.StopRunButton.SetActive(bool.Parse(value));
                     break;
 
                 case "PhotoFlagButtonEnabled":
-                    SnapShotButtonPanel_Instance.PhotoFlagButton.SetActive(bool.Parse(str));
+                    SnapShotButtonPanel_Instance.PhotoFlagButton.SetActive(bool.Parse(value));
                     break;
 
                 case "TriggerCameraButtonEnabled":
-                    SnapShotButtonPanel_Instance.TriggerCameraButton.SetActive(bool.Parse(str));
+                    SnapShotButtonPanel_Instance.TriggerCameraButton.SetActive(bool.Parse(value));
                     break;
 
                 case "CopyrightEnabled":
-                    SnapShotStaticPanel_Instance.CopyrightPanel.SetActive(bool.Parse(str));
+                    SnapShotStaticPanel_Instance.CopyrightPanel.SetActive(bool.Parse(value));
                     break;
             }
         }
@@ -628,9 +629,9 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         private int ResolutionDifference(int width, int height)
         {
-            int num = Math.Abs(Screen.width - width);
-            int num2 = Math.Abs(Screen.height - height);
-            return (num + num2);
+            int widthDifference = Math.Abs(Screen.width - width);
+            int heightDifference = Math.Abs(Screen.height - height);
+            return (widthDifference + heightDifference);
         }
 
         /// <summary>
@@ -838,7 +839,7 @@ namespace EvdaVan.MobileSnapSHOT
             // Starting "best difference". An entry wins only if it is closer than this. If every
             // entry is 10000 or more pixels away, index stays 0 and the first entry is used. An
             // empty ResolutionSettingList throws at the indexer below.
-            int num2 = 0x2710;
+            int bestDifference = 10000;
             for (int i = 0; i < this.ResolutionSettingList.Count; i++)
             {
                 int screenWidth = this.ResolutionSettingList[i].ScreenWidth;
@@ -846,42 +847,42 @@ namespace EvdaVan.MobileSnapSHOT
                 // Sum of the width and height gaps. For example, on a 1080x1920 screen an entry of
                 // 1080x1800 scores 0 + 120 = 120. On a tie the earlier entry is kept, because the
                 // test is strict "<".
-                int num5 = this.ResolutionDifference(screenWidth, screenHeight);
-                if (num5 < num2)
+                int difference = this.ResolutionDifference(screenWidth, screenHeight);
+                if (difference < bestDifference)
                 {
-                    num2 = num5;
+                    bestDifference = difference;
                     index = i;
                 }
             }
-            PanelResolutionScript script = this.ResolutionSettingList[index];
-            int num6 = 0;
+            PanelResolutionScript closestResolution = this.ResolutionSettingList[index];
+            int sizeClass = 0;
             for (int j = 0; j < this.MediumResolutionSettings.Count; j++)
             {
-                PanelResolutionScript script2 = this.MediumResolutionSettings[j];
-                if (script.Equals(script2))
+                PanelResolutionScript mediumResolution = this.MediumResolutionSettings[j];
+                if (closestResolution.Equals(mediumResolution))
                 {
-                    num6 = 1;
+                    sizeClass = 1;
                     break;
                 }
             }
-            // The large list is searched after the medium list and overwrites num6. An entry that
+            // The large list is searched after the medium list and overwrites sizeClass. An entry that
             // appears in both lists is therefore treated as LARGE.
             for (int k = 0; k < this.LargeResolutionSettings.Count; k++)
             {
-                PanelResolutionScript script3 = this.LargeResolutionSettings[k];
-                if (script.Equals(script3))
+                PanelResolutionScript largeResolution = this.LargeResolutionSettings[k];
+                if (closestResolution.Equals(largeResolution))
                 {
-                    num6 = 2;
+                    sizeClass = 2;
                     break;
                 }
             }
             // An entry found in neither list falls back to the small panel settings.
-            if (num6 == 0)
+            if (sizeClass == 0)
             {
                 this.currentPanelSetting = this.SmallScreenSettings;
                 this.CurrentScreenSetting = ScreenSettings.SMALL;
             }
-            else if (num6 == 1)
+            else if (sizeClass == 1)
             {
                 this.currentPanelSetting = this.MediumScreenSettings;
                 this.CurrentScreenSetting = ScreenSettings.MEDIUM;
@@ -921,8 +922,8 @@ namespace EvdaVan.MobileSnapSHOT
                 this.isResetMessage = false;
             }
             // Runs once, as soon as more than 0.25 s has passed since Start.
-            // FlightPlanCenterObject must exist by then, or the call throws on every frame until
-            // it does.
+            // FlightPlanCenterObject must exist by then, or the call throws and is not tried
+            // again.
             if (!this.isCameraReset && ((Time.time - this.prevresetCameraTimer) > this.resetCameraTimer))
             {
                 this.isCameraReset = true;
