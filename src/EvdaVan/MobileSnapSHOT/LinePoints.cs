@@ -31,9 +31,6 @@ namespace EvdaVan.MobileSnapSHOT
         /// </summary>
         private Vector3 _prevScale; // Memorize the original end point scale to restore it
 
-        /// <summary>
-        /// The scale methods multiply by a literal 2 and never read this field.
-        /// </summary>
         private float _selectedScale = 2; // The strip's end points scale when we select them
 
         public void InitStartEndPoints(FlyPlanStrip strip)
@@ -133,7 +130,7 @@ namespace EvdaVan.MobileSnapSHOT
             // Call Reset before selecting again, or the saved scale becomes the already doubled
             // one.
             _prevScale = StartPoint.transform.localScale;
-            StartPoint.transform.localScale *= 2;
+            StartPoint.transform.localScale *= _selectedScale;
         }
 
         public void ScaleEndSelected()
@@ -144,7 +141,7 @@ namespace EvdaVan.MobileSnapSHOT
             }
             
             _prevScale = EndPoint.transform.localScale;
-            EndPoint.transform.localScale *= 2;
+            EndPoint.transform.localScale *= _selectedScale;
         }
 
         public void ResetStartScale()

@@ -147,8 +147,8 @@ namespace EvdaVan.MobileSnapSHOT
 			}
 			else
 			{
-				// In track-up mode the circles are also hidden while TVMode is 0x5 or 0x6.
-				if (ResetRadiusCircles && ConfigurationFilesLoader.TrackupView_Instance.TVMode != 0x5 && ConfigurationFilesLoader.TrackupView_Instance.TVMode != 0x6)
+				// In track-up mode the circles are also hidden while TVMode is 5 or 6.
+				if (ResetRadiusCircles && ConfigurationFilesLoader.TrackupView_Instance.TVMode != 5 && ConfigurationFilesLoader.TrackupView_Instance.TVMode != 6)
 				{
 					ShowTurnRadius();
 				}
