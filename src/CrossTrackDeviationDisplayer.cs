@@ -464,8 +464,6 @@ public class CrossTrackDeviationDisplayer : MonoBehaviour
 
         Vector3 runDistance;
         runDistance = new Vector3();
-        float cos = Mathf.Sin((180f) * Mathf.Deg2Rad);
-        float sin = Mathf.Cos((180f) * Mathf.Deg2Rad);
 
         float runDistanceLength;
         float relativeBorderWidth;

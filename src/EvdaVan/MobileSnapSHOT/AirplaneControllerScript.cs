@@ -156,7 +156,7 @@ namespace EvdaVan.MobileSnapSHOT
         //TRACKUP BOX RENDERER
         float vectorRenderePreFloat = 0.0f;
         GameObject VectorTrackupBoxBottom;
-        Vector3 VectorRenderer;
+        Vector3 trackupBoxBottomCenter;
         GameObject VectorTrackupBoxParent;
 
         public float speed = 1.0f;
@@ -201,8 +201,7 @@ namespace EvdaVan.MobileSnapSHOT
             {
                 return Vector3.zero;
             }
-            Vector3 vPos = headingLineEndPositions[index];
-            return vPos;
+            return headingLineEndPositions[index];
         }
 
         public Transform MyTransform
@@ -468,7 +467,7 @@ namespace EvdaVan.MobileSnapSHOT
             ClearWaypoints();
             for (int i = 0; i < path.Count; i++)
             {
-                GameObject go = (GameObject)Instantiate(ConfigurationFilesLoader.DemoManager_Instance.WaypointPrefab, path[i], Quaternion.identity);
+                GameObject go = Instantiate(ConfigurationFilesLoader.DemoManager_Instance.WaypointPrefab, path[i], Quaternion.identity);
                 go.transform.parent = ConfigurationFilesLoader.DemoManager_Instance.WaypointParent;
                 go.transform.localPosition = path[i];
                 Destroy(go.GetComponent<MeshCollider>());
@@ -594,8 +593,8 @@ namespace EvdaVan.MobileSnapSHOT
                 }
                 else
                 {
-                    VectorRenderer = VectorTrackupBoxBottom.GetComponent<MeshRenderer>().bounds.center;
-                    TrackupPosOffset.z = airplaneModelTransform.InverseTransformPoint(VectorRenderer).z * 0.0f;
+                    trackupBoxBottomCenter = VectorTrackupBoxBottom.GetComponent<MeshRenderer>().bounds.center;
+                    TrackupPosOffset.z = airplaneModelTransform.InverseTransformPoint(trackupBoxBottomCenter).z * 0.0f;
 
                     airplaneModelTransform.localPosition = TrackupPosOffset;
                 }
@@ -621,7 +620,7 @@ namespace EvdaVan.MobileSnapSHOT
 				{
 					// The projection leads the received position along the current forward by
 					// speed / 100. For example, a speed of 50 gives 0.5 units.
-					Vector3 projectedAirplanePosition = receivedPosition + myTransform.forward * (speed * 1f) / 100;
+					Vector3 projectedAirplanePosition = receivedPosition + myTransform.forward * speed / 100;
 					StartCoroutine(MoveObject(myTransform, myTransform.position, projectedAirplanePosition, 200.0f));
 					StartCoroutine(MoveObject(trackupObjectTransform, trackupObjectTransform.position, TrackupObjectPointOnLine, 200.0f));
 				}
@@ -973,11 +972,9 @@ namespace EvdaVan.MobileSnapSHOT
                 return;
             }
 
-            string s;
             string[] split;
 
-            s = receivedPacket.ToString();
-            split = s.Split(new Char[] { ',', '|' }, StringSplitOptions.RemoveEmptyEntries);
+            split = receivedPacket.Split(new Char[] { ',', '|' }, StringSplitOptions.RemoveEmptyEntries);
 
             string headerString = split[0];
 
@@ -1039,18 +1036,12 @@ namespace EvdaVan.MobileSnapSHOT
             // Both must be integers or int.Parse throws.
             if (split.Length >= 10)
             {
-				int tmp_CamRecordPara;
-                tmp_CamRecordPara = int.Parse(split[9]);
-
-                ConfigurationFilesLoader.FlyPlanLoader_Instance.confCamRecord.mininterval = tmp_CamRecordPara;
+                ConfigurationFilesLoader.FlyPlanLoader_Instance.confCamRecord.mininterval = int.Parse(split[9]);
             }
 
             if (split.Length >= 11)
             {
-				int tmp_TriggerRecordPara;
-				
-				tmp_TriggerRecordPara = int.Parse(split[10]);
-				ConfigurationFilesLoader.FlyPlanLoader_Instance.triggeringRecord.interval = tmp_TriggerRecordPara;
+				ConfigurationFilesLoader.FlyPlanLoader_Instance.triggeringRecord.interval = int.Parse(split[10]);
             }
 
             // The deviation displays are recalculated only in trackup mode, after all fields have
@@ -1149,9 +1140,6 @@ namespace EvdaVan.MobileSnapSHOT
                 UpdateLineGoWidth();
                 UpdateLineGo();
             }
-
-            float headingLineWidth = HeadingLineWidth;
-            float tp = TPLineWidth;
         }
 
         void DrawAirplaneToTrackupLine()
@@ -1193,8 +1181,8 @@ namespace EvdaVan.MobileSnapSHOT
             Vector3 midPoint = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.GetFlatCurrentMidPoint();
             Vector3 lineDirection = ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.GetFlatDirection();
 
-            // The projection line runs LineLength each way from the strip midpoint, for a total of
-            // twice LineLength, so points beyond the strip still project onto it.
+            // The projection line runs LineLength strip lengths each way from the strip midpoint
+            // (the flat direction is not normalised), so points beyond the strip still project onto it.
             lineStart = midPoint + lineDirection * ConfigurationFilesLoader.TrackupView_Instance.LineLength;
             lineEnd = midPoint + (-lineDirection * ConfigurationFilesLoader.TrackupView_Instance.LineLength);
 
@@ -1260,7 +1248,7 @@ namespace EvdaVan.MobileSnapSHOT
             // performs a transitional flare animation of the positioning airplane, to make it seem
             // as a pulse-like effect of taking a picture.
             ConfigurationFilesLoader.TrackupView_Instance.isTakePicture = true;
-            SetAirplaneColor((Color)RenderHelper.GetColor32(custom_colors.GREEN_4, 255));
+            SetAirplaneColor(RenderHelper.GetColor32(custom_colors.GREEN_4, 255));
             prevtakePicture = Time.time;
         }
         

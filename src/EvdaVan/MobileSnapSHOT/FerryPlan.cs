@@ -63,8 +63,7 @@ namespace EvdaVan.MobileSnapSHOT
 
 		public override string ToString()
 		{
-			string can = "Ferry Plan: ";
-			return can + projectName + ": " + projectNumber + ":" + fpName + ":" + fpNumber + ": isCurrent? " + isCurrent + " center: " + center.toStringExt();
+			return "Ferry Plan: " + projectName + ": " + projectNumber + ":" + fpName + ":" + fpNumber + ": isCurrent? " + isCurrent + " center: " + center.toStringExt();
 		}
 
 		private List < Vector3 > GetOffsetPositions()
@@ -147,7 +146,7 @@ namespace EvdaVan.MobileSnapSHOT
 
 		private void intialize2DLabel()
 		{
-			fp2DLabel = UnityEngine.Object.Instantiate( _ferryPlanLoader.Ferry2DLabelPrefab, Vector3.zero, Quaternion.identity ) as GameObject;
+			fp2DLabel = UnityEngine.Object.Instantiate( _ferryPlanLoader.Ferry2DLabelPrefab, Vector3.zero, Quaternion.identity );
 			fp2DLabel.SetParent( _ferryPlanLoader.parent2DLabels );
 			// Needs fpDisplayNumber set through fpIndex beforehand, or the label reads "0. name".
 			displayName = ( fpDisplayNumber ) + ". " + fpName;
@@ -157,7 +156,7 @@ namespace EvdaVan.MobileSnapSHOT
 
 		private void initialize3DPin()
 		{
-			fp3DPin = UnityEngine.Object.Instantiate( _ferryPlanLoader.Ferry3DPinPrefab, Vector3.zero, Quaternion.identity ) as GameObject;
+			fp3DPin = UnityEngine.Object.Instantiate( _ferryPlanLoader.Ferry3DPinPrefab, Vector3.zero, Quaternion.identity );
 			fp3DPin.SetParent( _ferryPlanLoader.parent3DPins );
 			fp3DPin.transform.ResetTransform();
 			fp3DPin.SetPosition( center );

@@ -347,7 +347,7 @@ namespace EvdaVan.MobileSnapSHOT
 
             if ( photoTrigger.triggerGo == null )
             {
-                go              = (GameObject) Instantiate( templateGo );
+                go              = Instantiate( templateGo );
                 go.transform.parent = currentSessionTriggerParentGo.transform;
                 // Lifted 0.1 units above the photo position so the square draws above the map
                 // surface at the same height.

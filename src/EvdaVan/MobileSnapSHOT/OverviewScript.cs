@@ -51,8 +51,7 @@ namespace EvdaVan.MobileSnapSHOT
                 {
                     // Zoom step scales with camera distance; at distance 200 with scaler 0.1 it is
                     // 20, while at 0.05 it clamps up to 0.01.
-                    float zoomSpeed = Mathf.Clamp((ConfigurationFilesLoader.CameraController_Instance.GetCameraDistance() * OverviewZoomSpeedScaler), OverviewZoomSpeedMin, OverviewZoomSpeedMax);
-                    ZoomSpeed = zoomSpeed;
+                    ZoomSpeed = Mathf.Clamp((ConfigurationFilesLoader.CameraController_Instance.GetCameraDistance() * OverviewZoomSpeedScaler), OverviewZoomSpeedMin, OverviewZoomSpeedMax);
                     prevPreferredDistance = ConfigurationFilesLoader.CameraController_Instance.GetCameraDistance();
                 }
             }
@@ -121,8 +120,8 @@ namespace EvdaVan.MobileSnapSHOT
             // stay in view.
             Vector3 intermediatePos = Vector3.Lerp(ConfigurationFilesLoader.AirplaneController_Instance.transform.position, FlyPlanLoader._flightPlanCenterObjectStatic.transform.localPosition, 0.5f);
             ConfigurationFilesLoader.FlyPlanLoader_Instance.SetFlightPlanObjectPosition(intermediatePos);
-            // The camera distance equals the full aircraft-to-centre span, twice the gap from the
-            // new midpoint to either end.
+            // The camera distance is the gap from the aircraft to the new midpoint, half the
+            // aircraft-to-centre span.
             float distance = Vector3.Distance(ConfigurationFilesLoader.AirplaneController_Instance.transform.localPosition, FlyPlanLoader._flightPlanCenterObjectStatic.transform.localPosition);
             ConfigurationFilesLoader.CameraController_Instance.SetCameraDistance(distance);
             ConfigurationFilesLoader.CameraController_Instance.SetCameraParent(ConfigurationFilesLoader.FlyPlanLoader_Instance.FlightPlanCenterObject.transform);

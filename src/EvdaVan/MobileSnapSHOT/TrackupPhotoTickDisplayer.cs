@@ -434,7 +434,7 @@ namespace EvdaVan.MobileSnapSHOT
                     // when the pool is exhausted, otherwise an existing tick is reused.
                     if (ti == goTickList.Count)
                     {
-                        tickGo = Instantiate(templateGo, transform) as GameObject;
+                        tickGo = Instantiate(templateGo, transform);
                         tickGo.name = tickName;
                         tickGo.transform.parent = tickParentGo.transform;
                         tickGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[i].position;
@@ -565,7 +565,7 @@ namespace EvdaVan.MobileSnapSHOT
                     step = 3;
                     if (ti == goTickList.Count)
                     {
-                        tickGo = Instantiate(templateGo, transform) as GameObject;
+                        tickGo = Instantiate(templateGo, transform);
                         tickGo.name = tickName;
                         tickGo.transform.parent = tickParentGo.transform;
                         tickGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[i].position;
@@ -699,8 +699,8 @@ namespace EvdaVan.MobileSnapSHOT
         {
             // These are XZ distances across the safe-zone corners: half of corner 1 to 3 gives the
             // strip length, half of corner 1 to 4 gives the tick length.
-            halfSafeZoneLength = (float)Mathf.Sqrt((float)TrackUpViewScript.SafeZoneCorner1.squaredDistanceToInXandZ(TrackUpViewScript.SafeZoneCorner3)) * 0.5f;
-            tickLength = (float)Mathf.Sqrt((float)TrackUpViewScript.SafeZoneCorner1.squaredDistanceToInXandZ(TrackUpViewScript.SafeZoneCorner4)) * 0.5f;
+            halfSafeZoneLength = Mathf.Sqrt(TrackUpViewScript.SafeZoneCorner1.squaredDistanceToInXandZ(TrackUpViewScript.SafeZoneCorner3)) * 0.5f;
+            tickLength = Mathf.Sqrt(TrackUpViewScript.SafeZoneCorner1.squaredDistanceToInXandZ(TrackUpViewScript.SafeZoneCorner4)) * 0.5f;
             // Midway between the start photo and the centre of the corner 2 to corner 3 edge.
             psuStripPosition = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[startIndex].position * 0.5f + (TrackUpViewScript.SafeZoneCorner2 * 0.5f + TrackUpViewScript.SafeZoneCorner3 * 0.5f) * 0.5f;
 
