@@ -445,7 +445,7 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
     }
 
     /// <summary>
-    /// Updates the planesIntersection field which is the point where a line perpendicular to the run line intersects the point where the airplane currently is at.
+    /// Updates the intersectionAirplane field which is the point where a line perpendicular to the run line intersects the point where the airplane currently is at.
     /// </summary>
     private void updateIntersections() {
         float temp = ((planePosition.x - runStartPos.x) * runDistanceXZ.x + (planePosition.z - runStartPos.z) * runDistanceXZ.z) / runDistanceSquared;
@@ -484,11 +484,11 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
             float uvTempFloat = 0.0f;
             float uvTempLastFloat = 0.0f;//used to smooth the colors between upper and lower altitude differences
             int i;
-            bool photoRevisionInitialized = true;
+            bool isFirstUsedPhoto = true;
             bool preiousPhotosOutOfRange = false;
             int skipToHere = -1;
             int j;
-            Vector3 vector3;
+            Vector3 photoPosition;
             Vector3 limitedImageVector;//the viewport position of the current photo, used to decide which photos are drawn
             Vector3[] normalFourVertices = new Vector3[4];
             Vector3[] limitedFourVertices = new Vector3[4];
@@ -497,12 +497,12 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
             Vector2 uvOfVertices;
             Vector2 uvOfReversingVertices = new Vector2();
             Mesh tempMesh;
-            Mesh tempMeshLineGo;
+            Mesh tempRightMesh;
             CombineInstance combine;
-            double percentage = 0;//just use in calculations, no need to cast to int currently.
+            double altitudeDifference = 0;//just use in calculations, no need to cast to int currently.
             double extraLoad = 0;//also used in calculations, and no need to cast currently
             double maxLoadPercent = 0;//used in calculations
-            double loadLimit = 0;//the largest altitude difference that is displayed
+            double differenceLimit = 0;//the largest altitude difference that is displayed
             double powConstant = 0;
             int altSign = 0;//the sign, either + - or 0 related to current alt-the altitude of the run, determines which side of the aircraft is the displacement is applied to.
             temp = "after declare varable";
@@ -514,9 +514,9 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 // In distance mode the clamp is ils_dots * 5 altitude units, for every photo
                 // alike.
                 extraLoad = ConfigurationFilesLoader.FlyPlanLoader_Instance.confNavRecord.ils_dots * 5;
-                loadLimit = extraLoad;
+                differenceLimit = extraLoad;
                 // maxLoadPercent is the largest value the power term can reach, so the ratio below
-                // runs from 0 to 1. A load limit of zero makes it zero, so the limit must stay
+                // runs from 0 to 1. A difference limit of zero makes it zero, so the limit must stay
                 // positive.
                 maxLoadPercent = Math.Pow( extraLoad , powConstant );
             }
@@ -532,9 +532,9 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 leftCombined = new List<CombineInstance>();
                 rightCombined = new List<CombineInstance>();
                 for( i = 0 ; i < ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.photo_positions.Count ; i++ ) {
-                    vector3 = ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.photo_positions[i];
-                    vector3.y = runStartPos.y;
-                    limitedImageVector = currentCamera.WorldToViewportPoint( vector3 );
+                    photoPosition = ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.photo_positions[i];
+                    photoPosition.y = runStartPos.y;
+                    limitedImageVector = currentCamera.WorldToViewportPoint( photoPosition );
 
                     // A photo is used if it is on screen, if it is the index to back up to, or if
                     // it is the first one past the top of the view.
@@ -543,7 +543,7 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                     ) {
                         // ( and for the first loop iteration, if situation needs it )
 
-                        if( photoRevisionInitialized && skipToHere != i ) {//check situation and see if need to skip loop
+                        if( isFirstUsedPhoto && skipToHere != i ) {//check situation and see if need to skip loop
                             // At the first visible photo, the loop goes back one step. The
                             // previous, off-screen photo then starts the strip, so the outline
                             // reaches the screen edge. Subtracting 2 and then adding 1 in the loop
@@ -558,31 +558,31 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                             preiousPhotosOutOfRange = true;
                         }
 
-                        //uses if the plug-in doesn't contain the max web load set in the cycle, if it contains the photo msl value it will use that instead
+                        //in percent mode the limit is ils_percent of this photo's msl altitude
                         if( !ConfigurationFilesLoader.FlyPlanLoader_Instance.confNavRecord.ils_use_distance ) {
                             // In percent mode the clamp scales with this photo's altitude. For
                             // example, 10 percent of 2000 gives 200.
                             extraLoad = ConfigurationFilesLoader.FlyPlanLoader_Instance.confNavRecord.ils_percent / 100.0f * ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.photo_msl[i];
-                            loadLimit = extraLoad;
+                            differenceLimit = extraLoad;
                             maxLoadPercent = Math.Pow( extraLoad , powConstant );
                         }
 
                         // Positive means the plane is above this photo's altitude. Clamping keeps
                         // the ratio below at 1 or less.
-                        percentage = planeAltitude - ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.photo_msl[i];
+                        altitudeDifference = planeAltitude - ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.photo_msl[i];
 
-                        if( percentage < -loadLimit ) {
-                            percentage = -loadLimit;
+                        if( altitudeDifference < -differenceLimit ) {
+                            altitudeDifference = -differenceLimit;
                         }
-                        else if( percentage > loadLimit ) {
-                            percentage = loadLimit;
+                        else if( altitudeDifference > differenceLimit ) {
+                            altitudeDifference = differenceLimit;
                         }
 
                         // Math.Sign gives 0 at exactly the right altitude. The outer edge then
                         // sits on the base edge.
-                        altSign = Math.Sign( percentage );
+                        altSign = Math.Sign( altitudeDifference );
 
-                        extraLoad = Math.Abs( percentage );
+                        extraLoad = Math.Abs( altitudeDifference );
                         // Above the photo altitude the outer edge moves outward, below it moves
                         // inward. For example, half width 5, factor 10, power 1, limit 50 and
                         // deviation +25 give 5 + 0.5 * 5 = 7.5.
@@ -609,18 +609,18 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
 
                         // Vertex pairs are 0/1 for the left base and outer edge and 2/3 for the
                         // right.
-                        normalFourVertices[0].x = vector3.x - halfPhotoWidthXZ.x;
-                        normalFourVertices[0].z = vector3.z - halfPhotoWidthXZ.z;
-                        normalFourVertices[1].x = vector3.x - offsetVector.x;
-                        normalFourVertices[1].z = vector3.z - offsetVector.z;
-                        normalFourVertices[2].x = vector3.x + halfPhotoWidthXZ.x;
-                        normalFourVertices[2].z = vector3.z + halfPhotoWidthXZ.z;
-                        normalFourVertices[3].x = vector3.x + offsetVector.x;
-                        normalFourVertices[3].z = vector3.z + offsetVector.z;
+                        normalFourVertices[0].x = photoPosition.x - halfPhotoWidthXZ.x;
+                        normalFourVertices[0].z = photoPosition.z - halfPhotoWidthXZ.z;
+                        normalFourVertices[1].x = photoPosition.x - offsetVector.x;
+                        normalFourVertices[1].z = photoPosition.z - offsetVector.z;
+                        normalFourVertices[2].x = photoPosition.x + halfPhotoWidthXZ.x;
+                        normalFourVertices[2].z = photoPosition.z + halfPhotoWidthXZ.z;
+                        normalFourVertices[3].x = photoPosition.x + offsetVector.x;
+                        normalFourVertices[3].z = photoPosition.z + offsetVector.z;
 
                         // The first photo used only seeds limitedFourVertices. Segments are built
                         // from the second photo on.
-                        if( !photoRevisionInitialized ) {
+                        if( !isFirstUsedPhoto ) {
                             //check for a special case where we want to smoothly connect the end of the mesh	
                             if( ( uvTempLastFloat <= 1.0f && uvTempFloat >= 1.0f ) || ( uvTempFloat <= 1.0f && uvTempLastFloat >= 1.0f ) ) {
                                 leftMeshVertices = new Vector3[6];
@@ -730,7 +730,7 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                             }
 
                             tempMesh = new Mesh();
-                            tempMeshLineGo = new Mesh();
+                            tempRightMesh = new Mesh();
                             tempMesh.vertices = leftMeshVertices;
                             tempMesh.triangles = leftMeshTriangles;
                             tempMesh.uv = leftMeshUv;
@@ -742,14 +742,14 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                             // ignored.
                             combine.transform = Matrix4x4.zero;
                             leftCombined.Add( combine );
-                            tempMeshLineGo.vertices = rightMeshVertices;
-                            tempMeshLineGo.triangles = rightMeshTriangles;
-                            tempMeshLineGo.uv = rightMeshUv;
-                            tempMeshLineGo.RecalculateNormals();
-                            tempMeshLineGo.RecalculateBounds();
+                            tempRightMesh.vertices = rightMeshVertices;
+                            tempRightMesh.triangles = rightMeshTriangles;
+                            tempRightMesh.uv = rightMeshUv;
+                            tempRightMesh.RecalculateNormals();
+                            tempRightMesh.RecalculateBounds();
                             // The struct is reused. It was already copied into leftCombined by
                             // Add.
-                            combine.mesh = tempMeshLineGo;
+                            combine.mesh = tempRightMesh;
                             combine.transform = Matrix4x4.zero;
                             rightCombined.Add( combine );
 
@@ -789,7 +789,7 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                         }
                         uvTempLastFloat = uvTempFloat;
                         uvOfReversingVertices = uvOfVertices;
-                        photoRevisionInitialized = false;
+                        isFirstUsedPhoto = false;
                     }
                 }
 
@@ -810,28 +810,28 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 showLineGo = false;
                 bool recreated = false;
 
-                //uses if the plug-in doesn't contain the max web load set in the cycle
+                //in percent mode the limit is ils_percent of the strip's altitude
                 if( !ConfigurationFilesLoader.FlyPlanLoader_Instance.confNavRecord.ils_use_distance ) {
                     // The clamp scales with the strip altitude. For example, 10 percent of 1500
                     // gives 150.
                     extraLoad = ( ConfigurationFilesLoader.FlyPlanLoader_Instance.confNavRecord.ils_percent ) / 100.0f * ConfigurationFilesLoader.FlyPlanLoader_Instance.selectedRun.selectedStrip.altitude;
-                    loadLimit = extraLoad;
+                    differenceLimit = extraLoad;
                     maxLoadPercent = Math.Pow( extraLoad , powConstant );
                 }
 
-                //stores plane vs given load alt is a swtich to see if the plane needs to adjust to be above or below the cycle run.
-                percentage = planeAltitude - runAltitude;
+                //plane altitude minus run altitude; its sign says whether the plane is above or below the run.
+                altitudeDifference = planeAltitude - runAltitude;
 
-                if( percentage < -loadLimit ) {
-                    percentage = -loadLimit;
+                if( altitudeDifference < -differenceLimit ) {
+                    altitudeDifference = -differenceLimit;
                 }
-                else if( percentage > loadLimit ) {
-                    percentage = loadLimit;
+                else if( altitudeDifference > differenceLimit ) {
+                    altitudeDifference = differenceLimit;
                 }
 
-                altSign = Math.Sign( percentage );
+                altSign = Math.Sign( altitudeDifference );
 
-                extraLoad = Math.Abs( percentage );
+                extraLoad = Math.Abs( altitudeDifference );
 
                 offsetVector.x = (float)( halfPhotoWidthXZ.x + altSign * ( Math.Pow( extraLoad , powConstant ) / maxLoadPercent ) * ( halfPhotoWidthXZ.x * exaggerationFactor * 0.1 ) );
                 offsetVector.z = (float)( halfPhotoWidthXZ.z + altSign * ( Math.Pow( extraLoad , powConstant ) / maxLoadPercent ) * ( halfPhotoWidthXZ.z * exaggerationFactor * 0.1 ) );
@@ -909,17 +909,17 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 rightMeshTriangles[10] = 3;
                 rightMeshTriangles[11] = 0;
                 tempMesh = leftGo.GetComponent<MeshFilter>().mesh;
-                tempMeshLineGo = rightGo.GetComponent<MeshFilter>().mesh;
-                if( tempMesh == null || tempMeshLineGo == null ) {
+                tempRightMesh = rightGo.GetComponent<MeshFilter>().mesh;
+                if( tempMesh == null || tempRightMesh == null ) {
                     return;
                 }
 
                 // Clearing first drops the old triangles, which may refer to vertices the new
                 // smaller array lacks: after six-element arrays, or after the per-photo path
                 // combined several segments into the meshes.
-                if( recreated || tempMesh.vertexCount != 4 || tempMeshLineGo.vertexCount != 4 ) {
+                if( recreated || tempMesh.vertexCount != 4 || tempRightMesh.vertexCount != 4 ) {
                     tempMesh.Clear();
-                    tempMeshLineGo.Clear();
+                    tempRightMesh.Clear();
                 }
 
                 tempMesh.vertices = leftMeshVertices;
@@ -928,11 +928,11 @@ public class AltitudeDeviationDisplayer : MonoBehaviour {
                 tempMesh.RecalculateNormals();
                 tempMesh.RecalculateBounds();
 
-                tempMeshLineGo.vertices = rightMeshVertices;
-                tempMeshLineGo.triangles = rightMeshTriangles;
-                tempMeshLineGo.uv = rightMeshUv;
-                tempMeshLineGo.RecalculateNormals();
-                tempMeshLineGo.RecalculateBounds();
+                tempRightMesh.vertices = rightMeshVertices;
+                tempRightMesh.triangles = rightMeshTriangles;
+                tempRightMesh.uv = rightMeshUv;
+                tempRightMesh.RecalculateNormals();
+                tempRightMesh.RecalculateBounds();
             }
         }
         catch( Exception e ) {

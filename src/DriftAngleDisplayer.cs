@@ -137,8 +137,8 @@ public class DriftAngleDisplayer : MonoBehaviour {
 	{
 		
 		float shaftLength; 
-		float minimum; 
-		float maximum;
+		float fullHeight; 
+		float fullWidth;
 		
 		float shift;
 		
@@ -169,10 +169,10 @@ public class DriftAngleDisplayer : MonoBehaviour {
 			// Full height is 2 * orthographicSize and full width is that times aspect. For
 			// example, size 5 and aspect 1.6 give height 10 and width 16. The shorter side, 10,
 			// sets the lengths.
-			minimum = 2.0f*curCamera.orthographicSize;
-			maximum = 2.0f * curCamera.orthographicSize * curCamera.aspect;
+			fullHeight = 2.0f*curCamera.orthographicSize;
+			fullWidth = 2.0f * curCamera.orthographicSize * curCamera.aspect;
 			
-			shaftLength = Mathf.Min (minimum, maximum);
+			shaftLength = Mathf.Min (fullHeight, fullWidth);
 				
 			angleShaftLength = angleShaftScreenRatio * shaftLength;
 			angleHeadLength = angleHeadScreenRatio * shaftLength;
@@ -181,8 +181,8 @@ public class DriftAngleDisplayer : MonoBehaviour {
 			
 			// Converts a width in pixels to world units across the screen width. For example, 4 px
 			// on a 1600 px screen 16 units wide gives 0.04.
-			angleWidth = (anglePixelWidth/Screen.width)*maximum;
-			wcaWidth = (wcaPixelWidth/Screen.width)*maximum;
+			angleWidth = (anglePixelWidth/Screen.width)*fullWidth;
+			wcaWidth = (wcaPixelWidth/Screen.width)*fullWidth;
 	
 		}
 		else

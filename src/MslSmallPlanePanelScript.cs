@@ -64,9 +64,7 @@ public class MslSmallPlanePanelScript : MonoBehaviour
         customButton.fontSize = 24;
         customButton.wordWrap = true;
 
-        // Although named X, this value is used as the label rect height (80 pixels).
-        int releativeX = 80;
-        int releativeY = 20;
+        int labelHeight = 80;
 
         if (topText.Length == 0)
             return;
@@ -89,8 +87,7 @@ public class MslSmallPlanePanelScript : MonoBehaviour
         {
             anchorPosition = AnchorOrginInThirdPersonMode.transform.position;
         }
-        Vector3 airacraftOnScreenPosition = currentCamera.WorldToScreenPoint(anchorPosition);
-        onScreenPosition = airacraftOnScreenPosition;
+        onScreenPosition = currentCamera.WorldToScreenPoint(anchorPosition);
         onScreenPosition.x += 20;
         // WorldToScreenPoint has its origin at the bottom left, while GUI rects start at the top
         // left, so y is flipped.
@@ -106,7 +103,7 @@ public class MslSmallPlanePanelScript : MonoBehaviour
             previousPosition = onScreenPosition;
         }
 
-        Rect rect = new Rect(onScreenPosition.x, onScreenPosition.y, Screen.width * 0.25f, releativeX);
+        Rect rect = new Rect(onScreenPosition.x, onScreenPosition.y, Screen.width * 0.25f, labelHeight);
 
         customButton.alignment = TextAnchor.UpperLeft;
         customButton.fontSize = 20;

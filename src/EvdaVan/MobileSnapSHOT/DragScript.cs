@@ -132,11 +132,11 @@ namespace EvdaVan.MobileSnapSHOT
                         string[] hitInfo = SelectionName.Split(',');
                         // The end-point name must hold at least three comma-separated fields; the
                         // third is read as the leg id and anything shorter throws.
-                        string[] missHit = startOrEndPoint.Split(',');
+                        string[] endPointFields = startOrEndPoint.Split(',');
 
-                        for (int vvvv = 0; vvvv < 10; vvvv++)
+                        for (int i = 0; i < 10; i++)
                         {
-                            adjustlegID = missHit[2];
+                            adjustlegID = endPointFields[2];
                         }
 
                         // Leg ids are matched with Contains, so an id such as "12" also matches

@@ -249,31 +249,31 @@ namespace EvdaVan.MobileSnapSHOT{
         /// on which end holds photoOnIndex.
         /// </summary>
         public void setOverviewColorFormat(){
-            var legOneFillOnColor = StripColorsInOverview.legInvalidFillOn;
-            var legOneFillOffColor = StripColorsInOverview.legInvalidFillOff;
+            var fillOnColor = StripColorsInOverview.legInvalidFillOn;
+            var fillOffColor = StripColorsInOverview.legInvalidFillOff;
             if (legId == 1)
             {
                 displayedFirstPhotoBorderColorInOverview = StripColorsInOverview.legOneBorder;
                 displayedLastPhotoBorderColorInOverview = StripColorsInOverview.legOneBorder;
                 lineColorInOverview = StripColorsInOverview.legOneLine;
-                legOneFillOnColor = StripColorsInOverview.legOneFillOn;
-                legOneFillOffColor = StripColorsInOverview.legOneFillOff;
+                fillOnColor = StripColorsInOverview.legOneFillOn;
+                fillOffColor = StripColorsInOverview.legOneFillOff;
             }
             else if (legId == 2)
             {
                 displayedFirstPhotoBorderColorInOverview = StripColorsInOverview.legTwoBorder;
                 displayedLastPhotoBorderColorInOverview = StripColorsInOverview.legTwoBorder;
                 lineColorInOverview = StripColorsInOverview.legTwoLine;
-                legOneFillOnColor = StripColorsInOverview.legTwoFillOn;
-                legOneFillOffColor = StripColorsInOverview.legTwoFillOff;
+                fillOnColor = StripColorsInOverview.legTwoFillOn;
+                fillOffColor = StripColorsInOverview.legTwoFillOff;
             }
             else if (legId == 3)
             {
                 displayedFirstPhotoBorderColorInOverview = StripColorsInOverview.legThreeBorder;
                 displayedLastPhotoBorderColorInOverview = StripColorsInOverview.legThreeBorder;
                 lineColorInOverview = StripColorsInOverview.legThreeLine;
-                legOneFillOnColor = StripColorsInOverview.legThreeFillOn;
-                legOneFillOffColor = StripColorsInOverview.legThreeFillOff;
+                fillOnColor = StripColorsInOverview.legThreeFillOn;
+                fillOffColor = StripColorsInOverview.legThreeFillOff;
             }
             else
             {
@@ -284,26 +284,26 @@ namespace EvdaVan.MobileSnapSHOT{
             // Refly replaces only the fill colours. The border and line still follow the leg.
             if (legRefly)
             {
-                legOneFillOnColor = StripColorsInOverview.reflyFillOn;
-                legOneFillOffColor = StripColorsInOverview.reflyFillOff;
+                fillOnColor = StripColorsInOverview.reflyFillOn;
+                fillOffColor = StripColorsInOverview.reflyFillOff;
             }
 
             // When the displayed first and last index are equal, this branch wins, so only the
             // first end is filled "on".
             if (photoOnIndex == displayedFirstPhotoIndex)
             {
-                displayedFirstPhotoFillColorInOverview = legOneFillOnColor;
-                displayedLastPhotoFillColorInOverview = legOneFillOffColor;
+                displayedFirstPhotoFillColorInOverview = fillOnColor;
+                displayedLastPhotoFillColorInOverview = fillOffColor;
             }
             else if (photoOnIndex == displayedLastPhotoIndex)
             {
-                displayedFirstPhotoFillColorInOverview = legOneFillOffColor;
-                displayedLastPhotoFillColorInOverview = legOneFillOnColor;
+                displayedFirstPhotoFillColorInOverview = fillOffColor;
+                displayedLastPhotoFillColorInOverview = fillOnColor;
             }
             else
             {
-                displayedFirstPhotoFillColorInOverview = legOneFillOffColor;
-                displayedLastPhotoFillColorInOverview = legOneFillOffColor;
+                displayedFirstPhotoFillColorInOverview = fillOffColor;
+                displayedLastPhotoFillColorInOverview = fillOffColor;
             }
         }
         /// <summary>
@@ -357,15 +357,15 @@ namespace EvdaVan.MobileSnapSHOT{
             }
             var x = endPosition.x-startPosition.x;
 	        var z = endPosition.z-startPosition.z;
-	        var widthSpacing = (float)Math.Sqrt(x*x+z*z);
+	        var flatLength = (float)Math.Sqrt(x*x+z*z);
 	        var corners = new Vector3[4];
 
 	        // A zero-length strip would divide by zero below, so it returns four zero vectors.
-	        if(widthSpacing==0){
+	        if(flatLength==0){
 	            return new Vector3[4];
 	        }
-	        var scaledZ = z/widthSpacing * specification.stripWidth/2;
-	        var scaledX = x/widthSpacing * specification.stripWidth/2;
+	        var scaledZ = z/flatLength * specification.stripWidth/2;
+	        var scaledX = x/flatLength * specification.stripWidth/2;
 	        corners[0].x= startPosition.x+scaledZ;
 	        corners[0].z= startPosition.z-scaledX;
 	        corners[1].x= startPosition.x-scaledZ;
@@ -629,7 +629,7 @@ namespace EvdaVan.MobileSnapSHOT{
             if (preselectNumberObject == null)
             {
                 // Created once and hidden until preselect mode enables it.
-                preselectNumberObject = UnityEngine.Object.Instantiate(ConfigurationFilesLoader.FlyPlanLoader_Instance.Preselect_SeqNumberPrefab) as GameObject;
+                preselectNumberObject = UnityEngine.Object.Instantiate(ConfigurationFilesLoader.FlyPlanLoader_Instance.Preselect_SeqNumberPrefab);
                 preselectNumberObject.transform.SetParent(ConfigurationFilesLoader.FlyPlanLoader_Instance.GetSubFlightPlanStripsSeqNumbersParent(legId));
                 preselectNumberObject.name = "Strip id:" + id + ",sectionId:" + sectionId + ",legId:" + legId + ",userId:"+ userId +"-Seq Number";
                 preselectNumberObject.SetLocalPosition(GetFlatOriginalMidPoint() + new Vector3(0, 0.05f, 0));

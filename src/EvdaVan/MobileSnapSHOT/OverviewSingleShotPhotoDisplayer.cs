@@ -341,22 +341,22 @@ namespace EvdaVan.MobileSnapSHOT {
         void UpdateSquareMeshes() {
             int i;
 
-            float halfSum = 0;
+            float halfSide = 0;
 
             // create the vertices of all the meshes
-            halfSum = squareSize * 0.5f;
+            halfSide = squareSize * 0.5f;
 
-            dotVertices[0].x = -halfSum;
-            dotVertices[0].z = halfSum;
+            dotVertices[0].x = -halfSide;
+            dotVertices[0].z = halfSide;
 
-            dotVertices[1].x = -halfSum;
-            dotVertices[1].z = -halfSum;
+            dotVertices[1].x = -halfSide;
+            dotVertices[1].z = -halfSide;
 
-            dotVertices[2].x = halfSum;
-            dotVertices[2].z = -halfSum;
+            dotVertices[2].x = halfSide;
+            dotVertices[2].z = -halfSide;
 
-            dotVertices[3].x = halfSum;
-            dotVertices[3].z = halfSum;
+            dotVertices[3].x = halfSide;
+            dotVertices[3].z = halfSide;
 
             // The fill corners must match the inner frame corners, or a gap appears between the
             // fill and the frame.
@@ -365,19 +365,19 @@ namespace EvdaVan.MobileSnapSHOT {
             dotVertices[10] = dotVertices[2];
             dotVertices[11] = dotVertices[3];
 
-            halfSum = (squareSize * 0.5f) + borderLineWidth;
+            halfSide = (squareSize * 0.5f) + borderLineWidth;
 
-            dotVertices[4].x = -halfSum;
-            dotVertices[4].z = halfSum;
+            dotVertices[4].x = -halfSide;
+            dotVertices[4].z = halfSide;
 
-            dotVertices[5].x = -halfSum;
-            dotVertices[5].z = -halfSum;
+            dotVertices[5].x = -halfSide;
+            dotVertices[5].z = -halfSide;
 
-            dotVertices[6].x = halfSum;
-            dotVertices[6].z = -halfSum;
+            dotVertices[6].x = halfSide;
+            dotVertices[6].z = -halfSide;
 
-            dotVertices[7].x = halfSum;
-            dotVertices[7].z = halfSum;
+            dotVertices[7].x = halfSide;
+            dotVertices[7].z = halfSide;
 
             // The accepted and flown squares have the same size as the required square. Their
             // arrays must be at least as long as dotVertices.
@@ -388,38 +388,38 @@ namespace EvdaVan.MobileSnapSHOT {
 
             // The rejected square uses squareSize as its half side, so it is twice the side of the
             // other squares.
-            halfSum = squareSize;
+            halfSide = squareSize;
 
-            rejectedVertices[0].x = -halfSum;
-            rejectedVertices[0].z = halfSum;
+            rejectedVertices[0].x = -halfSide;
+            rejectedVertices[0].z = halfSide;
 
-            rejectedVertices[1].x = -halfSum;
-            rejectedVertices[1].z = -halfSum;
+            rejectedVertices[1].x = -halfSide;
+            rejectedVertices[1].z = -halfSide;
 
-            rejectedVertices[2].x = halfSum;
-            rejectedVertices[2].z = -halfSum;
+            rejectedVertices[2].x = halfSide;
+            rejectedVertices[2].z = -halfSide;
 
-            rejectedVertices[3].x = halfSum;
-            rejectedVertices[3].z = halfSum;
+            rejectedVertices[3].x = halfSide;
+            rejectedVertices[3].z = halfSide;
 
             rejectedVertices[8] = rejectedVertices[0];
             rejectedVertices[9] = rejectedVertices[1];
             rejectedVertices[10] = rejectedVertices[2];
             rejectedVertices[11] = rejectedVertices[3];
 
-            halfSum = squareSize + borderLineWidth;
+            halfSide = squareSize + borderLineWidth;
 
-            rejectedVertices[4].x = -halfSum;
-            rejectedVertices[4].z = halfSum;
+            rejectedVertices[4].x = -halfSide;
+            rejectedVertices[4].z = halfSide;
 
-            rejectedVertices[5].x = -halfSum;
-            rejectedVertices[5].z = -halfSum;
+            rejectedVertices[5].x = -halfSide;
+            rejectedVertices[5].z = -halfSide;
 
-            rejectedVertices[6].x = halfSum;
-            rejectedVertices[6].z = -halfSum;
+            rejectedVertices[6].x = halfSide;
+            rejectedVertices[6].z = -halfSide;
 
-            rejectedVertices[7].x = halfSum;
-            rejectedVertices[7].z = halfSum;
+            rejectedVertices[7].x = halfSide;
+            rejectedVertices[7].z = halfSide;
 
             // update all the meshes
 
@@ -504,7 +504,7 @@ namespace EvdaVan.MobileSnapSHOT {
             singlePhotoRejectedGo = new GameObject();
             singlePhotoRejectedGo.AddComponent<MeshFilter>();
             singlePhotoRejectedGo.AddComponent<MeshRenderer>();
-            singlePhotoRejectedGo.setColors((Color32)Color.red, rejectedColor, true); //will be changed
+            singlePhotoRejectedGo.setColors(Color.red, rejectedColor, true); //will be changed
             singlePhotoRejectedGo.SetActive(false);
             singlePhotoRejectedGo.name = "Single Shot Rejected Template";
             singlePhotoRejectedGo.transform.parent = transform;
@@ -519,7 +519,7 @@ namespace EvdaVan.MobileSnapSHOT {
             singlePhotoAcceptedGo = new GameObject();
             singlePhotoAcceptedGo.AddComponent<MeshFilter>();
             singlePhotoAcceptedGo.AddComponent<MeshRenderer>();
-            singlePhotoAcceptedGo.setColors((Color32)Color.red, acceptedColor, true); //will be changed
+            singlePhotoAcceptedGo.setColors(Color.red, acceptedColor, true); //will be changed
             singlePhotoAcceptedGo.SetActive(false);
             singlePhotoAcceptedGo.name = "Single Shot Accepted Template";
             singlePhotoAcceptedGo.transform.parent = transform;
@@ -535,7 +535,7 @@ namespace EvdaVan.MobileSnapSHOT {
             singlePhotoFlownGo = new GameObject();
             singlePhotoFlownGo.AddComponent<MeshFilter>();
             singlePhotoFlownGo.AddComponent<MeshRenderer>();
-            singlePhotoFlownGo.setColors((Color32)Color.red, flownColor, true); //will be changed
+            singlePhotoFlownGo.setColors(Color.red, flownColor, true); //will be changed
             singlePhotoFlownGo.SetActive(false);
             singlePhotoFlownGo.name = "Single Shot Flown Template";
             singlePhotoFlownGo.transform.parent = transform;
@@ -564,7 +564,7 @@ namespace EvdaVan.MobileSnapSHOT {
             Vector3[] singlePhotoBorderVertices = null;
             Mesh mesh = null;
             FlyPlanStrip strip = null;
-            int c;
+            int legId;
             long overflightId = 0, overflightSectionId = 0;
             string borderName = string.Empty;
             if (!Application.isEditor) {
@@ -604,13 +604,13 @@ namespace EvdaVan.MobileSnapSHOT {
             for ( stripIterator = 0 ; stripIterator < ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Count ; stripIterator++ ) {
                 strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips[stripIterator];
 
-                c = (int) strip.legId;
+                legId = (int) strip.legId;
                 if ( strip.isSinglePhotoStrip ) {
                     hasAnySingleShotRun = true;
 
                     // Objects are created only for the first leg. The id and section id are
                     // remembered so the following legs can be matched to it.
-                    if ( c == 1 ) {
+                    if ( legId == 1 ) {
 
                         //singlemove to strip
                         overflightId = strip.id;
@@ -618,7 +618,7 @@ namespace EvdaVan.MobileSnapSHOT {
                         
                         // The marker sits on the photo position one past the strip's first
                         // displayed photo index. That index must be inside photoPositions.
-                        int displayedPhotoIndexPointCount = strip.displayedFirstPhotoIndex + 1;
+                        int markerPhotoIndex = strip.displayedFirstPhotoIndex + 1;
 
                         // These are cleared so that a strip which gets no marker hands null, not
                         // the previous strip's objects, to its later legs.
@@ -639,7 +639,7 @@ namespace EvdaVan.MobileSnapSHOT {
                                     singlePhotoStatusGo.name = "Rejected Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
                                     // The marker is turned to the strip's heading.
                                     singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
-                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
+                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[markerPhotoIndex].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
                                 } else if (!strip.rejectedSingleStrip) {
@@ -650,7 +650,7 @@ namespace EvdaVan.MobileSnapSHOT {
 
                                     singlePhotoStatusGo.name = "Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
                                     singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
-                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
+                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[markerPhotoIndex].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
                                 }
@@ -662,7 +662,7 @@ namespace EvdaVan.MobileSnapSHOT {
 
                                     singlePhotoStatusGo.name = "Accepted Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
                                     singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
-                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
+                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[markerPhotoIndex].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
                                     
@@ -674,7 +674,7 @@ namespace EvdaVan.MobileSnapSHOT {
 
                                     singlePhotoStatusGo.name = "Flown Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
                                     singlePhotoStatusGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
-                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
+                                    singlePhotoStatusGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[markerPhotoIndex].position;
                                     singlePhotoStatusGo.SetActive(true);
                                     strip.singleShotStatusGo = singlePhotoStatusGo;
 
@@ -687,7 +687,7 @@ namespace EvdaVan.MobileSnapSHOT {
 
                             singlePhotoDotGo.name = "Single Shot Photo Center for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
                             singlePhotoDotGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
-                            singlePhotoDotGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
+                            singlePhotoDotGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[markerPhotoIndex].position;
                             singlePhotoDotGo.SetActive(true);
                             strip.singleShotDotGo = singlePhotoDotGo;
 
@@ -698,7 +698,7 @@ namespace EvdaVan.MobileSnapSHOT {
 
                             singlePhotoBorderGo.name = "Single Shot Photo Border for Strip " + strip.id + "-" + strip.sectionId + "-" + strip.legId;
                             singlePhotoBorderGo.transform.Rotate(new Vector3(0, strip.direction.y, 0));
-                            singlePhotoBorderGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[displayedPhotoIndexPointCount].position;
+                            singlePhotoBorderGo.transform.position = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions[markerPhotoIndex].position;
                             singlePhotoBorderGo.SetActive(true);
 
                             strip.singleShotBorderGo = singlePhotoBorderGo;

@@ -285,7 +285,7 @@ namespace EvdaVan.MobileSnapSHOT
 
             Vector3[] verticesToUse = leadingLineMeshVertices;
 
-            // normalise the directionToBorder
+            // the leg's length, to normalise its direction
             float length = (float)Math.Sqrt (startPos.squaredDistanceToInXandZ (endPos));
             Vector3 toVertices = new Vector3 ();
             // The offset is the half-width times the unit direction, with x and z swapped so it
@@ -341,15 +341,15 @@ namespace EvdaVan.MobileSnapSHOT
                 // extends outward, away from the strip, beyond the start photo. Scaling by
                 // indicatorLength / length gives it a length of indicatorLength; with
                 // indicatorLength 1000 and a 200-unit strip the factor is 5.
-                Vector3 towardsLastPhoto = firstPhotoPos - lastPhotoPos;
-                endPos = (indicatorLength / length) * towardsLastPhoto + firstPhotoPos;
+                Vector3 awayFromLastPhoto = firstPhotoPos - lastPhotoPos;
+                endPos = (indicatorLength / length) * awayFromLastPhoto + firstPhotoPos;
             } else if (leadingStrip.photoOnIndex == leadingStrip.displayedLastPhotoIndex) {
                 firstPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedLastPhotoIndex].position;
                 lastPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [leadingStrip.displayedFirstPhotoIndex].position;
                 float length = (float)Math.Sqrt (firstPhotoPos.squaredDistanceToInXandZ (lastPhotoPos));
 
-                Vector3 towardsLastPhoto = firstPhotoPos - lastPhotoPos;
-                endPos = (indicatorLength / length) * towardsLastPhoto + firstPhotoPos;
+                Vector3 awayFromLastPhoto = firstPhotoPos - lastPhotoPos;
+                endPos = (indicatorLength / length) * awayFromLastPhoto + firstPhotoPos;
             } else {
                 if (leadingLineGo.activeSelf)
                     leadingLineGo.SetActive (false);
@@ -483,8 +483,8 @@ namespace EvdaVan.MobileSnapSHOT
             legSelectedShaftGo.GetComponent<MeshFilter> ().sharedMesh = squareMesh;
 
             // create the tick gos from the legShaftGo
-            legSelectedTickOneGo = Instantiate (legSelectedShaftGo, legSelectedGo.transform) as GameObject;
-            legSelectedTickTwoGo = Instantiate (legSelectedShaftGo, legSelectedGo.transform) as GameObject;
+            legSelectedTickOneGo = Instantiate (legSelectedShaftGo, legSelectedGo.transform);
+            legSelectedTickTwoGo = Instantiate (legSelectedShaftGo, legSelectedGo.transform);
             legSelectedTickOneGo.name = "Selected Leg Tick One";
             legSelectedTickTwoGo.name = "Selected Leg Tick Two";
         }
@@ -675,7 +675,7 @@ namespace EvdaVan.MobileSnapSHOT
                     // blue strips.
                     if (legIndex == (int)LegChoices.blue) {
                         // first add a full length line
-                        strip_go = Instantiate (legTemplateGos [(int)LegChoices.full], this.transform) as GameObject;
+                        strip_go = Instantiate (legTemplateGos [(int)LegChoices.full], this.transform);
                         strip_go.name = "Strip: " + stripToUse.id + "-" + stripToUse.sectionId;
                         strip_go.transform.parent = legParentGo [(int)LegChoices.full].transform;
                         //	      need to rotate the line and label
@@ -686,7 +686,7 @@ namespace EvdaVan.MobileSnapSHOT
                     }
 
                     //  second add the brut or blue line
-                    strip_go = Instantiate (legTemplateGos [legIndex], this.transform) as GameObject;
+                    strip_go = Instantiate (legTemplateGos [legIndex], this.transform);
                     strip_go.name = "Strip: " + stripToUse.id + "-" + stripToUse.sectionId + "-" + stripToUse.legId;
                     strip_go.transform.parent = legParentGo [legIndex].transform;
                     //	      need to rotate the line and label
@@ -694,7 +694,7 @@ namespace EvdaVan.MobileSnapSHOT
                     strip_go.SetActive (false);
                     legLineGos [legIndex].Add (strip_go);
                     stripToUse.overviewStripGo = strip_go;
-                    label_go = Instantiate (sequenceTemplateGo, this.transform) as GameObject;
+                    label_go = Instantiate (sequenceTemplateGo, this.transform);
                     label_go.name = "Strip: " + stripToUse.id + "-" + stripToUse.sectionId + " Sequence Number ";
                     label_go.transform.parent = sequenceParentGo.transform;
                     label_go.SetActive (false);
@@ -857,7 +857,7 @@ namespace EvdaVan.MobileSnapSHOT
             Vector3 lastPhotoPos = ConfigurationFilesLoader.FlyPlanLoader_Instance.photoPositions [selectedStrip.displayedLastPhotoIndex].position;
             
             Vector3 temp;
-            Vector3 throwAway = selectedStrip.direction;
+            Vector3 stripRotation = selectedStrip.direction;
             Vector3 displayedScale = Vector3.one;
             displayedScale.x = legSelectedLineWidth;
             displayedScale.z = selectedStrip.displayedPhotoDistance;
@@ -867,7 +867,7 @@ namespace EvdaVan.MobileSnapSHOT
             legSelectedShaftGo.transform.localRotation = Quaternion.identity;
             legSelectedShaftGo.transform.position = Vector3.zero;
             legSelectedShaftGo.transform.localScale = displayedScale;
-            legSelectedShaftGo.transform.Rotate (throwAway);
+            legSelectedShaftGo.transform.Rotate (stripRotation);
             legSelectedShaftGo.transform.position = temp;
 
             displayedScale = Vector3.one;
@@ -881,7 +881,7 @@ namespace EvdaVan.MobileSnapSHOT
             legSelectedTickOneGo.transform.localRotation = Quaternion.identity;
             legSelectedTickOneGo.transform.position = Vector3.zero;
             legSelectedTickOneGo.transform.localScale = displayedScale;
-            legSelectedTickOneGo.transform.Rotate (throwAway);
+            legSelectedTickOneGo.transform.Rotate (stripRotation);
             legSelectedTickOneGo.transform.position = temp;
 
             temp = lastPhotoPos;
@@ -890,7 +890,7 @@ namespace EvdaVan.MobileSnapSHOT
             legSelectedTickTwoGo.transform.localRotation = Quaternion.identity;
             legSelectedTickTwoGo.transform.position = Vector3.zero;
             legSelectedTickTwoGo.transform.localScale = displayedScale;
-            legSelectedTickTwoGo.transform.Rotate (throwAway);
+            legSelectedTickTwoGo.transform.Rotate (stripRotation);
             legSelectedTickTwoGo.transform.position = temp;
         }
 
@@ -905,7 +905,7 @@ namespace EvdaVan.MobileSnapSHOT
             Vector3 rotation = Vector3.zero;
             // Atan2 gives the angle of corner 3 from corner 1 in the x-z plane; it is turned into
             // degrees, moved by 90 and negated to match Unity's clockwise y rotation.
-            rotation.y = -1.0f * (float)(Mathf.Rad2Deg * Mathf.Atan2 (TrackUpViewScript.SafeZoneCorner3.z - TrackUpViewScript.SafeZoneCorner1.z, TrackUpViewScript.SafeZoneCorner3.x - TrackUpViewScript.SafeZoneCorner1.x) - 90);
+            rotation.y = -1.0f * (Mathf.Rad2Deg * Mathf.Atan2 (TrackUpViewScript.SafeZoneCorner3.z - TrackUpViewScript.SafeZoneCorner1.z, TrackUpViewScript.SafeZoneCorner3.x - TrackUpViewScript.SafeZoneCorner1.x) - 90);
             Vector3 displayedScale = Vector3.one;
             displayedScale.x = legSelectedLineWidth;
             Vector3 temp = selectedStrip.displayedPhotoMidPoint;

@@ -125,7 +125,7 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
                 sharedMaterials[legType][i] = new Material(Shader.Find("Unlit/Texture"));
                 colorPixs = new Color32[textureWidthPix * textureWidthPix];
                 // Pixel 0 always takes the leg's base colour and pixels 1-3 take colour i. With
-                // point filtering, the UV (0.7, 0.1) samples the base colour and (0.1, 0.1)
+                // point filtering, the UV (0.1, 0.1) samples the base colour and (0.7, 0.1)
                 // samples colour i, which gives a fill that differs from the border.
                 colorCycleIndex = i % 4;
                 colorPixs[0] = legColors[legType, 0];
@@ -815,7 +815,6 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
     /// </summary>
     public void updateIndividualStripTriangleGos(FlyPlanStrip strip)
     {
-        List<Vector2> meshUvs = null;
         if (!strip.show)
         {
             if (strip.startTriangleGo.activeSelf)
@@ -948,7 +947,6 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
     }
     private void UpdateTriangleGos()
     {
-        List<Vector2> meshUvs = null;
         try
         {
             for (int i = 0; i < ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Count; i++)
@@ -1139,26 +1137,26 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         // below 0.7.
         selectedEndPointTrailingGo.transform.position = selectedEndPointGo.transform.position + new Vector3(0, 1.0f, 0);
 
-        int materialIndex1;
-        int materialIndex2;
+        int startMaterialIndex;
+        int endMaterialIndex;
         if (selectedStrip.legRefly)
         {
             if (selectedStrip.photoOnIndex == selectedStrip.displayedFirstPhotoIndex)
             {
-                materialIndex1 = 2;
-                materialIndex2 = 3;
+                startMaterialIndex = 2;
+                endMaterialIndex = 3;
             }
             else
             {
                 if (selectedStrip.photoOnIndex == selectedStrip.displayedLastPhotoIndex)
                 {
-                    materialIndex1 = 3;
-                    materialIndex2 = 2;
+                    startMaterialIndex = 3;
+                    endMaterialIndex = 2;
                 }
                 else
                 {
-                    materialIndex1 = 3;
-                    materialIndex2 = 3;
+                    startMaterialIndex = 3;
+                    endMaterialIndex = 3;
                 }
             }
         }
@@ -1166,35 +1164,35 @@ public class OverviewStripEndpointDisplayer : MonoBehaviour
         {
             if (selectedStrip.photoOnIndex == selectedStrip.displayedFirstPhotoIndex)
             {
-                materialIndex1 = 0;
-                materialIndex2 = 1;
+                startMaterialIndex = 0;
+                endMaterialIndex = 1;
             }
             else
             {
                 if (selectedStrip.photoOnIndex == selectedStrip.displayedLastPhotoIndex)
                 {
-                    materialIndex1 = 1;
-                    materialIndex2 = 0;
+                    startMaterialIndex = 1;
+                    endMaterialIndex = 0;
                 }
                 else
                 {
-                    materialIndex1 = 1;
-                    materialIndex2 = 1;
+                    startMaterialIndex = 1;
+                    endMaterialIndex = 1;
                 }
             }
         }
 
-        // materialIndex1 applies to the start end and materialIndex2 to the end end, matching the
+        // startMaterialIndex applies to the start end and endMaterialIndex to the end end, matching the
         // start/end split in UpdateTriangleGos.
         if (selectedEndPointGo == selectedStrip.startTriangleGo)
         {
-            selectedEndPointIndicatorGo.GetComponent<MeshRenderer>().sharedMaterial = selectedLegMaterials[selectedStrip.legId][materialIndex1];
+            selectedEndPointIndicatorGo.GetComponent<MeshRenderer>().sharedMaterial = selectedLegMaterials[selectedStrip.legId][startMaterialIndex];
         }
         else
         {
             if (selectedEndPointGo == selectedStrip.endTriangleGo)
             {
-                selectedEndPointIndicatorGo.GetComponent<MeshRenderer>().sharedMaterial = selectedLegMaterials[selectedStrip.legId][materialIndex2];
+                selectedEndPointIndicatorGo.GetComponent<MeshRenderer>().sharedMaterial = selectedLegMaterials[selectedStrip.legId][endMaterialIndex];
             }
             else
             {

@@ -97,7 +97,7 @@ namespace EvdaVan.MobileSnapSHOT
 
         void Awake() {
             
-            // Overwritten by Reset on the next line, which sets it to 1.
+            // Overwritten by Reset below, which sets it to 1.
             sequenceNumber = 0;
             stopWatch = new Stopwatch();
 
@@ -309,13 +309,13 @@ namespace EvdaVan.MobileSnapSHOT
 
             float distance;
             float closestDistance = maxStripDistance;
-            float length;
-            float u, upper, right;
+            float squaredLength;
+            float u, pointZ, pointX;
             Vector3 low, high;
             int closestLegOrder = 0;
             
-            right = position.x;
-            upper = position.z;
+            pointX = position.x;
+            pointZ = position.z;
             for (i = 0; i < ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Count; i++)
             {
                 strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips[i];
@@ -329,23 +329,23 @@ namespace EvdaVan.MobileSnapSHOT
                 float dx = high.x - low.x;           // the horizontal distances between the ends of the strip line
                 float dz = high.z - low.z;           // project this line's direction onto the plane at low.y
                 
-                float rleft = right - low.x;         // the local coordinate's origin is low
-                float uppr = upper - low.z;
+                float relativeX = pointX - low.x;         // the local coordinate's origin is low
+                float relativeZ = pointZ - low.z;
 
-                // This is the squared length; the perpendicular distance divides by its root and
-                // the parameter u by the squared length itself.
-                length = dx * dx + dz * dz;
-                if (length == 0)	// skip if no length
+                // The perpendicular distance divides by the root of the squared length and the
+                // parameter u by the squared length itself.
+                squaredLength = dx * dx + dz * dz;
+                if (squaredLength == 0)	// skip if no length
                 {
                     continue;
                 }
 
-                distance = Mathf.Abs((uppr) * dx - (rleft) * dz) / Mathf.Sqrt(length);    // distance from picked point to the current strip's line
+                distance = Mathf.Abs((relativeZ) * dx - (relativeX) * dz) / Mathf.Sqrt(squaredLength);    // distance from picked point to the current strip's line
                 // Distance ties go to the strip with the higher legOrder.
                 if (distance < closestDistance || (distance == closestDistance && strip.legOrder > closestLegOrder))   // rare case, prefer higher legOrder
                 {
                     // now if the closest point (parametrically) is actually on the strip...
-                    u = (dz * uppr + dx * rleft) / length;
+                    u = (dz * relativeZ + dx * relativeX) / squaredLength;
                     // u is the position of the perpendicular foot along the strip, 0 at the first
                     // photo and 1 at the last; a point beyond either end is never picked, even if
                     // it is close to the extended line.

@@ -35,14 +35,14 @@ namespace EvdaVan.MobileSnapSHOT
         }
 
         /// <summary>
-        /// Adds the tapped strip (stripIndex is the id its collider names) to the sequence with the
+        /// Adds the tapped strip (stripId is the id its collider names) to the sequence with the
         /// next sequence number, entered from the end nearer the tapped point. A strip already in
         /// the sequence keeps its number.
         /// </summary>
-        public static void AddLineToSequence(int stripIndex, Vector3 point, int photoIndex)
+        public static void AddLineToSequence(int stripId, Vector3 point, int legId)
         {
             RunSequenceScript sequence = ConfigurationFilesLoader.RunSequenceScript_Instance;
-            FlyPlanStrip strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Find(s => s.id == stripIndex);
+            FlyPlanStrip strip = ConfigurationFilesLoader.FlyPlanLoader_Instance.strips.Find(s => s.id == stripId);
             if (strip.sequenceNumber > 0)
             {
                 return;

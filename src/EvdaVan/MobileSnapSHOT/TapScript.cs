@@ -91,14 +91,14 @@ namespace EvdaVan.MobileSnapSHOT
                     // Tap on strip segment while picking a sequence
                     if (gesture.Selection.name.Contains("Strip Collider") && ConfigurationFilesLoader.SnapShotInteraction_Instance.IsPickSequence)
                     {
-                        // Collider names encode strip index, leg order and photo index; int.Parse
+                        // Collider names encode strip id, section id and leg id; int.Parse
                         // throws if a part is not a number.
                         string[] split = FlyPlanStrip.GetStripColliderInfo(gesture.Selection.name);
-                        int stripIndex = int.Parse(split[0]);
-                        int legOrder = int.Parse(split[1]);
-                        int photoIndex = int.Parse(split[2]);
+                        int stripId = int.Parse(split[0]);
+                        int sectionId = int.Parse(split[1]);
+                        int legId = int.Parse(split[2]);
                         ScreenRaycastData raycast = gesture.Raycast;
-                        SequenceButtonScript.AddLineToSequence(stripIndex, raycast.Hit3D.point, photoIndex);
+                        SequenceButtonScript.AddLineToSequence(stripId, raycast.Hit3D.point, legId);
                     }
 
                     // In pick-sequence mode a strip tap can reach AddLineToSequence twice: once in
@@ -107,9 +107,9 @@ namespace EvdaVan.MobileSnapSHOT
                     if (gesture.Selection.name.Contains("Strip Collider") && ConfigurationFilesLoader.SnapShotInteraction_Instance.IsGPSActive && !ConfigurationFilesLoader.SnapShotInteraction_Instance.IsRunStarted && !DragScript.IsDrag)
                     {
                         string[] split = FlyPlanStrip.GetStripColliderInfo(gesture.Selection.name);
-                        int stripIndex = int.Parse(split[0]);
-                        int legOrder = int.Parse(split[1]);
-                        int photoIndex = int.Parse(split[2]);
+                        int stripId = int.Parse(split[0]);
+                        int sectionId = int.Parse(split[1]);
+                        int legId = int.Parse(split[2]);
 
                         if (RunSelectButtonScript.Instance.IsRunSelection)
                         {
@@ -118,7 +118,7 @@ namespace EvdaVan.MobileSnapSHOT
                         else if (ConfigurationFilesLoader.SnapShotInteraction_Instance.IsPickSequence)
                         {
                             ScreenRaycastData raycast = gesture.Raycast;
-                            SequenceButtonScript.AddLineToSequence(stripIndex, raycast.Hit3D.point, photoIndex);
+                            SequenceButtonScript.AddLineToSequence(stripId, raycast.Hit3D.point, legId);
                             return;
                         }
                     }

@@ -454,18 +454,18 @@ namespace EvdaVan.MobileSnapSHOT
                 UpdateViewMode();
 
                 //SafeZone Dimensions
-                float dis13 = UnityHelper.Distance(SafeZoneCorner1, SafeZoneCorner4);
-                float dis12 = UnityHelper.Distance(SafeZoneCorner1, SafeZoneCorner3);
+                float dis14 = UnityHelper.Distance(SafeZoneCorner1, SafeZoneCorner4);
+                float dis13 = UnityHelper.Distance(SafeZoneCorner1, SafeZoneCorner3);
 
-                if (dis13 < dis12)
+                if (dis14 < dis13)
                 {
-                    SZWidth = dis13;
-                    SZLength = dis12;
+                    SZWidth = dis14;
+                    SZLength = dis13;
                 }
                 else
                 {
-                    SZWidth = dis12;
-                    SZLength = dis13;
+                    SZWidth = dis13;
+                    SZLength = dis14;
                 }
 
                 //Calculating Trackup Dimensions
@@ -1288,7 +1288,6 @@ namespace EvdaVan.MobileSnapSHOT
                         }
 
 
-                        int photoCount = i;
                         FlightPlanPhotoPosition photo = SelectedPhotosList[i];
 
                         // Multi-photo strips alternate blue and orange per photo, unless MSL data
@@ -1482,7 +1481,6 @@ namespace EvdaVan.MobileSnapSHOT
                 {
                     for (int i = 0; i < SelectedPhotosList.Count; i++)
                     {
-                        int photoCount = i;
                         FlightPlanPhotoPosition photo = SelectedPhotosList[i];
 
                         if (!ConfigurationFilesLoader.SnapShotInteraction_Instance.SelectedStrip.isSinglePhotoStrip)
@@ -2022,7 +2020,7 @@ namespace EvdaVan.MobileSnapSHOT
         }
 
         /// <summary>
-        /// Returns the whole update list. The trimmed copy built above is not what gets returned.
+        /// Returns the whole update list. The trimmed copy built below is not what gets returned.
         /// </summary>
         public List<FlightPlanPhotoPosition> GetTrackupPhotos()
         {
